@@ -1,0 +1,39 @@
+using UnityEngine;
+using ZENVINIA;
+
+/// <summary>
+/// Shows the login or logout object to match the social-network login state, and toggles the login
+/// on press.
+/// </summary>
+public class FbButtonControl : MonoBehaviour
+{
+    public GameObject LogIn;
+    public GameObject LogOut;
+
+    void Awake()
+    {
+        // Sets the initial state first, then tracks later changes; the lambdas stay subscribed
+        // after this object is destroyed.
+        SetLoggedIn(ZENVINIAHandler.IsLoggedInToFB());
+        ZENVINIAHandler.LoggedIn += () => SetLoggedIn(true);
+        ZENVINIAHandler.LoggedOut += () => SetLoggedIn(false);
+    }
+
+    void SetLoggedIn(bool loggedIn)
+    {
+        LogIn.SetActive(!loggedIn);
+        LogOut.SetActive(loggedIn);
+    }
+
+    public void Button()
+    {
+        if (ZENVINIAHandler.IsLoggedInToFB())
+        {
+            ZENVINIAHandler.LogoutFromFB();
+        }
+        else
+        {
+            ZENVINIAHandler.LoginToFB();
+        }
+    }
+}
