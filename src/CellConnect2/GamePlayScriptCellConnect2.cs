@@ -1091,6 +1091,7 @@ namespace CellConnect2
 					iTween.ScaleTo(ClearableTiles[i].LinkedObject, new Vector3(1.2f, 1.2f, 1f), 0.2f);
 					yield return new WaitForSeconds(0.3f);
 					Destroy(ClearableTiles[i].LinkedObject);
+					ClearableTiles[i].IsLinked = false;
 				}
 			}
 			else if(ClearableTiles.Count == numberOfTilesToRemove)
@@ -1100,6 +1101,7 @@ namespace CellConnect2
 					iTween.ScaleTo(ClearableTiles[i].LinkedObject, new Vector3(1.2f, 1.2f, 1f), 0.2f);
 					yield return new WaitForSeconds(0.3f);
 					Destroy(ClearableTiles[i].LinkedObject);
+					ClearableTiles[i].IsLinked = false;
 				}
 			}
 			else
@@ -1959,7 +1961,7 @@ namespace CellConnect2
 
 		// Eight or fewer free cells counts as a nearly full board. The help popup shows once ever,
 		// because the saved IsPowerHelpPopUpCalled flag stays true.
-		if(tempNonAvailableCellsCount <= 8 && !Singleton<GUtilityForCellConnect2>.Me.PProgress.IsPowerHelpPopUpCalled && !IsPowerHelpPopUpInMiddleCalled)
+		if(tempNonAvailableCellsCount <= 8 && !IsPowerHelpPopUpInMiddleCalled)
 		{
 			if(!Singleton<GUtilityForCellConnect2>.Me.PProgress.IsPowerHelpPopUpCalled)
 			{

@@ -271,6 +271,8 @@ namespace CellConnect2
             messageBigTT.key = string.Empty;
 
             StopAllCoroutines();
+            CancelInvoke("HidePopUpCoroutine");
+            IsHiding = false;
             popUpType = type;
             IsPopupDisplayed = true;
             StartCoroutine(DisplayPopUpCoroutine(title, message, waittime, costToPassInOk, OnlyOkayButton, NoButtons, BottomPopUp));
@@ -284,7 +286,7 @@ namespace CellConnect2
         private IEnumerator DisplayPopUpCoroutine(PopUpKind type, float preWait, string title, string message, float waittime = 4,
             string costToPassInOk = "0", bool OnlyOkayButton = false, bool NoButtons = false, bool BottomPopUp = false)
         {
-            CancelInvoke("HidePopUp");
+            CancelInvoke("HidePopUpCoroutine");
             IsHiding = false;
             popupParent.SetActive(false);
             popupBottomParent.SetActive(false);
@@ -306,6 +308,7 @@ namespace CellConnect2
             TintBottom.transform.localScale = new Vector3(0, TintScale.y, TintScale.z);
             yield return new WaitForSeconds(preWait);
             popUpType = type;
+            IsPopupDisplayed = true;
             StartCoroutine(DisplayPopUpCoroutine(title, message, waittime, costToPassInOk, OnlyOkayButton, NoButtons, BottomPopUp));
         }
 
@@ -509,7 +512,7 @@ namespace CellConnect2
         /// </summary>
         private void HidePopUpCoroutine()
         {
-            CancelInvoke("HidePopUp");
+            CancelInvoke("HidePopUpCoroutine");
             popupParent.SetActive(false);
             popupBottomParent.SetActive(false);
             if (ParametersSets.ContainsKey(popUpType))
