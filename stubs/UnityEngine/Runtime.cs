@@ -439,10 +439,6 @@ namespace UnityEngine.Internal
         public static void Frame()
         {
             Time.Advance(FrameStep);
-            if (inputQueue.Count > 0)
-            {
-                inputQueue.Dequeue()();
-            }
             for (int pass = 0; pass < 10; pass++)
             {
                 bool any = false;
@@ -465,6 +461,10 @@ namespace UnityEngine.Internal
                 Broadcast("FixedUpdate", null, Running);
             }
             Physics2D.SendTriggers(triggerPairs);
+            if (inputQueue.Count > 0)
+            {
+                inputQueue.Dequeue()();
+            }
             MouseMessages();
             Broadcast("Update", null, Running);
             RunInvokes();
