@@ -1,7 +1,6 @@
 // Stands in for the Unity engine: Camera, an orthographic mapping between the fixed Screen and world points
 // (camera rotation is not applied). Nothing is drawn.
 using System.Collections.Generic;
-using UnityEngine.Internal;
 
 namespace UnityEngine
 {
@@ -40,7 +39,10 @@ namespace UnityEngine
                 List<Camera> found = new List<Camera>();
                 foreach (Camera c in FindObjectsOfType<Camera>())
                 {
-                    found.Add(c);
+                    if (c.enabled)
+                    {
+                        found.Add(c);
+                    }
                 }
                 return found.ToArray();
             }

@@ -118,7 +118,7 @@ namespace UnityEngine
             return result;
         }
 
-        /// <summary>Components of active objects (or active GameObjects) of the type, in creation order.</summary>
+        /// <summary>Components (enabled or not) of active objects, or active GameObjects, of the type, in creation order.</summary>
         public static Object[] FindObjectsOfType(Type type)
         {
             List<Object> found = new List<Object>();
@@ -134,7 +134,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in go.components)
                 {
-                    if (type.IsInstanceOfType(c) && !c.destroyed && (!(c is Behaviour b) || b.enabled))
+                    if (type.IsInstanceOfType(c) && !c.destroyed)
                     {
                         found.Add(c);
                     }

@@ -167,7 +167,7 @@ namespace UnityEngine
             List<Collider2D> found = new List<Collider2D>();
             foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
             {
-                if ((layerMask & (1 << c.gameObject.layer)) != 0)
+                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0)
                 {
                     found.Add(c);
                 }

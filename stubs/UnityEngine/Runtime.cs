@@ -223,7 +223,7 @@ namespace UnityEngine.Internal
                 LogException(e.InnerException ?? e, mb.GetType().Name + "." + name);
                 return null;
             }
-            catch (ArgumentException e)
+            catch (Exception e)
             {
                 LogException(e, mb.GetType().Name + "." + name);
                 return null;
@@ -505,13 +505,14 @@ namespace UnityEngine.Internal
             }
         }
 
-        /// <summary>Nothing pending: no running coroutine, one-shot Invoke, delayed Destroy, level load or input.</summary>
+        /// <summary>Nothing pending: no Start to send, running coroutine, one-shot Invoke, Destroy, level load or input.</summary>
         public static bool IsIdle
         {
             get
             {
                 return coroutines.Count == 0 && pendingLevel == null && inputQueue.Count == 0 && delayedDestroy.Count == 0
-                    && pendingDestroy.Count == 0 && !invokes.Exists(i => i.repeat <= 0f);
+                    && pendingDestroy.Count == 0 && !invokes.Exists(i => i.repeat <= 0f)
+                    && !behaviours.Exists(mb => !mb.started && mb.notifiedEnabled);
             }
         }
 
