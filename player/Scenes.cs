@@ -157,7 +157,7 @@ public static partial class Scenes
         {
             return Obj(f.Name, owner.transform).transform;
         }
-        if (!typeof(UnityEngine.Object).IsAssignableFrom(type) && type.IsClass && !type.IsAbstract && type.IsSerializable
+        if (!typeof(UnityEngine.Object).IsAssignableFrom(type) && type.IsClass && !type.IsAbstract && Runtime.Marked(type)
             && !typeof(IEnumerable).IsAssignableFrom(type))
         {
             return Activator.CreateInstance(type, true);

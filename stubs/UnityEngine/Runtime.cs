@@ -978,7 +978,7 @@ namespace UnityEngine.Internal
 
         internal static bool Serialized(FieldInfo f)
         {
-            if (f.IsNotSerialized || f.IsStatic || f.IsLiteral || f.IsInitOnly)
+            if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsStatic || f.IsLiteral || f.IsInitOnly)
             {
                 return false;
             }
@@ -988,6 +988,8 @@ namespace UnityEngine.Internal
             }
             return SerializableType(f.FieldType);
         }
+
+        internal static bool Marked(Type t) { return t.IsDefined(typeof(SerializableAttribute), false); }
 
         private static bool SerializableType(Type t)
         {
@@ -1005,9 +1007,9 @@ namespace UnityEngine.Internal
             }
             if (t.IsValueType)
             {
-                return IsEngineType(t) || t.IsSerializable;
+                return IsEngineType(t) || Marked(t);
             }
-            return t.IsSerializable && !t.IsAbstract && !t.IsInterface && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t);
+            return Marked(t) && !t.IsAbstract && !t.IsInterface && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t);
         }
 
         private static object CopyValue(object v, Dictionary<object, object> map, int depth, bool engine)
@@ -1040,7 +1042,7 @@ namespace UnityEngine.Internal
                 }
                 return list;
             }
-            if (t.IsValueType || engine || depth > 7 || !t.IsSerializable)
+            if (t.IsValueType || engine || depth > 7 || !Marked(t))
             {
                 return v;
             }
