@@ -1,0 +1,2 @@
+// Translator and TextTranslator are used unqualified in files that do not import their namespace.
+global using GarviZoTranslator;
