@@ -27,7 +27,7 @@ public class Mode : ICopy<Mode>
     /// <summary>
     /// ModeName is written as an XML attribute and is the only value that identifies a saved mode.
     /// </summary>
-    [XmlAttribute("ModeName", typeof(string))]
+    [XmlAttribute("ModeName")]
     public GameModes ModeName;
     [XmlIgnore]public bool IsModeActive = false;
     [XmlIgnore]public bool HasDynamicBoard = false;
