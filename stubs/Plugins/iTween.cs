@@ -4,7 +4,6 @@
 // ValueTo (with "onupdate"), ShakePosition, Stop, Hash.
 using System;
 using System.Collections;
-using System.Reflection;
 using UnityEngine;
 
 public class iTween : MonoBehaviour
@@ -55,7 +54,7 @@ public class iTween : MonoBehaviour
         {
             Vector3 from = t.localScale;
             Vector3 to = Axes(args, "scale", from);
-            return v => t.localScale = Vector3.LerpUnclamped(from, to, v);
+            return v => t.localScale = from + (to - from) * v;
         });
     }
 
@@ -87,7 +86,7 @@ public class iTween : MonoBehaviour
         {
             Vector3 from = isLocal ? t.localPosition : t.position;
             Vector3 to = Axes(args, "position", from);
-            return v => SetPosition(t, Vector3.LerpUnclamped(from, to, v), isLocal);
+            return v => SetPosition(t, from + (to - from) * v, isLocal);
         });
     }
 
@@ -98,7 +97,7 @@ public class iTween : MonoBehaviour
         Vector3 to = isLocal ? t.localPosition : t.position;
         Vector3 from = Axes(args, "position", to);
         SetPosition(t, from, isLocal);
-        Launch(target, "move", args, () => v => SetPosition(t, Vector3.LerpUnclamped(from, to, v), isLocal));
+        Launch(target, "move", args, () => v => SetPosition(t, from + (to - from) * v, isLocal));
     }
 
     public static void FadeTo(GameObject target, float alpha, float time)
@@ -123,17 +122,17 @@ public class iTween : MonoBehaviour
             foreach (SpriteRenderer sr in sprites)
             {
                 float from = sr.color.a;
-                all += v => { Color c = sr.color; c.a = Mathf.LerpUnclamped(from, alpha, v); sr.color = c; };
+                all += v => { Color c = sr.color; c.a = from + (alpha - from) * v; sr.color = c; };
             }
             foreach (TextMesh tm in texts)
             {
                 float from = tm.color.a;
-                all += v => { Color c = tm.color; c.a = Mathf.LerpUnclamped(from, alpha, v); tm.color = c; };
+                all += v => { Color c = tm.color; c.a = from + (alpha - from) * v; tm.color = c; };
             }
             foreach (exSpriteFont font in fonts)
             {
                 float from = font.color.a;
-                all += v => { Color c = font.color; c.a = Mathf.LerpUnclamped(from, alpha, v); font.color = c; };
+                all += v => { Color c = font.color; c.a = from + (alpha - from) * v; font.color = c; };
             }
             return all ?? (v => { });
         });
@@ -147,7 +146,7 @@ public class iTween : MonoBehaviour
         float from = Convert.ToSingle(args["from"]);
         float to = Convert.ToSingle(args["to"]);
         iTween tween = Launch(target, "value", args, () => v => { });
-        tween.updateValue = v => Mathf.LerpUnclamped(from, to, v);
+        tween.updateValue = v => from + (to - from) * v;
     }
 
     /// <summary>
@@ -225,7 +224,7 @@ public class iTween : MonoBehaviour
         float percentage = time > 0 ? (elapsed - delay) / time : 1f;
         if (pingPong)
         {
-            percentage = Mathf.PingPong(percentage, 1f);
+            percentage = PingPong(percentage, 1f);
         }
         else if (percentage >= 1)
         {
@@ -257,7 +256,7 @@ public class iTween : MonoBehaviour
                 p -= 2.625f / 2.75f;
                 return 7.5625f * p * p + .984375f;
             default:
-                return p >= 1 ? 1 : 1 - Mathf.Pow(2, -10 * p);
+                return p >= 1 ? 1 : 1 - (float)Math.Pow(2, -10 * p);
         }
     }
 
@@ -270,8 +269,8 @@ public class iTween : MonoBehaviour
     }
 
     /// <summary>
-    /// Calls the handler named by args[key] on the key's target object (args[key + "target"],
-    /// else this one), as SendMessage does: private methods too, IEnumerator ones as coroutines.
+    /// Sends the handler named by args[key] to the key's target object (args[key + "target"], else
+    /// this one) as SendMessage does.
     /// </summary>
     private void Callback(string key, object value)
     {
@@ -279,40 +278,11 @@ public class iTween : MonoBehaviour
         {
             return;
         }
-        string method = (string)args[key];
         GameObject target = args.ContainsKey(key + "target") ? (GameObject)args[key + "target"] : gameObject;
-        if (target == null)
+        if (target != null)
         {
-            return;
+            target.SendMessage((string)args[key], value, SendMessageOptions.DontRequireReceiver);
         }
-        foreach (MonoBehaviour behaviour in target.GetComponents<MonoBehaviour>())
-        {
-            MethodInfo m = FindMethod(behaviour.GetType(), method, value != null ? 1 : 0);
-            if (m == null)
-            {
-                continue;
-            }
-            object result = m.Invoke(behaviour, value != null ? new object[] { value } : null);
-            if (result is IEnumerator)
-            {
-                behaviour.StartCoroutine((IEnumerator)result);
-            }
-        }
-    }
-
-    private static MethodInfo FindMethod(Type type, string name, int parameters)
-    {
-        for (Type t = type; t != null; t = t.BaseType)
-        {
-            foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if (m.Name == name && m.GetParameters().Length == parameters)
-                {
-                    return m;
-                }
-            }
-        }
-        return null;
     }
 
     /// <summary>
@@ -326,6 +296,12 @@ public class iTween : MonoBehaviour
         if (args.ContainsKey("y")) v.y = Convert.ToSingle(args["y"]);
         if (args.ContainsKey("z")) v.z = Convert.ToSingle(args["z"]);
         return v;
+    }
+
+    private static float PingPong(float t, float length)
+    {
+        t %= 2 * length;
+        return length - Math.Abs(t - length);
     }
 
     private static void SetPosition(Transform t, Vector3 position, bool isLocal)
@@ -361,7 +337,7 @@ public class iTween : MonoBehaviour
             float step = Vector3.Distance(path[i - 1], path[i]);
             if (goal <= step && step > 0)
             {
-                return Vector3.LerpUnclamped(path[i - 1], path[i], goal / step);
+                return path[i - 1] + (path[i] - path[i - 1]) * (goal / step);
             }
             goal -= step;
         }
