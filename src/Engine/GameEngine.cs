@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using System.Xml.Serialization;
 using UnityEngine;
-using IxlaVel.Gaming.Engine.Handlers;
 
 namespace IxlaVel.Gaming.Engine
 {
