@@ -1,0 +1,123 @@
+using System.Collections;
+using System.Collections.Generic;
+using IxlaVel.Gaming.Engine;
+using IxlaVel.Gaming.Engine.Notifications;
+using UnityEngine;
+using UnityEngine.Internal;
+using Xunit;
+
+[Collection("Engine")]
+public class EngineLayerTests
+{
+    public EngineLayerTests()
+    {
+        Runtime.Reset();
+        GameEngine.CurrentLayer = "Base";
+        InputHandler.inputsEnabled = true;
+    }
+
+    /// <summary>Records which handler ran with what, as the game's observers are written.</summary>
+    public class Observer : MonoBehaviour
+    {
+        public List<string> Calls = new List<string>();
+
+        private void Plain() { Calls.Add("Plain"); }
+        private void WithArgs(ButtonEventArgs args) { Calls.Add("WithArgs:" + (args == null ? "null" : args.Data)); }
+        public void Overloaded(ButtonEventArgs args) { Calls.Add("Overloaded:args"); }
+        public void Overloaded(float delay = 0f) { Calls.Add("Overloaded:" + delay); }
+        private IEnumerator Later()
+        {
+            yield return new WaitForSeconds(0.5f);
+            Calls.Add("Later");
+        }
+    }
+
+    private static Observer Watch(params string[] names)
+    {
+        Observer o = new GameObject("observer").AddComponent<Observer>();
+        foreach (string name in names)
+        {
+            NotificationCentre.Me.AddObserver(o, name);
+        }
+        return o;
+    }
+
+    [Fact]
+    public void PostCallsTheMethodThatFitsTheData()
+    {
+        Observer o = Watch("Plain", "WithArgs", "Overloaded");
+        ButtonEventArgs args = new ButtonEventArgs(null, "yes", null);
+
+        NotificationCentre.Me.PostNotification(new Notification(this, "Plain", args));
+        NotificationCentre.Me.PostNotification(new Notification(this, "WithArgs", args));
+        NotificationCentre.Me.PostNotification(this, "WithArgs");
+        NotificationCentre.Me.PostNotification(new Notification(this, "Overloaded", args));
+        NotificationCentre.Me.PostNotification(new Notification(this, "Overloaded", true));
+
+        Assert.Equal(new[] { "Plain", "WithArgs:yes", "WithArgs:null", "Overloaded:args", "Overloaded:0" }, o.Calls);
+    }
+
+    [Fact]
+    public void CoroutineObserverRunsOverTime()
+    {
+        Observer o = Watch("Later");
+        NotificationCentre.Me.PostNotification(this, "Later");
+        Assert.Empty(o.Calls);
+
+        Runtime.Run(0.6f);
+
+        Assert.Equal(new[] { "Later" }, o.Calls);
+    }
+
+    [Fact]
+    public void RemovedAndDestroyedObserversAreNotCalled()
+    {
+        Observer removed = Watch("Plain");
+        Observer destroyed = Watch("Plain");
+        Observer kept = Watch("Plain");
+        NotificationCentre.Me.RemoveObserver(removed, "Plain");
+        Object.Destroy(destroyed.gameObject);
+        Runtime.Frame();
+
+        NotificationCentre.Me.PostNotification(this, "Plain");
+
+        Assert.Empty(removed.Calls);
+        Assert.Equal(new[] { "Plain" }, kept.Calls);
+        Assert.Empty(Runtime.Errors);
+    }
+
+    [Fact]
+    public void ClickedButtonPostsItsEventData()
+    {
+        Observer o = Watch("WithArgs");
+        Button button = Scenes.Btn("YesButton", null, "WithArgs", "yes");
+        Runtime.Frame();
+
+        Runtime.Click(button.gameObject);
+
+        Assert.Equal(new[] { "WithArgs:yes" }, o.Calls);
+        Assert.Same(button.gameObject, button.ClickEvent[0].EventData.Container);
+    }
+
+    [Fact]
+    public void ButtonActsOnlyOnItsLayerWhileInputsAreOn()
+    {
+        Observer o = Watch("Plain");
+        Button button = Scenes.Btn("UndoButton", null, "Plain", "", "Game Play");
+        Runtime.Frame();
+
+        GameEngine.CurrentLayer = "Wait";
+        Runtime.Click(button.gameObject);
+        GameEngine.CurrentLayer = "Game Play";
+        InputHandler.inputsEnabled = false;
+        Runtime.Click(button.gameObject);
+        InputHandler.inputsEnabled = true;
+        button.SetDisable(true);
+        Runtime.Click(button.gameObject);
+        Assert.Empty(o.Calls);
+
+        button.SetDisable(false);
+        Runtime.Click(button.gameObject);
+        Assert.Equal(new[] { "Plain" }, o.Calls);
+    }
+}
