@@ -56,6 +56,7 @@ public class ExtremeModePopup : MonoBehaviour
     private void Awake()
     {
         Me = this;
+        ExtremeModePopupState = PlayerPrefs.GetInt("ExtremeModePopupState", 0);
     }
 
     void Start()

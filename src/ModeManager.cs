@@ -16,6 +16,7 @@ public class ModeManager : MonoBehaviour
     {
         Me = this;
         DontDestroyOnLoad(gameObject);
+        IsExtremePersistentUnlocked = AppleTVPrefs.GetInt("ExtremeModeUnlocked") == 5;
     }
 
     public int ScoreToUnlockExtreme
