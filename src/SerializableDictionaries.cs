@@ -2,16 +2,21 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Dictionaries that can be filled as mode settings.
-/// </summary>
-public static class SerializableDictionaries
+namespace SerializableDictionaries
 {
+    /// <summary>
+    /// A dictionary that can be filled as inspector settings.
+    /// </summary>
+    [Serializable]
+    public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>
+    {
+    }
+
     /// <summary>
     /// Tile value to the icon shown instead of its number.
     /// </summary>
     [Serializable]
-    public class IntSpriteDictionary : Dictionary<int, Sprite>
+    public class IntSpriteDictionary : SerializableDictionary<int, Sprite>
     {
     }
 }
