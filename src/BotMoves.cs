@@ -45,3 +45,32 @@ public class MoveResult
     public int ChainLength;
     public int ChainValue;
 }
+
+/// <summary>
+/// How a bot opponent plays (GUtility.BotTypes): its timings and which moves it prefers. The
+/// comparers are IComparer&lt;MoveResult&gt; classes named by type.
+/// </summary>
+[Serializable]
+public class BotType
+{
+    public List<BotTiming> Timing = new List<BotTiming>();
+    public bool IsCreateSameChain;
+    public bool IsCreateSmallChain;
+    public string CombinatonComparer;
+    public string NonCombinatonComparer;
+}
+
+/// <summary>
+/// Bot timing used while its lead over the opponent is above Score4Dif: waits between moves (NM)
+/// and between its two taps (NT), and how often it tries a blocked move.
+/// </summary>
+[Serializable]
+public class BotTiming
+{
+    public int BlockMoveAfter;
+    public float MinTimeNM;
+    public float MaxTimeNM;
+    public float MinTimeNT;
+    public float MaxTimeNT;
+    public float Score4Dif;
+}
