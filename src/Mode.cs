@@ -140,7 +140,7 @@ public class Mode : ICopy<Mode>
     #region Nested Items - Like, HolesPositions, ObstacleSprite, ValuesIcons, AddonsPrefabs
     [XmlIgnore]public List<Vector2> HolesPositions;
     [XmlIgnore]public Sprite ObstacleSprite;
-    [XmlIgnore]public SerializableDictionaries.IntSpriteDictionary ValuesIcons;
+    [XmlIgnore]public SerializableDictionaries.IntSpriteDictionary ValuesIcons = new SerializableDictionaries.IntSpriteDictionary();
 
     [XmlIgnore]
     public List<Addon> AddonsPrefabs;

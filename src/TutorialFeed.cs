@@ -9,6 +9,8 @@ public class TutorialCell {
 	public int Y;
 	public int Value; // to hold the cell value, used for tutorial only
 
+	public TutorialCell () {}
+
 	public TutorialCell (int x, int y, int val){
 		X = x;
 		Y = y;
@@ -25,6 +27,8 @@ public class TutorialFeed {
 	public bool IsHandMove;
 	public bool IsHandPump;
 	public bool IsFadeCells;
+
+	public TutorialFeed () {}
 
 	/// <summary>
 	/// Both constructors set the same flags (hand moves, no pump, no fade); only TargetPos differs.
