@@ -1,0 +1,9 @@
+/// <summary>
+/// The period a leaderboard of the score services covers.
+/// </summary>
+public enum LeaderboardType
+{
+    AllTime,
+    Weekly,
+    Daily
+}
