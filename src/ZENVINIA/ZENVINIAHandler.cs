@@ -61,12 +61,13 @@ public static class ZENVINIAHandler
     }
 
     /// <summary>
-    /// The challenge (career) screen with the rankings of the current challenge; endScreen picks
-    /// the end-of-game view.
+    /// The challenge (career) screen with the rankings of the weekly event being played, or of the
+    /// checked category; endScreen picks the end-of-game view.
     /// </summary>
     public static void ShowChallengeScreen(bool weekMode, bool endScreen)
     {
-        ZENVINIAManager.Instance.ShowChallengeScreen(weekMode, endScreen);
+        string category = weekMode ? GameModesHandler.GetBrawlName(Singleton<GUtility>.Me.CurPMode.ModeName) : ZENVINIAManager.Instance.checkedCategory;
+        ZENVINIASingleton<ScreenControl>.Instance.careerWindowControl.challengeModeScreenControl.Show(category, endScreen);
     }
 
     public static void HideChallengeScreen()
