@@ -40,6 +40,7 @@ public class CloudSave : MonoBehaviour
 		PluginManager.PluginManagerIsReadyEvent += PMReady;
 		PluginManager.LoginInGCSuccessfullEvent += HandleLoginInGCSuccessfullEvent;
 		AndroidSave.LoadCompleteHandler += CloudLoad;
+		isReady = true;
 	}
 
 	public void CloudLoad ()
@@ -62,8 +63,8 @@ public class CloudSave : MonoBehaviour
 
     void OnApplicationPause(bool pause)
     {
-        // Data is pushed only once isReady has been set elsewhere; until then pause and quit save
-        // nothing.
+        // Data is pushed only once isReady is set in Start, after the progress was loaded; until
+        // then pause and quit save nothing.
         if (isReady) { Singleton<GUtility>.Me.SetDataToiCould(); }
 	}
 
