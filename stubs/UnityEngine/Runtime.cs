@@ -223,7 +223,7 @@ namespace UnityEngine.Internal
                 LogException(e.InnerException ?? e, mb.GetType().Name + "." + name);
                 return null;
             }
-            catch (ArgumentException e)
+            catch (Exception e)
             {
                 LogException(e, mb.GetType().Name + "." + name);
                 return null;
@@ -505,13 +505,14 @@ namespace UnityEngine.Internal
             }
         }
 
-        /// <summary>Nothing pending: no running coroutine, one-shot Invoke, delayed Destroy, level load or input.</summary>
+        /// <summary>Nothing pending: no Start to send, running coroutine, one-shot Invoke, Destroy, level load or input.</summary>
         public static bool IsIdle
         {
             get
             {
                 return coroutines.Count == 0 && pendingLevel == null && inputQueue.Count == 0 && delayedDestroy.Count == 0
-                    && pendingDestroy.Count == 0 && !invokes.Exists(i => i.repeat <= 0f);
+                    && pendingDestroy.Count == 0 && !invokes.Exists(i => i.repeat <= 0f)
+                    && !behaviours.Exists(mb => !mb.started && mb.notifiedEnabled);
             }
         }
 
@@ -977,7 +978,7 @@ namespace UnityEngine.Internal
 
         internal static bool Serialized(FieldInfo f)
         {
-            if (f.IsNotSerialized || f.IsStatic || f.IsLiteral || f.IsInitOnly)
+            if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsStatic || f.IsLiteral || f.IsInitOnly)
             {
                 return false;
             }
@@ -987,6 +988,8 @@ namespace UnityEngine.Internal
             }
             return SerializableType(f.FieldType);
         }
+
+        internal static bool Marked(Type t) { return t.IsDefined(typeof(SerializableAttribute), false); }
 
         private static bool SerializableType(Type t)
         {
@@ -1004,9 +1007,9 @@ namespace UnityEngine.Internal
             }
             if (t.IsValueType)
             {
-                return IsEngineType(t) || t.IsSerializable;
+                return IsEngineType(t) || Marked(t);
             }
-            return t.IsSerializable && !t.IsAbstract && !t.IsInterface && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t);
+            return Marked(t) && !t.IsAbstract && !t.IsInterface && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t);
         }
 
         private static object CopyValue(object v, Dictionary<object, object> map, int depth, bool engine)
@@ -1039,7 +1042,7 @@ namespace UnityEngine.Internal
                 }
                 return list;
             }
-            if (t.IsValueType || engine || depth > 7 || !t.IsSerializable)
+            if (t.IsValueType || engine || depth > 7 || !Marked(t))
             {
                 return v;
             }
