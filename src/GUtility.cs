@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 using UnityEngine;
 using GarviZoTranslator;
 using IxlaVel.Gaming.Engine;
+using IxlaVel.Gaming.Engine.Handlers;
 using IxlaVel.Gaming.Engine.Notifications;
 
 /// <summary>
