@@ -31,19 +31,19 @@ namespace IxlaVel.Gaming.Engine
 
         public static float RoundUp(float value, int digits)
         {
-            float scale = Mathf.Pow(10, digits);
-            return Mathf.Ceil(value * scale) / scale;
+            double scale = Math.Pow(10, digits);
+            return (float)(Math.Ceiling(value * scale) / scale);
         }
 
         public static float RoundDown(float value, int digits)
         {
-            float scale = Mathf.Pow(10, digits);
-            return Mathf.Floor(value * scale) / scale;
+            double scale = Math.Pow(10, digits);
+            return (float)(Math.Floor(value * scale) / scale);
         }
 
         public static bool IsInternetConnection()
         {
-            return System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable();
+            return Application.internetReachability != NetworkReachability.NotReachable;
         }
 
         public static string Serialize(Type type, object data, SerializationType serializationType)
@@ -128,6 +128,32 @@ namespace IxlaVel.Gaming.Engine
             {
                 global::System.IO.Directory.CreateDirectory(folder);
                 global::System.IO.File.WriteAllBytes(global::System.IO.Path.Combine(folder, fileName), data);
+            }
+        }
+
+        public static class Image
+        {
+            /// <summary>
+            /// The picture file at path as a texture (its size read from a PNG header), or null
+            /// when there is no such file.
+            /// </summary>
+            public static Texture2D LoadTextrure(string path)
+            {
+                if (!global::System.IO.File.Exists(path))
+                {
+                    return null;
+                }
+                byte[] data = global::System.IO.File.ReadAllBytes(path);
+                Texture2D texture = data.Length >= 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G'
+                    ? new Texture2D(BigEndian(data, 16), BigEndian(data, 20))
+                    : new Texture2D();
+                texture.name = global::System.IO.Path.GetFileName(path);
+                return texture;
+            }
+
+            private static int BigEndian(byte[] data, int at)
+            {
+                return data[at] << 24 | data[at + 1] << 16 | data[at + 2] << 8 | data[at + 3];
             }
         }
     }
