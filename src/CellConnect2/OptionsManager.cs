@@ -22,7 +22,7 @@ namespace CellConnect2
         {
             Instance = this;
             GamePlayScriptCellConnect2.DestroyOptionsPresent += DestroyOptions;
-            // The new-pieces power posts this name; the handler is the one-parameter overload below.
+            // The new-pieces power posts this name.
             SingletonAuto<NotificationCentre>.Me.AddObserver(this, "GenerateOptionSets");
         }
 
@@ -34,11 +34,18 @@ namespace CellConnect2
 
         /// <summary>
         /// Fills the three tray slots: with the tutorial pieces, with the pieces saved for undo, with
-        /// the pieces of the saved game, or with random pieces, in that order of choice.
+        /// the pieces of the saved game, or with random pieces, in that order of choice. It is also
+        /// the handler of the new-pieces power ("GenerateOptionSets", posted without arguments): a
+        /// tray still in use is replaced by random pieces, and the move check runs again.
         /// </summary>
         public void GenerateOptionSets(bool isBackFromUndo = false, bool IsTutorialOption = false)
         {
             GamePlayScriptCellConnect2 gps = GamePlayScriptCellConnect2.Instance;
+            bool isTrayInUse = false;
+            for (int i = 0; i < gps.GeneratedOptions.Length; i++)
+            {
+                isTrayInUse |= gps.GeneratedOptions[i] != null;
+            }
             DestroyOptions();
             List<OptionProperties> saved = Singleton<GUtilityForCellConnect2>.Me.CurrentGamePlayMode == GamePlayModes.Classic ? Singleton<GUtilityForCellConnect2>.Me.PProgress.OptionsForClassic : Singleton<GUtilityForCellConnect2>.Me.PProgress.OptionsForExtreme;
             for (int i = 0; i < gps.GeneratedOptions.Length; i++)
@@ -51,7 +58,7 @@ namespace CellConnect2
                 {
                     gps.GeneratedOptions[i] = CreateOption(gps.UndoOptions[i], i);
                 }
-                else if (!isBackFromUndo && saved.Count > i)
+                else if (!isBackFromUndo && !isTrayInUse && saved.Count > i)
                 {
                     gps.GeneratedOptions[i] = CreateOption(saved[i], i);
                 }
@@ -66,10 +73,12 @@ namespace CellConnect2
                 // The tutorial pieces stay hidden until the second message brings them in; the first
                 // message comes once the board has popped in.
                 gps.StartCoroutine(gps.StartTutorial(1f));
+                return;
             }
-            else
+            gps.SaveOptions();
+            if (isTrayInUse)
             {
-                gps.SaveOptions();
+                StartCoroutine(CheckIfMovePossibleWhenSettled());
             }
         }
 
@@ -110,21 +119,6 @@ namespace CellConnect2
                     iTween.ScaleTo(gps.GeneratedOptions[i], Vector3.one * TrayScale(), 0.4f);
                 }
             }
-        }
-
-        /// <summary>
-        /// The new-pieces power: the three pieces are replaced by new random ones.
-        /// </summary>
-        void GenerateOptionSets(ButtonEventArgs args)
-        {
-            GamePlayScriptCellConnect2 gps = GamePlayScriptCellConnect2.Instance;
-            DestroyOptions();
-            for (int i = 0; i < gps.GeneratedOptions.Length; i++)
-            {
-                gps.GeneratedOptions[i] = CreateRandomOption(i);
-            }
-            gps.SaveOptions();
-            StartCoroutine(CheckIfMovePossibleWhenSettled());
         }
 
         void DestroyOptions()
