@@ -1092,6 +1092,7 @@ namespace CellConnect2
 					yield return new WaitForSeconds(0.3f);
 					Destroy(ClearableTiles[i].LinkedObject);
 					ClearableTiles[i].IsLinked = false;
+					ClearableTiles[i].LinkedObject = null;
 				}
 			}
 			else if(ClearableTiles.Count == numberOfTilesToRemove)
@@ -1102,6 +1103,7 @@ namespace CellConnect2
 					yield return new WaitForSeconds(0.3f);
 					Destroy(ClearableTiles[i].LinkedObject);
 					ClearableTiles[i].IsLinked = false;
+					ClearableTiles[i].LinkedObject = null;
 				}
 			}
 			else
