@@ -189,7 +189,7 @@ public class GUtility : Singleton<GUtility>
         {
             Type fieldType = field.FieldType.IsGenericType ? field.FieldType.GetGenericArguments()[0] : field.FieldType;
             if (typeof(UnityEngine.Object).IsAssignableFrom(fieldType) || typeof(System.Collections.IDictionary).IsAssignableFrom(field.FieldType)
-                || fieldType.Namespace == "SerializableDictionaries")
+                || fieldType.Namespace == "SerializableDictionaries" || (fieldType.IsEnum && Enum.GetValues(fieldType).Length == 0))
             {
                 overrides.Add(type, field.Name, new XmlAttributes { XmlIgnore = true });
                 continue;
