@@ -14,6 +14,7 @@ public class EngineLayerTests
         Runtime.Reset();
         GameEngine.CurrentLayer = "Base";
         InputHandler.inputsEnabled = true;
+        GarviZoTranslator.Translator.UseLanguage("English");
     }
 
     /// <summary>Records which handler ran with what, as the game's observers are written.</summary>
@@ -119,5 +120,36 @@ public class EngineLayerTests
         button.SetDisable(false);
         Runtime.Click(button.gameObject);
         Assert.Equal(new[] { "Plain" }, o.Calls);
+    }
+
+    [Fact]
+    public void LanguageChangeRewritesShownTextsWithTheirInserts()
+    {
+        TextMesh label = Scenes.Label("Message", null);
+        GarviZoTranslator.TextTranslator tt = label.gameObject.AddComponent<GarviZoTranslator.TextTranslator>();
+        tt.key = "needAtleast7Tiles";
+        tt.Refresh("9");
+        Assert.Equal("At least 9 numbered tiles are needed for this power.", label.text);
+
+        GarviZoTranslator.Translator.UseLanguage("French");
+
+        Assert.Equal("Il faut au moins 9 cases numérotées pour ce pouvoir.", label.text);
+    }
+
+    [Fact]
+    public void PingPongTweenRunsUntilItsRegisteredOwnerIsStopped()
+    {
+        GameObject tile = new GameObject("Hexagon");
+        Transform graphics = new GameObject("Graphics").transform;
+        int id = bTween.instance.ScaleTo(graphics, new Vector3(2f, 2f, 1f), 0.2f, bTween.eLoopType.PingPong, Ease.Linear, true);
+        bTween.instance.RegisterID(tile, id);
+        Runtime.Run(0.3f);
+        Assert.InRange(graphics.localScale.x, 1.4f, 1.6f);
+
+        bTween.instance.Stop(tile);
+        Vector3 stoppedAt = graphics.localScale;
+        Runtime.Run(0.5f);
+
+        Assert.Equal(stoppedAt, graphics.localScale);
     }
 }
