@@ -218,7 +218,11 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void ATapTurnsAPieceOneSlotClockwise()
     {
-        Start(p => Tray(p, Piece(0, 1), Piece(1, 0, -1, 1, -1, -1, -1), Piece(2, 2)));
+        Start(p =>
+        {
+            p.SavedBoardClassic = Board(Empty(6));
+            Tray(p, Piece(0, 1), Piece(1, 0, -1, 1, -1, -1, -1), Piece(2, 2));
+        });
         OptionScript piece = Slot(1).GetComponent<OptionScript>();
         GameObject a = piece.ObjectsAtPositions[0], b = piece.ObjectsAtPositions[2];
 
@@ -503,18 +507,64 @@ public class CellConnect2Tests : IDisposable
     }
 
     [Fact]
-    public void TheLanguageScreenSwitchesTheTexts()
+    public void TheStoreOpensFromTheGameAndClosesBackToIt()
     {
         Start();
 
-        Click("GoToLang", 1.5f);
+        Click("GamePlayTop/GoToStore", 1.5f);
+        Assert.Equal(ScreenType.StoreScreen, GU2.ActiveScreen);
+        Assert.False(Gps.BoardParent.activeSelf);
+        Assert.False(Slot(0).activeSelf);
+        Assert.Equal("Store", GameEngine.CurrentLayer);
+
+        Click("CloseStore", 1.5f);
+        Assert.Equal(ScreenType.GamePlay, GU2.ActiveScreen);
+        Assert.True(Gps.BoardParent.activeSelf);
+        Assert.True(Slot(0).activeSelf);
+        Assert.True(Gps.CoinsButton.enabled);
+    }
+
+    [Fact]
+    public void RestartFromTheOptionsBarStartsAFreshBoard()
+    {
+        Start(p =>
+        {
+            p.SavedBoardClassic = Board("3.3...", "......", "......", "......", "......", "......");
+            p.SavedClassicScore = 300;
+        });
+
+        Click("Options/RestartGame", 1f);
+        Click("RestartOKButton", 3f);
+
+        Assert.Equal(0, Gps.CurrentScore);
+        Assert.Empty(GU2.PProgress.SavedBoardClassic);
+        Assert.InRange(Tiles(), 1, 10);
+        Assert.True(InputHandler.inputsEnabled);
+    }
+
+    [Fact]
+    public void TheLanguageScreenSwitchesTheTextsAndTheGameGoesOnAfterwards()
+    {
+        Start(p =>
+        {
+            p.SavedBoardClassic = Board(Empty(6));
+            Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
+        });
+        Drop(Slot(0), 3, 3);
+
+        Click("Options/GoToLang", 1.5f);
         Assert.Equal(ScreenType.Localization, GU2.ActiveScreen);
         Click("French", 1.5f);
 
         Assert.Equal("French", Translator.usedLanguage);
-        Assert.Equal(Translator.GetString("classic"), GameObject.Find("StartClassicMode/Label").GetComponent<TextMesh>().text);
-        Assert.NotEqual("Classic", Translator.GetString("classic"));
+        Assert.Equal("Classique", GameObject.Find("StartClassicMode/Label").GetComponent<TextMesh>().text);
         Assert.Equal(ScreenType.MainMenuScreen, GU2.ActiveScreen);
+
+        Click("StartClassicMode", 2f);
+        Assert.Equal(ScreenType.GamePlay, GU2.ActiveScreen);
+        Assert.Equal("1", Value(3, 3));
+        Assert.Single(Gps.BoardParent.GetComponentsInChildren<RefreshText>());
+        Assert.Equal(36, Gps.BoardParent.GetComponentsInChildren<CellConnect2.GamePlayCell>().Length);
     }
 
     [Fact]

@@ -478,6 +478,9 @@ namespace CellConnect2
             yield return new WaitForSeconds(0.5f);
 			yield return StartCoroutine(RefreshLang(ScreenType.GamePlay));
             TweenObject.StartTheTween(ScreenType.GamePlay);
+            // A board left for the language screen is cleared first; it was saved on the way out.
+            GamePlayScriptCellConnect2.DestroyOptionsPresent();
+            yield return StartCoroutine(GamePlayScriptCellConnect2.Instance.DisposeAndDestroyCurrentCells(false));
             GamePlayScriptCellConnect2.Instance.CreateNewGrid();
 			SetGamePlayAdsNSettings();
 
@@ -493,6 +496,8 @@ namespace CellConnect2
              TweenObject.SendBackTheTween(ScreenType.MainMenuScreen);
             yield return new WaitForSeconds(0.5f); 
             TweenObject.StartTheTween(ScreenType.GamePlay);
+            GamePlayScriptCellConnect2.DestroyOptionsPresent();
+            yield return StartCoroutine(GamePlayScriptCellConnect2.Instance.DisposeAndDestroyCurrentCells(false));
             GamePlayScriptCellConnect2.Instance.CreateNewGrid();
 			SetGamePlayAdsNSettings();
         }
@@ -755,7 +760,7 @@ namespace CellConnect2
             {
                 yield break;
             }
-            Singleton<GUtilityForCellConnect2>.Me.SavePProgres();
+            GamePlayScriptCellConnect2.Instance.SaveBoard();
             TweenObject.SendBackTheTween(ScreenType.MainMenuScreen);
             yield return new WaitForSeconds(0.5f);
             yield return StartCoroutine(RefreshLang(ScreenType.Localization));
