@@ -123,8 +123,13 @@ public class CellConnect2Tests : IDisposable
         Runtime.Run(wait);
     }
 
-    /// <summary>Every cell filled with 1, 2, 4 or 8 so that no two neighbours are equal, except the cells listed free.</summary>
+    /// <summary>Every cell filled with 1, 2, 4 or 8 (times 2^lowest) so that no two neighbours are equal, except the cells listed free.</summary>
     static List<List<int>> FullBoard(int size, params (int, int)[] free)
+    {
+        return FullBoard(size, 0, free);
+    }
+
+    static List<List<int>> FullBoard(int size, int lowest, params (int, int)[] free)
     {
         List<List<int>> board = new List<List<int>>();
         for (int i = 0; i < size; i++)
@@ -144,7 +149,7 @@ public class CellConnect2Tests : IDisposable
                         }
                     }
                 }
-                board[i].Add(Enumerable.Range(0, 4).First(c => !taken.Contains(c)));
+                board[i].Add(Enumerable.Range(lowest, 4).First(c => !taken.Contains(c)));
             }
         }
         // The two corner cells of the classic board are off; a saved board never fills them.
@@ -425,6 +430,42 @@ public class CellConnect2Tests : IDisposable
         Assert.Equal(950, Singleton<GUtility>.Me.PProgress.Coins);
         Assert.Equal(33 - 5, Tiles());
         Assert.Equal(100, Gps.CurrentFiveTileCost);
+    }
+
+    [Fact]
+    public void ContinuingWithTooFewSmallTilesSpendsTheCoinsAndOffersTheEndAgain()
+    {
+        Start(p =>
+        {
+            p.SavedBoardClassic = FullBoard(6, 7, (2, 2));
+            p.IsPowerHelpPopUpCalled = true;
+            Tray(p, Piece(0, 0, -1, 0, -1, -1, -1), Piece(1, 1, -1, 1, -1, -1, -1), Piece(2, 2, -1, 2, -1, 2, -1));
+        });
+        Singleton<GUtility>.Me.PProgress.Coins = 1000;
+
+        Click("OkayButton", 1.5f);
+        Assert.Equal("notEnoughTile", PopUpScript.Instance.MessageTT.key);
+        Runtime.Run(3f);
+
+        Assert.Equal(950, Singleton<GUtility>.Me.PProgress.Coins);
+        Assert.Equal(33, Tiles());
+        Assert.Equal(PopUpKind.GameOverPopUp, PopUpScript.Instance.popUpType);
+        Assert.True(UIButtonsScript.IsPopup);
+    }
+
+    [Fact]
+    public void ANearlyFullBoardHighlightsThePowersInEveryGameAfterTheFirstHelp()
+    {
+        Start(p =>
+        {
+            p.SavedBoardClassic = FullBoard(6, (1, 1), (1, 4), (3, 1), (3, 4), (4, 2));
+            p.IsPowerHelpPopUpCalled = true;
+            Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
+        });
+
+        Assert.True(UIButtonsScript.Instance.PowerUpMinusFiveButton.activeSelf);
+        Assert.True(UIButtonsScript.Instance.PowerUpSwitchTileButtonAnimator.GetBool("PlayScale"));
+        Assert.NotEqual(PopUpKind.PowerUpHelp, PopUpScript.Instance.popUpType);
     }
 
     [Fact]
