@@ -37,12 +37,12 @@ public class InputHandler : SingletonAuto<InputHandler>
     private bool isTouching;
     private Vector3 lastPosition;
 
+    /// <summary>
+    /// The first subscriber brings the handler's object into being, so touches are watched.
+    /// </summary>
     private static void Ensure()
     {
-        if (Me == null)
-        {
-            Debug.LogError("InputHandler could not be created");
-        }
+        InputHandler handler = Me;
     }
 
     void Update()
