@@ -4,6 +4,7 @@
 // players exist. Replies carry empty arrays, never null. A request is answered a short while after
 // it is sent, as over a network.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -33,25 +34,41 @@ namespace ZENVINIA
         public Action<ZENVINIAServer> Answer;
     }
 
+    /// <summary>
+    /// Requests wait here and go out one at a time, in order.
+    /// </summary>
     public class RequestQueue
     {
-        readonly List<Request> pending = new List<Request>();
+        readonly Queue<Request> pending = new Queue<Request>();
+        readonly Client client;
+        bool sending;
+
+        public RequestQueue(Client client)
+        {
+            this.client = client;
+        }
 
         public void Add(Request request)
         {
-            pending.Add(request);
+            pending.Enqueue(request);
+            if (!sending)
+            {
+                sending = true;
+                client.StartCoroutine(SendAll());
+            }
         }
 
-        public int Count
+        IEnumerator SendAll()
         {
-            get { return pending.Count; }
-        }
-
-        public Request Next()
-        {
-            Request r = pending[0];
-            pending.RemoveAt(0);
-            return r;
+            while (pending.Count > 0)
+            {
+                Request request = pending.Dequeue();
+                if (request.RequestSent != null)
+                    request.RequestSent();
+                yield return new WaitForSecondsRealtime(Client.latency);
+                request.Answer(client.server);
+            }
+            sending = false;
         }
     }
 
@@ -135,20 +152,18 @@ namespace ZENVINIA
 
         public bool playerDataSet;
         public bool connectedToServer;
-        public RequestQueue requestQueue = new RequestQueue();
+        public RequestQueue requestQueue;
 
         public string playerId;
         public string playerName;
         public string country;
 
-        readonly ZENVINIAServer server = new ZENVINIAServer();
-        Request inFlight;
-        float replyTime;
+        internal readonly ZENVINIAServer server = new ZENVINIAServer();
 
         void Awake()
         {
             Instance = this;
-            DontDestroyOnLoad(gameObject);
+            requestQueue = new RequestQueue(this);
             connectedToServer = true;
             // The player's own account on the server, kept on the device.
             playerId = PlayerPrefs.GetString("ZENVINIAPlayerId", "");
@@ -159,7 +174,10 @@ namespace ZENVINIA
             }
             playerName = PlayerPrefs.GetString("ZENVINIAPlayerName", "You");
             country = RegionInfo.CurrentRegion.TwoLetterISORegionName;
+        }
 
+        void Start()
+        {
             Request login = new Request { type = Request.Type.Login };
             login.Answer = s =>
             {
@@ -167,23 +185,6 @@ namespace ZENVINIA
                 GotBattles(s.Battles(playerId));
             };
             requestQueue.Add(login);
-        }
-
-        void Update()
-        {
-            if (inFlight != null && Time.realtimeSinceStartup >= replyTime)
-            {
-                Request r = inFlight;
-                inFlight = null;
-                r.Answer(server);
-            }
-            if (inFlight == null && requestQueue.Count > 0)
-            {
-                inFlight = requestQueue.Next();
-                replyTime = Time.realtimeSinceStartup + latency;
-                if (inFlight.RequestSent != null)
-                    inFlight.RequestSent();
-            }
         }
 
         void GotBattles(Battle[] battles)
