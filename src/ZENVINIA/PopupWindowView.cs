@@ -1,9 +1,10 @@
 using UnityEngine;
+using GarviZoTranslator;
 
 namespace ZENVINIA {
 /// <summary>
-/// The shared popup: a message and one or two buttons. A message key with no text of its own is
-/// shown as it is.
+/// The shared popup: a message and one or two buttons. A message key missing from the string
+/// table is shown as it is.
 /// </summary>
 public class PopupWindowView : WindowView
 {
@@ -12,7 +13,7 @@ public class PopupWindowView : WindowView
 
     public void Show(string messageKey, PopupMode mode)
     {
-        message.text = messageKey;
+        message.text = Translator.GetString(messageKey);
         negativeButton.SetActive(mode == PopupMode.PositiveAndNegative);
     }
 
