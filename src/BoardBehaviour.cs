@@ -1533,7 +1533,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
         if (RestartGamePopup.Me.IsShowed())
         {
-            RestartGamePopup.Me.HideScreen();
+            RestartGamePopup.Me.StartCoroutine(RestartGamePopup.Me.HideScreen());
         }
 
         if (Singleton<GUtility>.Me.IsCustPopupOn)
@@ -1818,7 +1818,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
             {
                 yield return StartCoroutine(FillGrid(0.06f));
             }
-            else if (Singleton<GUtility>.Me.CurEMode.IsModeActive && Singleton<GUtility>.Me.CurEMode.MPNewCell == MPNewNumberCount.Auto)
+            else if (Singleton<GUtility>.Me.CurEMode.IsModeActive && Singleton<GUtility>.Me.CurEMode.MPNewCell == MPCellGenrate.Auto)
             {
                 yield return StartCoroutine(FillGrid(0.06f));
             }
