@@ -83,7 +83,7 @@ public static partial class Scenes
         tb.emptyCell = Add<SpriteRenderer>("EmptyCell", cylinder.transform);
         tb.graphicsTransform = Obj("Graphics", cylinder.transform).transform;
         tb.shadowCellBorder = Add<SpriteRenderer>("Shadow", tb.graphicsTransform);
-        tb.cell = SpriteObj("Cell", tb.graphicsTransform, "hex");
+        tb.cell = Add<SpriteRenderer>("Cell", tb.graphicsTransform);
         tb.icon = Add<SpriteRenderer>("Icon", tb.graphicsTransform);
         tb.icon.enabled = false;
         tb.TextM = Label("Value", tb.graphicsTransform);
@@ -279,8 +279,8 @@ public static partial class Scenes
         AchievementManager achievements = Add<AchievementManager>("AchievementManager");
         achievements.Achievements = new List<Achievement>
         {
-            new Achievement(0, "Achi_Gameplay_Talent", 0, "Achi_Gameplay_Talent", "achievement_talent", "Play 50 games"),
-            new Achievement(1, "Achi_Gameplay_HexMaster", 0, "Achi_Gameplay_HexMaster", "achievement_hexmaster", "Play 250 games"),
+            new Achievement(0, "Achi_Gameplay_Talent", 0, "Achi_Gameplay_Talent", "achievement_talent", "Play 50 games") { AType = AchievementType.Gameplay, AchiValue = 50 },
+            new Achievement(1, "Achi_Gameplay_HexMaster", 0, "Achi_Gameplay_HexMaster", "achievement_hexmaster", "Play 250 games") { AType = AchievementType.Gameplay, AchiValue = 250 },
             new Achievement(2, "Achi_Combination_256", 0, "Achi_Combination_256", "achievement_256", "Merge a 256") { AType = AchievementType.Combination, Mode = GameModes.Classic, AchiValue = 256 },
             new Achievement(3, "Achi_Score_1000", 0, "Achi_Score_1000", "achievement_score_1000", "Score 1000 in classic") { AType = AchievementType.Score, Mode = GameModes.Classic, AchiValue = 1000 },
         };

@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// What an achievement counts: a merged tile value or a score.
+/// What an achievement counts: a merged tile value, a score, or games played (reported by id).
 /// </summary>
 public enum AchievementType
 {
     Combination,
-    Score
+    Score,
+    Gameplay
 }
 
 /// <summary>

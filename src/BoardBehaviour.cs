@@ -354,7 +354,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
     private string lastTutMessage = string.Empty;
 
-    private DateTime lastdrawtime = DateTime.Now;
+    private DateTime lastdrawtime = DateTime.MinValue;
 
     private bool firstAck = true;
 
