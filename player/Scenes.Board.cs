@@ -123,7 +123,7 @@ public static partial class Scenes
         hud.MPSoundBtn.SelectedSprite = new Sprite { name = "sound_off" };
         hud.MPSoundBtn.transform.localPosition = new Vector3(-1f, 0f, 0f);
         Btn("RestartGame", option, "RestartGame", "", GamePlayLayer).transform.localPosition = new Vector3(0f, 0f, 0f);
-        Btn("GoToMenu", option, "GoToMenu", "", GamePlayLayer).transform.localPosition = new Vector3(2.3f, 0f, 0f);
+        Btn("GoToHome", option, "GoToHome", "", GamePlayLayer).transform.localPosition = new Vector3(2.3f, 0f, 0f);
         hud.ModeChangeButton = Obj("ModeChange", option);
         hud.ModeChangeButton.transform.localPosition = new Vector3(1f, 0f, 0f);
         hud.ChangeToExtremeButton = Btn("ChangeToExtreme", hud.ModeChangeButton.transform, "ChangeMode", "1", GamePlayLayer).gameObject;
@@ -365,7 +365,7 @@ public static partial class Scenes
         over.Coins.transform.localPosition = new Vector3(1.5f, 4.2f, 0f);
         over.RestartButton = Btn("ReplyGame", r, "ReplyGame", "", "Game Over");
         over.RestartButton.transform.localPosition = new Vector3(-1f, -2f, 0f);
-        Btn("GoToMenu", r, "GoToMenu", "", "Game Over").transform.localPosition = new Vector3(1f, -2f, 0f);
+        Btn("GoToHome", r, "GoToHome", "", "Game Over").transform.localPosition = new Vector3(1f, -2f, 0f);
         over.SwitchToExtreme = Btn("SwitchToExtreme", r, "ChangeMode", "1", "Game Over").gameObject;
         Text("Label", over.SwitchToExtreme.transform, "stExtreme", 0f);
         over.SwitchToExtreme.transform.localPosition = new Vector3(0f, -3f, 0f);
