@@ -63,8 +63,8 @@ public static partial class Scenes
         board.MPMessages.transform.localPosition = new Vector3(2f, 6f, -5f);
         board.MPMessages.transform.localScale = new Vector3(0f, 0f, 1f);
         board.MPMessageBGRnd = Add<MeshRenderer>("MessageBG", board.MPMessages.transform);
-        board.MPMessgeBG = SpriteObj("MessageFrame", board.MPMessages.transform, "message_bg");
-        board.MPMessgeBGShadow = SpriteObj("MessageShadow", board.MPMessages.transform, "message_shadow");
+        board.MPMessgeBG = Add<SpriteRenderer>("MessageFrame", board.MPMessages.transform);
+        board.MPMessgeBGShadow = Add<SpriteRenderer>("MessageShadow", board.MPMessages.transform);
         board.MPMesCenterTT = Text("Message", board.MPMessages.transform, "", 0f);
         board.MPMesCenter = board.MPMesCenterTT.GetComponent<TextMesh>();
 
@@ -147,7 +147,7 @@ public static partial class Scenes
 
         hud.GPTopTuto = Obj("GPTopTuto", t);
         hud.GPTopTuto.transform.localPosition = new Vector3(0f, hud.GPBarYOutPos, 0f);
-        hud.GPTutoText = Text("TutorialTitle", hud.GPTopTuto.transform, "tutorialTitle", 0f).GetComponent<TextMesh>();
+        hud.GPTutoText = Label("TutorialTitle", hud.GPTopTuto.transform);
         hud.GPBottamTuto = Obj("GPBottamTuto", t);
         hud.GPBottamTuto.transform.localPosition = new Vector3(0f, -hud.GPBarYOutPos, 0f);
         hud.GPTutoTextBot = Label("TutorialText", hud.GPBottamTuto.transform);
