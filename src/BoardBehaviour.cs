@@ -354,7 +354,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
     private string lastTutMessage = string.Empty;
 
-    private DateTime lastdrawtime = DateTime.Now;
+    private DateTime lastdrawtime = DateTime.MinValue;
 
     private bool firstAck = true;
 
@@ -1533,7 +1533,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
         if (RestartGamePopup.Me.IsShowed())
         {
-            RestartGamePopup.Me.HideScreen();
+            RestartGamePopup.Me.StartCoroutine(RestartGamePopup.Me.HideScreen());
         }
 
         if (Singleton<GUtility>.Me.IsCustPopupOn)
@@ -1818,7 +1818,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
             {
                 yield return StartCoroutine(FillGrid(0.06f));
             }
-            else if (Singleton<GUtility>.Me.CurEMode.IsModeActive && Singleton<GUtility>.Me.CurEMode.MPNewCell == MPNewNumberCount.Auto)
+            else if (Singleton<GUtility>.Me.CurEMode.IsModeActive && Singleton<GUtility>.Me.CurEMode.MPNewCell == MPCellGenrate.Auto)
             {
                 yield return StartCoroutine(FillGrid(0.06f));
             }
