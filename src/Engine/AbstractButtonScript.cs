@@ -18,8 +18,6 @@ public abstract class AbstractButtonScript : MonoBehaviour
     /// </summary>
     public bool ignoreScroll;
 
-    private bool isPressed;
-
     public abstract void ButtonDown();
     public abstract void ButtonUp();
 
@@ -33,23 +31,12 @@ public abstract class AbstractButtonScript : MonoBehaviour
     {
         InputHandler.beganButton = this;
         isClickable = CanAct();
-        isPressed = true;
         ButtonDown();
     }
 
     void OnMouseUpAsButton()
     {
-        if (!isPressed)
-        {
-            return;
-        }
-        isPressed = false;
         isClickable = CanAct();
         ButtonUp();
-    }
-
-    void OnMouseUp()
-    {
-        isPressed = false;
     }
 }
