@@ -1,0 +1,156 @@
+// Scene parts of the weekly event ("brawl"): its data handler, the main menu's event popup and event
+// leaderboard button, and in play the event timer, the Decorating spree tutorial and the event game-over panel.
+using System.Collections.Generic;
+using UnityEngine;
+using GarviZoTranslator;
+
+public static partial class Scenes
+{
+    public static void MainMenu_Brawl()
+    {
+        Add<BrawlsDataHandler>("BrawlsDataHandler");
+
+        WeeklyBrawlPopup popup = Add<WeeklyBrawlPopup>("WeeklyBrawlPopup");
+        GameObject content = PopupContent(popup.transform);
+        popup.content = content;
+        popup.titleTT = Text("Title", content.transform, "BrawlTitle", 2.5f);
+        popup.nameTT = Text("Name", content.transform, "", 1.5f);
+        popup.descriptionTT = Text("Description", content.transform, "", 0.5f);
+        PopupButton("WeeklyBrawlPopupPlay", content.transform, "WeeklyBrawlPopupPlay", "WeeklyBrawlPopup", "ok", -1f);
+        PopupButton("WeeklyBrawlPopupClose", content.transform, "WeeklyBrawlPopupClose", "WeeklyBrawlPopup", "noThanks", 1f);
+
+        ModeChooserButton leaderboard = CarouselButton("EventLeaderboard", null, ModeChooserButton.ModeChooserButtonType.Leaderboards, 0, "leaderboard");
+        leaderboard.transform.localPosition = new Vector3(0f, -4.2f, -1f);
+    }
+
+    public static void GamePlay_Brawl()
+    {
+        Add<BrawlsDataHandler>("BrawlsDataHandler");
+
+        // The HUD timer shows in place of the next values during an event game.
+        MenuOptions options = Object.FindObjectOfType<MenuOptions>();
+        BrawlsTimersHandler timers = Add<BrawlsTimersHandler>("BrawlsTimersHandler");
+        timers.timer = options.BrawlTimer;
+        timers.timerText = Label("Time", timers.timer.transform);
+        // Only In the clouds (Brawl5) is played against the clock.
+        timers.gameDurations = new float[] { 0f, 0f, 0f, 0f, 180f };
+
+        DecoratingSpreeTutorial tutorial = Add<DecoratingSpreeTutorial>("DecoratingSpreeTutorial");
+        tutorial.content = Obj("Content", tutorial.transform);
+        tutorial.content.transform.localPosition = new Vector3(0f, 0f, -6f);
+        tutorial.popup = Obj("Popup", tutorial.content.transform);
+        SpriteObj("Background", tutorial.popup.transform, "popup_bg");
+        Text("Title", tutorial.popup.transform, "Brawl4Name", 2.5f);
+        GameObject[] steps = new GameObject[3];
+        for (int i = 0; i < steps.Length; i++)
+        {
+            steps[i] = Obj("Step" + (i + 1), tutorial.popup.transform);
+            SpriteObj("Picture", steps[i].transform, "decorating_spree_step" + (i + 1));
+            Label("Page", steps[i].transform, (i + 1) + "/3").transform.localPosition = new Vector3(0f, -1f, 0f);
+            steps[i].SetActive(false);
+        }
+        tutorial.step1 = steps[0];
+        tutorial.step2 = steps[1];
+        tutorial.step3 = steps[2];
+        PopupButton("DecoratingSpreeNext", tutorial.popup.transform, "DecoratingSpreeNext", "DecoratingSpree", "ok", -1f);
+        PopupButton("DecoratingSpreeClose", tutorial.popup.transform, "DecoratingSpreeClose", "DecoratingSpree", "noThanks", 1f);
+        tutorial.content.SetActive(false);
+
+        BrawlGameOverPanel();
+
+        // Decorating spree's decorations: the modes file cannot hold the addons' prefab objects.
+        GameObject decoration = Prefab("Decoration", typeof(SpriteRenderer));
+        decoration.GetComponent<SpriteRenderer>().sprite = new Sprite();
+        decoration.GetComponent<SpriteRenderer>().sprite.name = "decoration";
+        foreach (Mode mode in Singleton<GUtility>.Me.EMode)
+        {
+            for (int i = 0; i < mode.AddonsPrefabs.Count; i++)
+            {
+                Mode.Addon addon = mode.AddonsPrefabs[i];
+                addon.prefab = decoration;
+                mode.AddonsPrefabs[i] = addon;
+            }
+        }
+    }
+
+    /// <summary>The event game-over panel inside the game-over screen, with one colour set per event mode.</summary>
+    static void BrawlGameOverPanel()
+    {
+        GameOverMenu menu = Object.FindObjectOfType<GameOverMenu>();
+        BrawlGameOver panel = Add<BrawlGameOver>("BrawlGameOver", menu.GameOverParentObj.transform);
+        menu.BrawlGameOver = panel;
+        panel.parent = menu;
+        Transform t = panel.transform;
+
+        panel.Background = SpriteObj("Background", t, "brawl_gameover_bg").gameObject;
+        panel.content = Obj("Content", t);
+        Transform c = panel.content.transform;
+        panel.outerBackground = SpriteObj("OuterBackground", c, "brawl_outer_bg");
+        panel.innerFrame = SpriteObj("InnerFrame", c, "brawl_inner_frame");
+        panel.brawlNameBackground = SpriteObj("NameBackground", c, "brawl_name_bg");
+        panel.ModeName = Text("ModeName", c, "", 3f);
+        panel.scoreTitle = Text("ScoreTitle", c, "Score", 2f).GetComponent<TextMesh>();
+        panel.Score = Label("Score", c);
+        panel.Score.transform.localPosition = new Vector3(0f, 1.2f, 0f);
+        panel.highscore = SpriteObj("Highscore", c, "crown");
+        panel.HighscoreTT = Text("HighscoreText", c, "bestScore", 0.4f);
+        panel.BestScoreTitle = Text("BestScoreTitle", c, "new highscore", 2.6f).gameObject;
+        panel.BestScoreTitle.SetActive(false);
+
+        panel.SPEarnCoinGroup = Obj("EarnCoinGroup", c);
+        panel.SPEarnCoinGroup.transform.localPosition = new Vector3(0f, -0.5f, 0f);
+        panel.EarnedCoinTM = Label("EarnedCoins", panel.SPEarnCoinGroup.transform);
+        panel.coinsTM = Label("Coins", t);
+        panel.coinsTM.transform.localPosition = new Vector3(1.5f, 4.2f, 0f);
+        panel.animCoins = Add<AnimCoins>("AnimCoins", t);
+        panel.animCoins.coin = Prefab("Coin", typeof(SpriteRenderer));
+        panel.animCoins.from = panel.SPEarnCoinGroup.transform;
+        panel.animCoins.to = panel.coinsTM.transform;
+        panel.animAddCoins = Add<AnimAddCoins>("AnimAddCoins", t);
+        panel.animAddCoins.icon = SpriteObj("CoinIcon", panel.coinsTM.transform, "coin").transform;
+
+        Button share = Btn("ShareScoreButton", c, "ShareScoreButton", "", "Game Over");
+        share.transform.localPosition = new Vector3(1.5f, -2.5f, 0f);
+        panel.ShareButton = share.gameObject;
+        panel.ShareSprite = SpriteObj("ShareIcon", share.transform, "share");
+        Button facebook = Btn("Facebook", c, "Facebook", "", "Game Over");
+        facebook.transform.localPosition = new Vector3(-1.5f, -2.5f, 0f);
+        panel.facebookLogIn = new Sprite();
+        panel.facebookLogIn.name = "facebook_login";
+        panel.facebookLogOut = new Sprite();
+        panel.facebookLogOut.name = "facebook_logout";
+        panel.facebookIcon = SpriteObj("FacebookIcon", facebook.transform, "facebook_login");
+        panel.FacebookText = Text("FacebookText", facebook.transform, "LabelLogIn", -0.5f);
+        Button reply = Btn("ReplyGame", c, "ReplyGame", "", "Game Over");
+        reply.transform.localPosition = new Vector3(0f, -3.5f, 0f);
+        SpriteObj("ReplyIcon", reply.transform, "replay");
+        panel.CellReplyButton = reply.gameObject;
+
+        panel.PunchInOutObjects = new List<GameObject> { panel.ModeName.gameObject, panel.scoreTitle.gameObject, panel.HighscoreTT.gameObject, panel.highscore.gameObject };
+
+        Color[] colors =
+        {
+            new Color(0.95f, 0.55f, 0.15f, 1f),
+            new Color(0.3f, 0.6f, 0.9f, 1f),
+            new Color(0.35f, 0.7f, 0.35f, 1f),
+            new Color(0.85f, 0.35f, 0.6f, 1f),
+            new Color(0.55f, 0.75f, 0.95f, 1f),
+        };
+        panel.brawlColorSet = new BrawlGameOver.BrawlColorSet[colors.Length];
+        for (int i = 0; i < colors.Length; i++)
+        {
+            panel.brawlColorSet[i] = new BrawlGameOver.BrawlColorSet
+            {
+                brawlNameBackgroundColor = colors[i],
+                outerBackgroundColor = colors[i],
+                innerFrameColor = Color.white,
+                scoreTitleColor = colors[i],
+                highscoreColor = colors[i],
+                scoreColor = colors[i],
+                shareColor = colors[i],
+            };
+        }
+        panel.content.SetActive(false);
+        panel.Background.SetActive(false);
+    }
+}
