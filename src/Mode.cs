@@ -27,7 +27,7 @@ public class Mode : ICopy<Mode>
     /// <summary>
     /// ModeName is written as an XML attribute and is the only value that identifies a saved mode.
     /// </summary>
-    [XmlAttribute("ModeName", typeof(string))]
+    [XmlAttribute("ModeName")]
     public GameModes ModeName;
     [XmlIgnore]public bool IsModeActive = false;
     [XmlIgnore]public bool HasDynamicBoard = false;
@@ -140,7 +140,7 @@ public class Mode : ICopy<Mode>
     #region Nested Items - Like, HolesPositions, ObstacleSprite, ValuesIcons, AddonsPrefabs
     [XmlIgnore]public List<Vector2> HolesPositions;
     [XmlIgnore]public Sprite ObstacleSprite;
-    [XmlIgnore]public SerializableDictionaries.IntSpriteDictionary ValuesIcons;
+    [XmlIgnore]public SerializableDictionaries.IntSpriteDictionary ValuesIcons = new SerializableDictionaries.IntSpriteDictionary();
 
     [XmlIgnore]
     public List<Addon> AddonsPrefabs;
