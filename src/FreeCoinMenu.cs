@@ -27,6 +27,7 @@ public class FreeCoinMenu : MonoBehaviour
         SingletonAuto<NotificationCentre>.Me.AddObserver(this, "ShowFreeCoinMenu");
         SingletonAuto<NotificationCentre>.Me.AddObserver(this, "CloseFreeCoinMenu");
         SingletonAuto<NotificationCentre>.Me.AddObserver(this, "HideFreeCoinMenu");
+        SingletonAuto<NotificationCentre>.Me.AddObserver(this, "GetVideoReward");
     }
     
     // Use this for initialization
@@ -116,6 +117,17 @@ public class FreeCoinMenu : MonoBehaviour
         yield return StartCoroutine(GameEngine.Wait(0.2f));
         GameEngine.CurrentLayer = "FreeCoin";
         Singleton<GUtility>.Me.OnScreenChange("FreeCoin", "Open");
+    }
+
+    /// <summary>
+    /// The video button: with no rewarded video ready the player is told so.
+    /// </summary>
+    public void GetVideoReward(ButtonEventArgs args)
+    {
+        if (!Singleton<GUtility>.Me.IsVideoCoinsAvail())
+        {
+            Singleton<GUtility>.Me.ShowCustMessage("oops", "videoNotAvailable", string.Empty, MessageButtonStyle.OK);
+        }
     }
 
     public IEnumerator HideFreeCoinMenu(ButtonEventArgs args)

@@ -40,6 +40,7 @@ public class LangMenu : MonoBehaviour
 
     public void ChangeFlag()
     {
+        LangFlag.sprite = Resources.Load<Sprite>("LangFlag/" + GarviZoTranslator.Translator.usedLanguage);
     }
 
     /// <summary>

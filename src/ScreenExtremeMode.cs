@@ -181,8 +181,8 @@ public class ScreenExtremeMode : MonoBehaviour
             }
             else if (layerToExit.Equals("Game Over"))
             {
-                SingletonAuto<NotificationCentre>.Me.PostNotification(new IxlaVel.Gaming.Engine.Notifications.Notification(this, Notifications.ChangeMode, new ButtonEventArgs(this, "1", gameObject)));
                 GameEngine.CurrentLayer = "Game Over";
+                SingletonAuto<NotificationCentre>.Me.PostNotification(new IxlaVel.Gaming.Engine.Notifications.Notification(this, Notifications.ChangeMode, new ButtonEventArgs(this, "1", gameObject)));
             }
         }
     }

@@ -60,6 +60,7 @@ public class SettingMenu : MonoBehaviour
         NotificationCentre.Me.AddObserver(this, "SetFBBribe");
         NotificationCentre.Me.AddObserver(this, "SetTwitterBribe");
         NotificationCentre.Me.AddObserver(this, "RateNow");
+        NotificationCentre.Me.AddObserver(this, "ReplayTutorial");
     }
     
     public static SettingMenu ins = null;
@@ -85,6 +86,15 @@ public class SettingMenu : MonoBehaviour
         }
         PluginManager.DisplayAppReviewPage(PluginManager.GetLocalParameter("appId"));
         PluginManager.LogEvent("click_GP_rate_button");
+    }
+
+    /// <summary>
+    /// Plays the tutorial again; when it ends, the main menu opens this screen again.
+    /// </summary>
+    public void ReplayTutorial(ButtonEventArgs args)
+    {
+        GUtility.Me.IsTutorailFromOption = true;
+        GUtility.Me.StartClassicMode();
     }
 
     public void Sound(ButtonEventArgs args)

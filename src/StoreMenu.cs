@@ -41,6 +41,7 @@ public class StoreMenu : MonoBehaviour
         SingletonAuto<NotificationCentre>.Me.AddObserver(this, "CloseStore");
         SingletonAuto<NotificationCentre>.Me.AddObserver(this, "HideStore");
         SingletonAuto<NotificationCentre>.Me.AddObserver(this, "AdsChange");
+        SingletonAuto<NotificationCentre>.Me.AddObserver(this, "BuyInApp");
     }
 
     // Removing the observers for store notifications
@@ -53,6 +54,7 @@ public class StoreMenu : MonoBehaviour
         SingletonAuto<NotificationCentre>.Me.RemoveObserver(this, "CloseStore");
         SingletonAuto<NotificationCentre>.Me.RemoveObserver(this, "HideStore");
         SingletonAuto<NotificationCentre>.Me.RemoveObserver(this, "AdsChange");
+        SingletonAuto<NotificationCentre>.Me.RemoveObserver(this, "BuyInApp");
     }
 
     private void OnApplicationPause(bool pause)
@@ -86,6 +88,36 @@ public class StoreMenu : MonoBehaviour
         else
         {
             RemoveAdsButton.SetDisable(false);
+        }
+    }
+
+    /// <summary>
+    /// A pack's buy button (product id in Data) goes to billing. Paid: a coin pack adds the coins
+    /// the remote settings give it, remove ads turns the ads off. Unpaid: nothing changes and the
+    /// player is told.
+    /// </summary>
+    public void BuyInApp(ButtonEventArgs args)
+    {
+        InAppBilling.Purchase(args.Data, PurchaseAnswered);
+    }
+
+    void PurchaseAnswered(string productId, bool paid)
+    {
+        if (!paid)
+        {
+            Singleton<GUtility>.Me.ShowCustMessage("oops", "purchaseFailed", string.Empty, MessageButtonStyle.OK);
+        }
+        else if (productId == "INAPP_REMOVE_ADS")
+        {
+            Singleton<GUtility>.Me.PProgress.IsRemoveAds = true;
+            Singleton<GUtility>.Me.SavePProgres(false, true);
+            SingletonAuto<NotificationCentre>.Me.PostNotification(this, "AdsChange");
+        }
+        else
+        {
+            int coins;
+            int.TryParse(Singleton<GUtility>.Me.GetValvitixRemoteParameter(productId), out coins);
+            Singleton<GUtility>.Me.AddInCoin(coins);
         }
     }
 
