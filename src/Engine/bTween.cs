@@ -108,39 +108,39 @@ public class bTween : MonoBehaviour
     public int ScaleTo(Transform target, Vector3 to, float time, eLoopType loop = eLoopType.None, Ease ease = Ease.Linear, bool ignoreTimeScale = true)
     {
         Vector3 from = target.localScale;
-        return Add("scale", target, target.gameObject, time, loop, ease, ignoreTimeScale, v => target.localScale = Vector3.LerpUnclamped(from, to, v));
+        return Add("scale", target, target.gameObject, time, loop, ease, ignoreTimeScale, v => target.localScale = from + (to - from) * v);
     }
 
     public int ScaleFrom(Transform target, Vector3 from, float time, eLoopType loop = eLoopType.None, Ease ease = Ease.Linear, bool ignoreTimeScale = true)
     {
         Vector3 to = target.localScale;
         target.localScale = from;
-        return Add("scale", target, target.gameObject, time, loop, ease, ignoreTimeScale, v => target.localScale = Vector3.LerpUnclamped(from, to, v));
+        return Add("scale", target, target.gameObject, time, loop, ease, ignoreTimeScale, v => target.localScale = from + (to - from) * v);
     }
 
     public int MoveTo(Transform target, Vector3 to, float time, bool isLocal, eLoopType loop = eLoopType.None, Ease ease = Ease.Linear, bool ignoreTimeScale = true)
     {
         Vector3 from = isLocal ? target.localPosition : target.position;
-        return Add("move", target, target.gameObject, time, loop, ease, ignoreTimeScale, v => SetPosition(target, Vector3.LerpUnclamped(from, to, v), isLocal));
+        return Add("move", target, target.gameObject, time, loop, ease, ignoreTimeScale, v => SetPosition(target, from + (to - from) * v, isLocal));
     }
 
     public int MoveFrom(Transform target, Vector3 from, float time, bool isLocal, eLoopType loop = eLoopType.None, Ease ease = Ease.Linear, bool ignoreTimeScale = true)
     {
         Vector3 to = isLocal ? target.localPosition : target.position;
         SetPosition(target, from, isLocal);
-        return Add("move", target, target.gameObject, time, loop, ease, ignoreTimeScale, v => SetPosition(target, Vector3.LerpUnclamped(from, to, v), isLocal));
+        return Add("move", target, target.gameObject, time, loop, ease, ignoreTimeScale, v => SetPosition(target, from + (to - from) * v, isLocal));
     }
 
     public int ColorTo(SpriteRenderer target, Color to, float time, eLoopType loop = eLoopType.None, Ease ease = Ease.Linear, bool ignoreTimeScale = true)
     {
         Color from = target.color;
-        return Add("color", target, target.gameObject, time, loop, ease, ignoreTimeScale, v => target.color = Color.LerpUnclamped(from, to, v));
+        return Add("color", target, target.gameObject, time, loop, ease, ignoreTimeScale, v => target.color = from + (to - from) * v);
     }
 
     public int ColorTo(TextMesh target, Color to, float time, eLoopType loop = eLoopType.None, Ease ease = Ease.Linear, bool ignoreTimeScale = true)
     {
         Color from = target.color;
-        return Add("color", target, target.gameObject, time, loop, ease, ignoreTimeScale, v => target.color = Color.LerpUnclamped(from, to, v));
+        return Add("color", target, target.gameObject, time, loop, ease, ignoreTimeScale, v => target.color = from + (to - from) * v);
     }
 
     public int AlphaTo(SpriteRenderer target, float alpha, float time, eLoopType loop = eLoopType.None, Ease ease = Ease.Linear, bool ignoreTimeScale = true)
@@ -149,7 +149,7 @@ public class bTween : MonoBehaviour
         return Add("color", target, target.gameObject, time, loop, ease, ignoreTimeScale, v =>
         {
             Color c = target.color;
-            c.a = Mathf.LerpUnclamped(from, alpha, v);
+            c.a = from + (alpha - from) * v;
             target.color = c;
         });
     }
@@ -160,7 +160,7 @@ public class bTween : MonoBehaviour
         return Add("color", target, target.gameObject, time, loop, ease, ignoreTimeScale, v =>
         {
             Color c = target.color;
-            c.a = Mathf.LerpUnclamped(from, alpha, v);
+            c.a = from + (alpha - from) * v;
             target.color = c;
         });
     }
@@ -183,6 +183,12 @@ public class bTween : MonoBehaviour
             tweens.Remove(tween);
             registered.Remove(tween.Id);
         }
+    }
+
+    private static float PingPong(float t, float length)
+    {
+        t %= 2 * length;
+        return length - Math.Abs(t - length);
     }
 
     private static void SetPosition(Transform target, Vector3 position, bool isLocal)
@@ -238,7 +244,7 @@ public class bTween : MonoBehaviour
             float phase = tween.Elapsed / tween.Duration;
             if (tween.Loop == eLoopType.PingPong)
             {
-                phase = Mathf.PingPong(phase, 1f);
+                phase = PingPong(phase, 1f);
             }
             else if (phase >= 1)
             {
