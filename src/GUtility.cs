@@ -567,9 +567,12 @@ public class GUtility : Singleton<GUtility>
         Debug.Log("GUtility::ReportHighScore " + score + " board " + modeKID);
     }
 
+    /// <summary>
+    /// The best score of a category (null classic, "extreme", an event name) to the challenge kit's server.
+    /// </summary>
     public void ReportZENVINIAHighScore(int best, string tag)
     {
-        Debug.Log("GUtility::ReportZENVINIAHighScore " + best + " " + tag);
+        ZENVINIAHandler.ReportHighscore(best, tag);
     }
 
     public void ReportMPAMPWFHighScore(int score)
