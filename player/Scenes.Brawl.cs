@@ -32,8 +32,7 @@ public static partial class Scenes
         BrawlsTimersHandler timers = Add<BrawlsTimersHandler>("BrawlsTimersHandler");
         timers.timer = options.BrawlTimer;
         timers.timerText = Label("Time", timers.timer.transform);
-        // Only In the clouds (Brawl5) is played against the clock.
-        timers.gameDurations = new float[] { 0f, 0f, 0f, 0f, 180f };
+        timers.gameDurations = new float[] { 180f, 180f, 180f, 180f, 180f };
 
         DecoratingSpreeTutorial tutorial = Add<DecoratingSpreeTutorial>("DecoratingSpreeTutorial");
         tutorial.content = Obj("Content", tutorial.transform);
@@ -56,31 +55,42 @@ public static partial class Scenes
         PopupButton("DecoratingSpreeClose", tutorial.popup.transform, "DecoratingSpreeClose", "DecoratingSpree", "noThanks", 1f);
         tutorial.content.SetActive(false);
 
-        BrawlGameOverPanel();
-
-        // Decorating spree's decorations: the modes file cannot hold the addons' prefab objects.
-        GameObject decoration = Prefab("Decoration", typeof(SpriteRenderer));
-        decoration.GetComponent<SpriteRenderer>().sprite = new Sprite();
-        decoration.GetComponent<SpriteRenderer>().sprite.name = "decoration";
-        foreach (Mode mode in Singleton<GUtility>.Me.EMode)
+        // What the modes file cannot hold: Decorating spree's decorations in place of the numbers, and the
+        // prefab of In the clouds' clouds.
+        Mode spree = Singleton<GUtility>.Me.GetEMode(GameModes.Brawl4);
+        spree.ValuesIcons.Clear();
+        foreach (ColorInfo info in spree.CellColors)
         {
-            for (int i = 0; i < mode.AddonsPrefabs.Count; i++)
+            if (info.CellValue > 0)
             {
-                Mode.Addon addon = mode.AddonsPrefabs[i];
-                addon.prefab = decoration;
-                mode.AddonsPrefabs[i] = addon;
+                spree.ValuesIcons.Add(info.CellValue, new Sprite { name = "decoration_" + info.CellValue });
             }
+        }
+        GameObject cloud = Prefab("Cloud", typeof(SpriteRenderer));
+        cloud.GetComponent<SpriteRenderer>().sprite = new Sprite { name = "cloud" };
+        Mode clouds = Singleton<GUtility>.Me.GetEMode(GameModes.Brawl5);
+        for (int i = 0; i < clouds.AddonsPrefabs.Count; i++)
+        {
+            Mode.Addon addon = clouds.AddonsPrefabs[i];
+            addon.prefab = cloud;
+            clouds.AddonsPrefabs[i] = addon;
         }
     }
 
-    /// <summary>The event game-over panel inside the game-over screen, with one colour set per event mode.</summary>
-    static void BrawlGameOverPanel()
+    /// <summary>
+    /// The event game-over panel of the game-over screen (built by GamePlay_Popups, hence this part's name), beside the
+    /// regular panel's parent, which it shows for the wallet; one colour set per event mode. The regular panel starts
+    /// hidden: BackToGameOver shows the one the mode uses.
+    /// </summary>
+    public static void GamePlay_PopupsBrawl()
     {
         GameOverMenu menu = Object.FindObjectOfType<GameOverMenu>();
-        BrawlGameOver panel = Add<BrawlGameOver>("BrawlGameOver", menu.GameOverParentObj.transform);
+        menu.GRRegular.SetActive(false);
+        BrawlGameOver panel = Add<BrawlGameOver>("BrawlGameOver", menu.transform);
         menu.BrawlGameOver = panel;
         panel.parent = menu;
         Transform t = panel.transform;
+        t.localPosition = new Vector3(0f, 0f, -6f);
 
         panel.Background = SpriteObj("Background", t, "brawl_gameover_bg").gameObject;
         panel.content = Obj("Content", t);
@@ -125,6 +135,7 @@ public static partial class Scenes
         reply.transform.localPosition = new Vector3(0f, -3.5f, 0f);
         SpriteObj("ReplyIcon", reply.transform, "replay");
         panel.CellReplyButton = reply.gameObject;
+        Btn("GoToHome", c, "GoToHome", "", "Game Over").transform.localPosition = new Vector3(1.5f, -3.5f, 0f);
 
         panel.PunchInOutObjects = new List<GameObject> { panel.ModeName.gameObject, panel.scoreTitle.gameObject, panel.HighscoreTT.gameObject, panel.highscore.gameObject };
 

@@ -114,6 +114,11 @@ public class BrawlsDataHandler : MonoBehaviour
         rewardRank = PlayerPrefs.GetInt("BrawlRewardRank", 0);
         rewards = rewardRank > 0 ? rewardsByRank[Mathf.Min(rewardRank, rewardsByRank.Length) - 1] : 0;
 
+        // Without the server's client (not up yet) the event's stats stay as they are.
+        if (Client.Instance == null)
+        {
+            return;
+        }
         Request request = ZENVINIARequests.GetGlobalHighscores(GotBrawlHighscores, GameModesHandler.GetBrawlName((GameModes)mode), topScores, null);
         request.type = Request.Type.GetGlobalHighscores;
         Client.Instance.requestQueue.Add(request);

@@ -1,12 +1,11 @@
 using System;
 using UnityEngine;
-using IxlaVel.Gaming.Engine;
 
 /// <summary>
-/// Timers of the weekly event during play: tells when the running event has closed (OnServerClose) and,
-/// in an event mode that is timed, ends the game through BoardBehaviour.TimeOutGameOver when its time is up.
-/// The HUD timer (MenuOptions.BrawlTimer) shows the game time left, or the event's time left in a mode that
-/// is not timed. Time runs only while that timer shows during play.
+/// Timers of the weekly event during play: tells when the running event has closed (OnServerClose), and ends an
+/// event game through BoardBehaviour.TimeOutGameOver when its time is up. Every event mode is played against
+/// the clock (the HUD shows this timer in place of the next values in all of them); the time runs while the
+/// game is on, popups included, as TimeOutGameOver closes whatever is open.
 /// </summary>
 public class BrawlsTimersHandler : MonoBehaviour
 {
@@ -16,7 +15,7 @@ public class BrawlsTimersHandler : MonoBehaviour
     public TextMesh timerText;
 
     /// <summary>
-    /// Seconds one game lasts in Brawl1..Brawl5; 0 for a mode that is not timed.
+    /// Seconds one game lasts in Brawl1..Brawl5.
     /// </summary>
     public float[] gameDurations = new float[GameModesHandler.numberOfBrawls];
 
@@ -37,15 +36,12 @@ public class BrawlsTimersHandler : MonoBehaviour
         }
     }
 
-    float GameDuration()
-    {
-        int i = (int)GUtility.Me.CurPMode.ModeName - GameModesHandler.brawlStartIndex;
-        return BrawlsDataHandler.IsCurModeBrawl() ? gameDurations[i] : 0f;
-    }
-
     void BoardCreated()
     {
-        timeLeft = GameDuration();
+        if (BrawlsDataHandler.IsCurModeBrawl())
+        {
+            timeLeft = gameDurations[(int)GUtility.Me.CurPMode.ModeName - GameModesHandler.brawlStartIndex];
+        }
         isTimeOut = false;
     }
 
@@ -60,33 +56,21 @@ public class BrawlsTimersHandler : MonoBehaviour
             }
         }
 
-        if (!timer.activeInHierarchy)
+        if (!timer.activeInHierarchy || !BrawlsDataHandler.IsCurModeBrawl())
         {
             return;
         }
 
-        if (GameDuration() > 0f)
+        if (!isTimeOut && GUtility.Me.GameStatus == GamePlayState.Gameplay)
         {
-            if (!isTimeOut && GUtility.Me.GameStatus == GamePlayState.Gameplay && GameEngine.CurrentLayer == "Game Play")
+            timeLeft = Mathf.Max(0f, timeLeft - Time.deltaTime);
+            if (timeLeft <= 0f)
             {
-                timeLeft = Mathf.Max(0f, timeLeft - Time.deltaTime);
-                if (timeLeft <= 0f)
-                {
-                    isTimeOut = true;
-                    Singleton<BoardBehaviour>.Me.TimeOutGameOver();
-                }
+                isTimeOut = true;
+                Singleton<BoardBehaviour>.Me.TimeOutGameOver();
             }
-            int seconds = Mathf.CeilToInt(timeLeft);
-            timerText.text = string.Format("{0}:{1:00}", seconds / 60, seconds % 60);
         }
-        else
-        {
-            TimeSpan left = BrawlsDataHandler.endTime - DateTime.UtcNow;
-            if (left < TimeSpan.Zero)
-            {
-                left = TimeSpan.Zero;
-            }
-            timerText.text = left.Days > 0 ? string.Format("{0}d {1:00}h", left.Days, left.Hours) : string.Format("{0:00}:{1:00}:{2:00}", left.Hours, left.Minutes, left.Seconds);
-        }
+        int seconds = Mathf.CeilToInt(timeLeft);
+        timerText.text = string.Format("{0}:{1:00}", seconds / 60, seconds % 60);
     }
 }
