@@ -143,7 +143,18 @@ namespace ZENVINIA
     /// </summary>
     public class Client : MonoBehaviour
     {
-        public static Client Instance;
+        static Client instance;
+
+        /// <summary>The client placed in the scene; found when asked for before its Awake.</summary>
+        public static Client Instance
+        {
+            get
+            {
+                if (instance == null)
+                    instance = FindObjectOfType<Client>();
+                return instance;
+            }
+        }
 
         /// <summary>Seconds between sending a request and its reply.</summary>
         public const float latency = 0.25f;
@@ -152,7 +163,17 @@ namespace ZENVINIA
 
         public bool playerDataSet;
         public bool connectedToServer;
-        public RequestQueue requestQueue;
+        RequestQueue queue;
+
+        public RequestQueue requestQueue
+        {
+            get
+            {
+                if (queue == null)
+                    queue = new RequestQueue(this);
+                return queue;
+            }
+        }
 
         public string playerId;
         public string playerName;
@@ -162,8 +183,7 @@ namespace ZENVINIA
 
         void Awake()
         {
-            Instance = this;
-            requestQueue = new RequestQueue(this);
+            instance = this;
             connectedToServer = true;
             // The player's own account on the server, kept on the device.
             playerId = PlayerPrefs.GetString("ZENVINIAPlayerId", "");
