@@ -11,7 +11,7 @@ public static partial class Scenes
     {
         MainMenu menu = Object.FindObjectOfType<MainMenu>();
         Transform menuParent = menu != null ? menu.MainMenuParentObj.transform : null;
-        ShopStore();
+        ShopStore(true);
         ShopFreeCoins();
         ShopSettings();
         ShopButton("ShowSettingMenu", menuParent, "ShowSettingMenu", "MainMenu", "settingsTitle", -2f, -4.4f);
@@ -20,24 +20,23 @@ public static partial class Scenes
 
     public static void GamePlay_Shop()
     {
-        ShopStore();
+        ShopStore(true);
         ShopFreeCoins();
-        MenuOptions hud = Object.FindObjectOfType<MenuOptions>();
-        Transform bar = hud != null && hud.GPTopRegular != null ? hud.GPTopRegular.transform : null;
-        ShopButton("OpenStore", bar, "OpenStore", "Game Play", "storeTitle", 2f, 0f);
         if (Object.FindObjectOfType<ScreenExtremeMode>() == null)
         {
             ShopUnlockExtreme();
         }
     }
 
+    /// <summary>The second game has its own store screen with its close button; the store adds the packs.</summary>
     public static void CellConnect2_Shop()
     {
-        ShopStore();
+        ShopStore(false);
     }
 
-    /// <summary>The store: coins, the five coin packs with their prices, remove ads, free coins and close.</summary>
-    static void ShopStore()
+    /// <summary>The store: coins, the five coin packs with their prices, remove ads and, with its own buttons, free
+    /// coins and close.</summary>
+    static void ShopStore(bool ownButtons)
     {
         StoreMenu store = Add<StoreMenu>("StoreMenu");
         store.transform.position = new Vector3(0f, 0f, -6f);
@@ -66,8 +65,11 @@ public static partial class Scenes
 
         store.RemoveAdsButton = ShopButton("RemoveAds", panel, "BuyInApp", "Store", "removeAds", 0f, -2f);
         store.RemoveAdsButton.ClickEvent[0].EventData.Data = "INAPP_REMOVE_ADS";
-        ShopButton("ShowFreeCoinMenu", panel, "ShowFreeCoinMenu", "Store", "freeCoinsTitle", -1.5f, -3f);
-        ShopButton("CloseStore", panel, "CloseStore", "Store", "close", 1.5f, -3f);
+        if (ownButtons)
+        {
+            ShopButton("ShowFreeCoinMenu", panel, "ShowFreeCoinMenu", "Store", "freeCoinsTitle", -1.5f, -3f);
+            ShopButton("CloseStore", panel, "CloseStore", "Store", "close", 1.5f, -3f);
+        }
         store.StoreMenuParentObj.SetActive(false);
     }
 
