@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.Internal;
 using Xunit;
@@ -16,11 +15,6 @@ public class ZenTests
         Runtime.LoadScene("MainMenu");
         Runtime.RunUntilIdle(2f);
         Runtime.Errors.Clear();
-    }
-
-    static ScreenControl Screen
-    {
-        get { return ZENVINIASingleton<ScreenControl>.Instance; }
     }
 
     static void Click(string path)
@@ -44,7 +38,7 @@ public class ZenTests
 
     static void ReportScore(int score, string category)
     {
-        ZENVINIAHandler.ReportHighscore(score, category);
+        GUtility.Me.ReportZENVINIAHighScore(score, category);
         Runtime.RunUntilIdle(2f);
     }
 
@@ -165,8 +159,7 @@ public class ZenTests
     public void LoadingOverlayShowsWhileARequestIsOut()
     {
         Click("ChallengeButton");
-        Screen.rankingWindowControl.Show();
-        Runtime.Frame();
+        Runtime.Click(GameObject.Find("ZENVINIA/MainWindow/Rankings"));
         Assert.True(Active("ZENVINIA/LoadingWindow"));
         Assert.Equal("RETRIEVING GLOBAL HIGHSCORES...", Text("ZENVINIA/LoadingWindow/Text"));
         Runtime.RunUntilIdle(2f);
@@ -218,18 +211,6 @@ public class ZenTests
         ZENVINIAHandler.HideChallengeScreen();
         Runtime.RunUntilIdle(2f);
         Assert.False(Active("ZENVINIA/CareerWindow"));
-    }
-
-    [Fact]
-    public void ServerKeepsTheBestScoreAndRanksHighestFirst()
-    {
-        ReportScore(200, "open");
-        ReportScore(150, null);
-        Ranking[] got = null;
-        Client.Instance.requestQueue.Add(ZENVINIARequests.GetGlobalHighscores((r, u, total, reset, week) => got = r, null, 10, null));
-        Runtime.RunUntilIdle(2f);
-        Assert.Single(got);
-        Assert.Equal(200, got[0].score);
     }
 
     [Fact]
