@@ -101,7 +101,7 @@ public class EngineLayerTests
     }
 
     [Fact]
-    public void ButtonActsOnlyOnItsLayerWhileInputsAreOn()
+    public void ButtonActsOnlyOnItsLayerWhileEnabled()
     {
         Observer o = Watch("Plain");
         Button button = Scenes.Btn("UndoButton", null, "Plain", "", "Game Play");
@@ -110,9 +110,6 @@ public class EngineLayerTests
         GameEngine.CurrentLayer = "Wait";
         Runtime.Click(button.gameObject);
         GameEngine.CurrentLayer = "Game Play";
-        InputHandler.inputsEnabled = false;
-        Runtime.Click(button.gameObject);
-        InputHandler.inputsEnabled = true;
         button.SetDisable(true);
         Runtime.Click(button.gameObject);
         Assert.Empty(o.Calls);

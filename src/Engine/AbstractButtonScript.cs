@@ -3,8 +3,8 @@ using IxlaVel.Gaming.Engine;
 
 /// <summary>
 /// Base of every pressable object (it needs a collider). ButtonDown/ButtonUp are called on press
-/// and on release over the object; isClickable then tells whether the press counts: inputs
-/// enabled, the component enabled, and its Layer empty or equal to GameEngine.CurrentLayer.
+/// and on release over the object; isClickable then tells whether the press counts: the
+/// component enabled, and its Layer empty or equal to GameEngine.CurrentLayer.
 /// </summary>
 public abstract class AbstractButtonScript : MonoBehaviour
 {
@@ -23,7 +23,7 @@ public abstract class AbstractButtonScript : MonoBehaviour
 
     protected virtual bool CanAct()
     {
-        return enabled && InputHandler.inputsEnabled
+        return enabled
             && (string.IsNullOrEmpty(Layer) || Layer == GameEngine.CurrentLayer);
     }
 

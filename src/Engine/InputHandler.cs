@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The touch state for screens that scroll: raises OnTouchBegan / OnTouchMoved (screen-pixel
 /// delta of the frame) / OnTouchEnded from the pointer (touches mirror the mouse), with whether
-/// the touch began on a button (beganButton). inputsEnabled is the global gate for buttons and
-/// touches.
+/// the touch began on a button (beganButton). inputsEnabled is the gate for touches: popups turn
+/// it off while they show, and their own buttons still act.
 /// </summary>
 public class InputHandler : SingletonAuto<InputHandler>
 {
