@@ -138,6 +138,15 @@ public class GUtility : Singleton<GUtility>
         NotificationCentre.Me.AddObserver(this, "CustomPopupYes");
         NotificationCentre.Me.AddObserver(this, "CustomPopupNo");
         NotificationCentre.Me.AddObserver(this, "HideCustomPopupMessage");
+        NotificationCentre.Me.AddObserver(this, "GoToHome");
+    }
+
+    /// <summary>
+    /// The home buttons of the game screens post "GoToHome": back to the main menu scene.
+    /// </summary>
+    void GoToHome()
+    {
+        Application.LoadLevel("MainMenu");
     }
 
     void OnApplicationPause(bool pause)

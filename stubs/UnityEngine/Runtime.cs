@@ -655,13 +655,13 @@ namespace UnityEngine.Internal
             pendingLevel = name;
         }
 
-        /// <summary>Destroys every object not kept by DontDestroyOnLoad, then builds the scene (Scenes.Build) at once
+        /// <summary>Destroys every object not kept by DontDestroyOnLoad (prefabs are assets and stay), then builds the scene (Scenes.Build) at once
         /// and sends Awake/OnEnable to it.</summary>
         public static void LoadScene(string name)
         {
             foreach (GameObject go in Objects.ToArray())
             {
-                if (!go.destroyed && go.transform.parentTransform == null && !go.keepOnLoad)
+                if (!go.destroyed && go.transform.parentTransform == null && !go.keepOnLoad && !go.isAsset)
                 {
                     DestroyNow(go);
                 }
