@@ -66,6 +66,12 @@ public static partial class Scenes
                 spree.ValuesIcons.Add(info.CellValue, new Sprite { name = "decoration_" + info.CellValue });
             }
         }
+        if (Singleton<GUtility>.Me.CurEMode == spree)
+        {
+            // Tiles compare their cell's sprite with a decoration before showing it, so here the cell has one.
+            TileBehaviour tile = Object.FindObjectOfType<BoardBehaviour>().Tile.GetComponentInChildren<TileBehaviour>(true);
+            tile.cell.sprite = new Sprite { name = "hexagon" };
+        }
         GameObject cloud = Prefab("Cloud", typeof(SpriteRenderer));
         cloud.GetComponent<SpriteRenderer>().sprite = new Sprite { name = "cloud" };
         Mode clouds = Singleton<GUtility>.Me.GetEMode(GameModes.Brawl5);
