@@ -55,32 +55,10 @@ public static partial class Scenes
         PopupButton("DecoratingSpreeClose", tutorial.popup.transform, "DecoratingSpreeClose", "DecoratingSpree", "noThanks", 1f);
         tutorial.content.SetActive(false);
 
-        // What the modes file cannot hold: Decorating spree's decorations in place of the numbers, and the
-        // prefab of In the clouds' clouds.
-        Mode spree = Singleton<GUtility>.Me.GetEMode(GameModes.Brawl4);
-        spree.ValuesIcons.Clear();
-        foreach (ColorInfo info in spree.CellColors)
-        {
-            if (info.CellValue > 0)
-            {
-                spree.ValuesIcons.Add(info.CellValue, new Sprite { name = "decoration_" + info.CellValue });
-            }
-        }
-        if (Singleton<GUtility>.Me.CurEMode == spree)
-        {
-            // Tiles compare their cell's sprite with a decoration before showing it, so here the cell has one.
-            TileBehaviour tile = Object.FindObjectOfType<BoardBehaviour>().Tile.GetComponentInChildren<TileBehaviour>(true);
-            tile.cell.sprite = new Sprite { name = "hexagon" };
-        }
-        GameObject cloud = Prefab("Cloud", typeof(SpriteRenderer));
-        cloud.GetComponent<SpriteRenderer>().sprite = new Sprite { name = "cloud" };
-        Mode clouds = Singleton<GUtility>.Me.GetEMode(GameModes.Brawl5);
-        for (int i = 0; i < clouds.AddonsPrefabs.Count; i++)
-        {
-            Mode.Addon addon = clouds.AddonsPrefabs[i];
-            addon.prefab = cloud;
-            clouds.AddonsPrefabs[i] = addon;
-        }
+        BrawlModesArt art = Add<BrawlModesArt>("BrawlModesArt");
+        art.tile = Object.FindObjectOfType<BoardBehaviour>().Tile.GetComponentInChildren<TileBehaviour>(true);
+        art.cloud = Prefab("Cloud", typeof(SpriteRenderer));
+        art.cloud.GetComponent<SpriteRenderer>().sprite = new Sprite { name = "cloud" };
     }
 
     /// <summary>
@@ -169,5 +147,41 @@ public static partial class Scenes
         }
         panel.content.SetActive(false);
         panel.Background.SetActive(false);
+    }
+}
+
+/// <summary>
+/// The start's glue for the event modes: what the modes file cannot hold (Decorating spree's decorations in place of
+/// the numbers, In the clouds' cloud prefab), set once GUtility has read the file and before the board is built.
+/// </summary>
+public class BrawlModesArt : MonoBehaviour
+{
+    public TileBehaviour tile;
+    public GameObject cloud;
+
+    void Start()
+    {
+        Mode spree = Singleton<GUtility>.Me.GetEMode(GameModes.Brawl4);
+        spree.ValuesIcons.Clear();
+        foreach (ColorInfo info in spree.CellColors)
+        {
+            if (info.CellValue > 0)
+            {
+                spree.ValuesIcons.Add(info.CellValue, new Sprite { name = "decoration_" + info.CellValue });
+            }
+        }
+        if (Singleton<GUtility>.Me.CurEMode == spree)
+        {
+            // Tiles compare their cell's sprite with a decoration before showing it, so here the cell has one.
+            tile.cell.sprite = new Sprite { name = "hexagon" };
+        }
+
+        Mode clouds = Singleton<GUtility>.Me.GetEMode(GameModes.Brawl5);
+        for (int i = 0; i < clouds.AddonsPrefabs.Count; i++)
+        {
+            Mode.Addon addon = clouds.AddonsPrefabs[i];
+            addon.prefab = cloud;
+            clouds.AddonsPrefabs[i] = addon;
+        }
     }
 }
