@@ -138,6 +138,15 @@ public class GUtility : Singleton<GUtility>
         NotificationCentre.Me.AddObserver(this, "CustomPopupYes");
         NotificationCentre.Me.AddObserver(this, "CustomPopupNo");
         NotificationCentre.Me.AddObserver(this, "HideCustomPopupMessage");
+        NotificationCentre.Me.AddObserver(this, "GoToHome");
+    }
+
+    /// <summary>
+    /// The home buttons of the game screens post "GoToHome": back to the main menu scene.
+    /// </summary>
+    void GoToHome()
+    {
+        Application.LoadLevel("MainMenu");
     }
 
     void OnApplicationPause(bool pause)
@@ -567,9 +576,12 @@ public class GUtility : Singleton<GUtility>
         Debug.Log("GUtility::ReportHighScore " + score + " board " + modeKID);
     }
 
+    /// <summary>
+    /// The best score of a category (null classic, "extreme", an event name) to the challenge kit's server.
+    /// </summary>
     public void ReportZENVINIAHighScore(int best, string tag)
     {
-        Debug.Log("GUtility::ReportZENVINIAHighScore " + best + " " + tag);
+        ZENVINIAHandler.ReportHighscore(best, tag);
     }
 
     public void ReportMPAMPWFHighScore(int score)

@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The touch state for screens that scroll: raises OnTouchBegan / OnTouchMoved (screen-pixel
 /// delta of the frame) / OnTouchEnded from the pointer (touches mirror the mouse), with whether
-/// the touch began on a button (beganButton). inputsEnabled is the global gate for buttons and
-/// touches.
+/// the touch began on a button (beganButton). inputsEnabled is the gate for touches: popups turn
+/// it off while they show, and their own buttons still act.
 /// </summary>
 public class InputHandler : SingletonAuto<InputHandler>
 {
@@ -37,12 +37,12 @@ public class InputHandler : SingletonAuto<InputHandler>
     private bool isTouching;
     private Vector3 lastPosition;
 
+    /// <summary>
+    /// The first subscriber brings the handler's object into being, so touches are watched.
+    /// </summary>
     private static void Ensure()
     {
-        if (Me == null)
-        {
-            Debug.LogError("InputHandler could not be created");
-        }
+        InputHandler handler = Me;
     }
 
     void Update()
