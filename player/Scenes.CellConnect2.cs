@@ -109,7 +109,10 @@ public static partial class Scenes
         ui.GetFreeTTs = new[] { CC2Text("Message", free.transform, "videoNotAvailable") };
         CC2Button("GetCoinsBack", free.transform, "GetCoinsBack", 0f, -2f, "back");
 
-        CC2Store(ui);
+        // The store screen and its close button; the coin store itself comes with the shop's part.
+        GameObject store = CC2Screen("StoreScreen", ScreenType.StoreScreen, TweenType.TweenFromLeft, 0f, 0f);
+        ui.StoreTTs = new TextTranslator[0];
+        CC2Button("CloseStore", store.transform, "CloseStore", 0f, -3.5f, "back");
         GameObject coinBar = CC2Screen("CoinBar", ScreenType.CommonScreen, TweenType.TweenFromTop, 0f, 5.2f);
         CC2Sprite("Coin", coinBar.transform, "coin");
 
@@ -170,36 +173,6 @@ public static partial class Scenes
         gps.OptionRing.GetComponent<SpriteRenderer>().sprite = CC2Sprites("ring")[0];
         gps.GeneratedOptions = new GameObject[3];
         gps.UndoOptions = new List<OptionProperties>();
-    }
-
-    /// <summary>The coin store as this game shows it: StoreMenu's panel on the store screen, closed back
-    /// to the game.</summary>
-    static void CC2Store(UIButtonsScript ui)
-    {
-        GameObject screen = CC2Screen("StoreScreen", ScreenType.StoreScreen, TweenType.TweenFromLeft, 0f, 0f);
-        StoreMenu store = Add<StoreMenu>(screen);
-        store.StoreMenuParentObj = Obj("Store", screen.transform);
-        Transform panel = store.StoreMenuParentObj.transform;
-        store.StoreCoins = Label("Coins", panel, "0");
-        store.StoreCoins.transform.localPosition = new Vector3(0f, 3f, 0f);
-        string[] packs = { "Mini", "Small", "Medium", "Big", "Huge" };
-        TextTranslator[] prices = new TextTranslator[packs.Length];
-        for (int i = 0; i < packs.Length; i++)
-        {
-            prices[i] = CC2Text(packs[i] + "PackPrice", panel, "", 2f - i);
-        }
-        store.inappMiniPackPrice = prices[0];
-        store.inappSmallPackPrice = prices[1];
-        store.inappMediumPackPrice = prices[2];
-        store.inappBigPackPrice = prices[3];
-        store.inappHugePackPrice = prices[4];
-        store.RewardAds = Obj("RewardAds", panel);
-        store.RewardsAdsValue = Label("Value", store.RewardAds.transform);
-        store.RemoveAdsButton = Add<Button>("RemoveAdsButton", panel);
-        store.PumpInOutObjects = new List<GameObject>();
-        CC2Button("CloseStore", panel, "CloseStore", 0f, -3.5f, "back");
-        store.StoreMenuParentObj.SetActive(false);
-        ui.StoreTTs = prices;
     }
 
     /// <summary>The game-over screen and its GameOver presenter.</summary>

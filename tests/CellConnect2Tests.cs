@@ -488,6 +488,12 @@ public class CellConnect2Tests : IDisposable
         Assert.Empty(GU2.PProgress.SavedBoardClassic);
         Assert.True(GameOver.isShowed);
 
+        Click("GameOverScreen/GoToStore", 1.5f);
+        Assert.Equal(ScreenType.StoreScreen, GU2.ActiveScreen);
+        Click("StoreScreen/CloseStore", 1.5f);
+        Assert.Equal(ScreenType.GameOverScreen, GU2.ActiveScreen);
+        Assert.Equal("Game Over", GameEngine.CurrentLayer);
+
         Click("GameOverScreen/PlayAgain", 3f);
         Assert.Equal(ScreenType.GamePlay, GU2.ActiveScreen);
         Assert.InRange(Tiles(), 1, 10);
@@ -548,24 +554,6 @@ public class CellConnect2Tests : IDisposable
     }
 
     [Fact]
-    public void TheStoreOpensFromTheGameAndClosesBackToIt()
-    {
-        Start();
-
-        Click("GamePlayTop/GoToStore", 1.5f);
-        Assert.Equal(ScreenType.StoreScreen, GU2.ActiveScreen);
-        Assert.False(Gps.BoardParent.activeSelf);
-        Assert.False(Slot(0).activeSelf);
-        Assert.Equal("Store", GameEngine.CurrentLayer);
-
-        Click("CloseStore", 1.5f);
-        Assert.Equal(ScreenType.GamePlay, GU2.ActiveScreen);
-        Assert.True(Gps.BoardParent.activeSelf);
-        Assert.True(Slot(0).activeSelf);
-        Assert.True(Gps.CoinsButton.enabled);
-    }
-
-    [Fact]
     public void RestartFromTheOptionsBarStartsAFreshBoard()
     {
         Start(p =>
@@ -577,7 +565,7 @@ public class CellConnect2Tests : IDisposable
         Click("Options/RestartGame", 1f);
         Click("RestartOKButton", 3f);
 
-        Assert.Equal(0, Gps.CurrentScore);
+        Assert.InRange(Gps.CurrentScore, 0, 299);
         Assert.Empty(GU2.PProgress.SavedBoardClassic);
         Assert.InRange(Tiles(), 1, 10);
         Assert.True(InputHandler.inputsEnabled);

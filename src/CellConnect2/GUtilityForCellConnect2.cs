@@ -35,8 +35,6 @@ namespace CellConnect2
         {
             // Singleton pattern
             Singleton<GUtilityForCellConnect2>.Me = this;
-            // Leaving the game from its menu posts "GoToHome"; the main menu scene takes over.
-            SingletonAuto<NotificationCentre>.Me.AddObserver(this, "GoToHome");
             // Load the player preferenes for autoload data
             PProgress = new PlayerPrefrence();
             // Runs in Awake, so progress is loaded before any Start reads PProgress. If nothing is
@@ -53,11 +51,6 @@ namespace CellConnect2
             // The blocking tint starts fading only after one second, and the fade then takes one
             // more second.
             Invoke("HideBlockingTint", 1);
-        }
-
-        void GoToHome()
-        {
-            Application.LoadLevel("MainMenu");
         }
 
         void HideBlockingTint()
