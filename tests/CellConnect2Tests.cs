@@ -392,24 +392,26 @@ public class CellConnect2Tests : IDisposable
     }
 
     [Fact]
-    public void UndoPowerPutsBackTheBoardAndTrayOfBeforeTheLastMove()
+    public void UndoPowerPutsBackTheBoardTrayAndScoreOfBeforeTheLastMove()
     {
         Start(p =>
         {
-            p.SavedBoardClassic = Board("3.....", "......", "......", "......", "......", "......");
-            Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
+            p.SavedBoardClassic = Board("0.....", "0.....", "......", "......", "......", "......");
+            Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 3));
         });
         Singleton<GUtility>.Me.PProgress.Coins = 1000;
-        Drop(Slot(2), 3, 3);
-        Assert.Equal("4", Value(3, 3));
+        Drop(Slot(0), 2, 0);
+        Drop(Slot(2), 4, 4);
+        Assert.Equal("8", Value(4, 4));
 
         Click("UndoButtonPopUp");
         Click("OkayButton", 3f);
 
         Assert.Equal(950, Singleton<GUtility>.Me.PProgress.Coins);
-        Assert.Null(Value(3, 3));
-        Assert.Equal("8", Value(0, 0));
-        Assert.Equal(new[] { "1", "2", "4" }, Enumerable.Range(0, 3).Select(i => Slot(i).GetComponent<OptionScript>().CellsIncluded[0].transform.GetChild(0).GetComponent<exSpriteFont>().text));
+        Assert.Null(Value(4, 4));
+        Assert.Equal("4", Value(2, 0));
+        Assert.Equal(4, Gps.CurrentScore);
+        Assert.Equal("8", Slot(2).GetComponent<OptionScript>().CellsIncluded[0].transform.GetChild(0).GetComponent<exSpriteFont>().text);
         Assert.Empty(Gps.UndoOptions);
     }
 
@@ -605,7 +607,6 @@ public class CellConnect2Tests : IDisposable
             Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
         });
         Drop(Slot(1), 4, 4);
-        Runtime.Pause(true);
         List<string> tray = Enumerable.Range(0, 3).Select(i => string.Join(",", GU2.PProgress.OptionsForClassic[i].ColorIndexesAtPosition)).ToList();
         Runtime.Quit();
 
@@ -620,19 +621,18 @@ public class CellConnect2Tests : IDisposable
     }
 
     [Fact]
-    public void AutosaveKeepsTheBoardWhilePlaying()
+    public void AutosaveWritesTheBoardWhilePlaying()
     {
         Start(p =>
         {
-            p.SavedBoardClassic = Board(Empty(6));
+            p.SavedBoardClassic = Board("3.....", "......", "......", "......", "......", "......");
             Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
         });
-        Drop(Slot(2), 1, 1);
-        Assert.Equal(-1, GU2.PProgress.SavedBoardClassic[1][1]);
+        GU2.PProgress.SavedBoardClassic = new List<List<int>>();
 
         Runtime.Run(60f);
 
-        Assert.Equal(2, GU2.PProgress.SavedBoardClassic[1][1]);
+        Assert.Equal(3, GU2.PProgress.SavedBoardClassic[0][0]);
     }
 
     [Fact]

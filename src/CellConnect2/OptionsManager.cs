@@ -84,7 +84,8 @@ namespace CellConnect2
 
         /// <summary>
         /// Called after a piece is placed: the pieces left have been given their new slots, so they
-        /// are moved there and the empty slot gets a new random piece.
+        /// are moved there and the empty slot gets a new random piece. The board is saved once the
+        /// move has settled.
         /// </summary>
         public void GenerateOptionSetsOnlyOne()
         {
@@ -135,8 +136,10 @@ namespace CellConnect2
         }
 
         /// <summary>
-        /// The match scan that follows a placement checks for a lost game while a slot is still
-        /// empty, so the check runs again once the new piece is in and merging has finished.
+        /// Once merging has finished the board is saved, as the powers save it after their moves,
+        /// so that undo and a restart find the score and tiles of the last settled move. The match
+        /// scan after a placement checked for a lost game while a slot was still empty, so that
+        /// check runs again with the new piece in.
         /// </summary>
         IEnumerator CheckIfMovePossibleWhenSettled()
         {
@@ -146,6 +149,7 @@ namespace CellConnect2
                 yield return new WaitForSeconds(0.5f);
             }
             while (gps.IsJoiningTiles || gps.IsChecking);
+            gps.SaveBoard();
             gps.CheckIfMovePossible();
         }
 
