@@ -11,7 +11,7 @@ public static partial class Scenes
     {
         MainMenu menu = Object.FindObjectOfType<MainMenu>();
         Transform menuParent = menu != null ? menu.MainMenuParentObj.transform : null;
-        ShopStore(true);
+        ShopStore();
         ShopFreeCoins();
         ShopSettings();
         ShopButton("ShowSettingMenu", menuParent, "ShowSettingMenu", "MainMenu", "settingsTitle", -2f, -4.4f);
@@ -20,7 +20,7 @@ public static partial class Scenes
 
     public static void GamePlay_Shop()
     {
-        ShopStore(true);
+        ShopStore();
         ShopFreeCoins();
         if (Object.FindObjectOfType<ScreenExtremeMode>() == null)
         {
@@ -28,15 +28,8 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>The second game has its own store screen with its close button; the store adds the packs.</summary>
-    public static void CellConnect2_Shop()
-    {
-        ShopStore(false);
-    }
-
-    /// <summary>The store: coins, the five coin packs with their prices, remove ads and, with its own buttons, free
-    /// coins and close.</summary>
-    static void ShopStore(bool ownButtons)
+    /// <summary>The store: coins, the five coin packs with their prices, remove ads, free coins and close.</summary>
+    static void ShopStore()
     {
         StoreMenu store = Add<StoreMenu>("StoreMenu");
         store.transform.position = new Vector3(0f, 0f, -6f);
@@ -65,11 +58,8 @@ public static partial class Scenes
 
         store.RemoveAdsButton = ShopButton("RemoveAds", panel, "BuyInApp", "Store", "removeAds", 0f, -2f);
         store.RemoveAdsButton.ClickEvent[0].EventData.Data = "INAPP_REMOVE_ADS";
-        if (ownButtons)
-        {
-            ShopButton("ShowFreeCoinMenu", panel, "ShowFreeCoinMenu", "Store", "freeCoinsTitle", -1.5f, -3f);
-            ShopButton("CloseStore", panel, "CloseStore", "Store", "close", 1.5f, -3f);
-        }
+        ShopButton("ShowFreeCoinMenu", panel, "ShowFreeCoinMenu", "Store", "freeCoinsTitle", -1.5f, -3f);
+        ShopButton("CloseStore", panel, "CloseStore", "Store", "close", 1.5f, -3f);
         store.StoreMenuParentObj.SetActive(false);
     }
 

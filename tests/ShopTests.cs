@@ -21,7 +21,7 @@ public class ShopTests
         // A fresh player sees the week's event popup first.
         if (GameEngine.CurrentLayer == "WeeklyBrawlPopup")
         {
-            Press("WeeklyBrawlPopupClose", 1f);
+            Click("WeeklyBrawlPopupClose", 1f);
         }
         Assert.Equal("MainMenu", GameEngine.CurrentLayer);
     }
@@ -33,14 +33,6 @@ public class ShopTests
         GameObject go = GameObject.Find(path);
         Assert.True(go != null, path + " is not shown");
         Runtime.Click(go);
-        Runtime.Run(seconds);
-    }
-
-    /// <summary>What a popup button posts. The popups switch InputHandler.inputsEnabled off while shown, and the
-    /// engine layer's Button then ignores presses, so their buttons are pressed through their notification.</summary>
-    private static void Press(string notification, float seconds)
-    {
-        NotificationCentre.Me.PostNotification(new Notification(null, notification, new ButtonEventArgs()));
         Runtime.Run(seconds);
     }
 
@@ -193,7 +185,7 @@ public class ShopTests
         Runtime.Run(0.5f);
         Assert.Null(GameObject.Find("ExtremeModeScreenVideo"));
 
-        Press(Notifications.ExtremeModeScreenUseCoins, 1f);
+        Click("ExtremeModeScreenUseCoins", 1f);
 
         Assert.Equal(20, GU.PProgress.Coins);
         Assert.True(ModeManager.IsExtremeTemporaryUnlocked);
@@ -208,9 +200,9 @@ public class ShopTests
         ScreenExtremeMode.Me.ShowScreen("MainMenu");
         Runtime.Run(0.5f);
 
-        Press(Notifications.ExtremeModeScreenUseCoins, 1.5f);
+        Click("ExtremeModeScreenUseCoins");
         Assert.Equal(ModeManager.Me.CoinsToUnlockExtreme - 1, GU.PProgress.Coins);
-        Press("CustomPopupYes", 2f);
+        Click("CustomPopupYes", 2f);
         Assert.Equal("Store", GameEngine.CurrentLayer);
 
         Click("CloseStore", 2f);
@@ -235,24 +227,17 @@ public class ShopTests
         Assert.Equal(GameModes.Classic, GU.curMode);
     }
 
-    private static void Play(GameModes mode)
+    private static void PlayClassic()
     {
         GU.PProgress.IsTutorial = false;
-        if (mode == GameModes.CellConnect2)
-        {
-            GU.StartCellConnect2();
-        }
-        else
-        {
-            GU.StartClassicMode();
-        }
+        GU.StartClassicMode();
         Runtime.Run(3f);
     }
 
     [Fact]
     public void StoreOpensFromTheGameHudAndClosesBackToPlay()
     {
-        Play(GameModes.Classic);
+        PlayClassic();
         Assert.Equal("Game Play", GameEngine.CurrentLayer);
 
         Click("GPTopRegular/OpenStore");
@@ -266,7 +251,7 @@ public class ShopTests
     [Fact]
     public void CoinUnlockFromGameOverHidesItBeforeExtremeStarts()
     {
-        Play(GameModes.Classic);
+        PlayClassic();
         NotificationCentre.Me.PostNotification(new Notification(null, "ShowGameOver", new GameOverData()));
         Runtime.Run(4f);
         Assert.Equal("Game Over", GameEngine.CurrentLayer);
@@ -274,27 +259,12 @@ public class ShopTests
         Click("SwitchToExtreme", 0.5f);
         Assert.True(ScreenExtremeMode.Me.isShowed);
 
-        Press(Notifications.ExtremeModeScreenUseCoins, 0.1f);
+        Click("ExtremeModeScreenUseCoins", 0.1f);
 
         Assert.Equal("Game Over", GU.LastLayer);
         Assert.False(GameOverMenu.ins.GameOverParentObj.activeSelf);
         Runtime.Run(1f);
         Assert.Equal(GameModes.Challenge, GU.curMode);
         Assert.Equal(0, GU.PProgress.Coins);
-    }
-
-    [Fact]
-    public void StoreOpensFromTheSecondGameAndClosesBackToIt()
-    {
-        Play(GameModes.CellConnect2);
-        Click("GoToStore", 2f);
-        Assert.Equal("Store", GameEngine.CurrentLayer);
-        Assert.NotNull(GameObject.Find("StoreMenuParent/Panel/INAPP_COINS_MINI"));
-
-        Click("StoreScreen/CloseStore", 2f);
-
-        Assert.Null(GameObject.Find("StoreMenuParent"));
-        Assert.Equal(Menus.CellConnect2GamePlay, GU.CurMenu);
-        Assert.True(CellConnect2.GamePlayScriptCellConnect2.Instance.CoinsButton.enabled);
     }
 }
