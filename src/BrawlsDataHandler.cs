@@ -87,7 +87,8 @@ public class BrawlsDataHandler : MonoBehaviour
 
     /// <summary>
     /// Works out the running event from today's date, pays out the place held in an ended event and asks
-    /// the server for the player's score and place in the running one.
+    /// the server for the player's score and place in the running one. afterGame tells a call from the game-over
+    /// screen from one of the carousel; both ask the same.
     /// </summary>
     public void UpdateBrawlsData(bool afterGame)
     {
