@@ -94,7 +94,7 @@ public static partial class Scenes
         panel.SPEarnCoinGroup = Obj("EarnCoinGroup", c);
         panel.SPEarnCoinGroup.transform.localPosition = new Vector3(0f, -0.5f, 0f);
         panel.EarnedCoinTM = Label("EarnedCoins", panel.SPEarnCoinGroup.transform);
-        panel.coinsTM = Label("Coins", t);
+        panel.coinsTM = Label("Coins", c);
         panel.coinsTM.transform.localPosition = new Vector3(1.5f, 4.2f, 0f);
         panel.animCoins = Add<AnimCoins>("AnimCoins", t);
         panel.animCoins.coin = Prefab("Coin", typeof(SpriteRenderer));
