@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using IxlaVel.Gaming.Engine;
 using IxlaVel.Gaming.Engine.Notifications;
@@ -17,6 +16,20 @@ public class EngineLayerTests
         GarviZoTranslator.Translator.UseLanguage("English");
     }
 
+    [Fact]
+    public void PostedNameRunsTheGameObserverOfThatName()
+    {
+        Runtime.LoadScene("MainMenu");
+        Runtime.Run(3f);
+        Assert.NotNull(GameObject.Find("MainMenu/MainMenuParent/TopBar/Coins"));
+
+        // As the store posts it: with button data, to MainMenu's coroutine HideMainMenu(), which takes none.
+        NotificationCentre.Me.PostNotification(new Notification(this, "HideMainMenu", new ButtonEventArgs()));
+        Runtime.Run(0.5f);
+
+        Assert.Null(GameObject.Find("MainMenu/MainMenuParent/TopBar/Coins"));
+    }
+
     /// <summary>Records which handler ran with what, as the game's observers are written.</summary>
     public class Observer : MonoBehaviour
     {
@@ -26,11 +39,6 @@ public class EngineLayerTests
         private void WithArgs(ButtonEventArgs args) { Calls.Add("WithArgs:" + (args == null ? "null" : args.Data)); }
         public void Overloaded(ButtonEventArgs args) { Calls.Add("Overloaded:args"); }
         public void Overloaded(float delay = 0f) { Calls.Add("Overloaded:" + delay); }
-        private IEnumerator Later()
-        {
-            yield return new WaitForSeconds(0.5f);
-            Calls.Add("Later");
-        }
     }
 
     private static Observer Watch(params string[] names)
@@ -56,18 +64,6 @@ public class EngineLayerTests
         NotificationCentre.Me.PostNotification(new Notification(this, "Overloaded", true));
 
         Assert.Equal(new[] { "Plain", "WithArgs:yes", "WithArgs:null", "Overloaded:args", "Overloaded:0" }, o.Calls);
-    }
-
-    [Fact]
-    public void CoroutineObserverRunsOverTime()
-    {
-        Observer o = Watch("Later");
-        NotificationCentre.Me.PostNotification(this, "Later");
-        Assert.Empty(o.Calls);
-
-        Runtime.Run(0.6f);
-
-        Assert.Equal(new[] { "Later" }, o.Calls);
     }
 
     [Fact]
