@@ -590,11 +590,17 @@ public class GUtility : Singleton<GUtility>
     }
 
     /// <summary>
-    /// Opens a leaderboard behind the blocking tint; none is signed in, so the tint clears again.
+    /// Opens a leaderboard behind the blocking tint, then clears the tint: "brawl" is the running event's
+    /// ranking in the challenge kit.
     /// </summary>
     public IEnumerator HighScore(ButtonEventArgs args)
     {
         yield return StartCoroutine(GameEngine.Wait(0.2f));
+        if (args.Data == "brawl")
+        {
+            ZENVINIA.ZENVINIAManager.Instance.checkedCategory = GameModesHandler.GetBrawlName((GameModes)BrawlsDataHandler.mode);
+            ZENVINIA.ZENVINIASingleton<ZENVINIA.ScreenControl>.Instance.rankingWindowControl.Show();
+        }
         BlockingTint.AlphaTo(0f, 0.2f);
     }
 

@@ -181,4 +181,17 @@ public class BrawlTests : IDisposable
         Assert.Equal(coins, Singleton<GUtility>.Me.PProgress.Coins);
         Assert.Equal("WeeklyBrawlPopup", GameEngine.CurrentLayer);
     }
+
+    [Fact]
+    public void EventLeaderboardOpensFromTheCarouselWithTheEventsScores()
+    {
+        MainMenu();
+        Click("WeeklyBrawlPopup/Content/WeeklyBrawlPopupClose");
+        ZENVINIAHandler.ReportHighscore(420, GameModesHandler.GetBrawlName(Current));
+
+        Click("EventLeaderboard", 2f);
+
+        Assert.NotNull(GameObject.Find("ZENVINIA/RankingWindow"));
+        Assert.Contains("1. You  420", UnityEngine.Object.FindObjectsOfType<TextMesh>().Select(t => t.text));
+    }
 }
