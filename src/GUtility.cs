@@ -88,6 +88,17 @@ public class GUtility : Singleton<GUtility>
 
     public event Action<string, string> ScreenChangeEvent;
     public event Action<string> InAppSucessEvent;
+
+    /// <summary>
+    /// A paid in-app purchase, told to the screens that wait on it (the board's coin powers).
+    /// </summary>
+    public void InAppSucess(string inAppID)
+    {
+        if (InAppSucessEvent != null)
+        {
+            InAppSucessEvent(inAppID);
+        }
+    }
     public event Action<string> CustomPoupupClickedEvent;
 
     /// <summary>

@@ -118,6 +118,7 @@ public class StoreMenu : MonoBehaviour
             int coins;
             int.TryParse(Singleton<GUtility>.Me.GetValvitixRemoteParameter(productId), out coins);
             Singleton<GUtility>.Me.AddInCoin(coins);
+            Singleton<GUtility>.Me.InAppSucess(productId);
         }
     }
 

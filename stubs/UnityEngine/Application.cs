@@ -32,8 +32,8 @@ namespace UnityEngine
 
         public static bool isMobilePlatform { get { return false; } }
 
-        /// <summary>No network here.</summary>
-        public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+        /// <summary>Online: the services the game reaches are the in-process stand-ins of stubs/Services.</summary>
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
         public static int targetFrameRate { get; set; } = -1;
 
