@@ -150,7 +150,8 @@ public static class Program
 
     private static void ShowTree(GameObject go, string filter)
     {
-        if (!go.activeInHierarchy)
+        // A zero scale collapses the object and its children: nothing of them is drawn.
+        if (!go.activeInHierarchy || go.transform.localScale.x == 0f || go.transform.localScale.y == 0f)
         {
             return;
         }
