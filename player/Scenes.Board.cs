@@ -80,7 +80,7 @@ public static partial class Scenes
         CircleCollider2D collider = Add<CircleCollider2D>(cylinder);
         collider.radius = 0.5f;
         TileBehaviour tb = Add<TileBehaviour>(cylinder);
-        tb.emptyCell = Add<SpriteRenderer>("EmptyCell", cylinder.transform);
+        tb.emptyCell = SpriteObj("EmptyCell", cylinder.transform, "hex");
         tb.graphicsTransform = Obj("Graphics", cylinder.transform).transform;
         tb.shadowCellBorder = Add<SpriteRenderer>("Shadow", tb.graphicsTransform);
         tb.cell = Add<SpriteRenderer>("Cell", tb.graphicsTransform);
@@ -110,20 +110,20 @@ public static partial class Scenes
         hud.BestScore.transform.localPosition = new Vector3(-1.5f, 0f, 0f);
         hud.GamePlayCoins = Label("Coins", top);
         hud.GamePlayCoins.transform.localPosition = new Vector3(1.5f, 0f, 0f);
-        Btn("OpenStore", top, "OpenStore", "", GamePlayLayer).transform.localPosition = new Vector3(2.3f, 0f, 0f);
-        Btn("ShowOption", top, "ShowOption", "1", GamePlayLayer).transform.localPosition = new Vector3(-2.3f, 0f, 0f);
+        Icon(Btn("OpenStore", top, "OpenStore", "", GamePlayLayer), "store").transform.localPosition = new Vector3(2.3f, 0f, 0f);
+        Icon(Btn("ShowOption", top, "ShowOption", "1", GamePlayLayer), "options").transform.localPosition = new Vector3(-2.3f, 0f, 0f);
 
         hud.GPTopOption = Obj("GPTopOption", t);
         hud.GPTopOption.transform.localPosition = new Vector3(0f, hud.GPBarYOutPos, 0f);
         Transform option = hud.GPTopOption.transform;
-        Btn("ShowOption", option, "ShowOption", "2", GamePlayLayer).transform.localPosition = new Vector3(-2.3f, 0f, 0f);
+        Icon(Btn("ShowOption", option, "ShowOption", "2", GamePlayLayer), "options").transform.localPosition = new Vector3(-2.3f, 0f, 0f);
         hud.MPSoundBtn = Btn("Sound", option, "Sound", "", GamePlayLayer);
         hud.MPSoundBtn.gameObject.AddComponent<SpriteRenderer>();
         hud.MPSoundBtn.NormalSprite = new Sprite { name = "sound_on" };
         hud.MPSoundBtn.SelectedSprite = new Sprite { name = "sound_off" };
         hud.MPSoundBtn.transform.localPosition = new Vector3(-1f, 0f, 0f);
-        Btn("RestartGame", option, "RestartGame", "", GamePlayLayer).transform.localPosition = new Vector3(0f, 0f, 0f);
-        Btn("GoToHome", option, "GoToHome", "", GamePlayLayer).transform.localPosition = new Vector3(2.3f, 0f, 0f);
+        Icon(Btn("RestartGame", option, "RestartGame", "", GamePlayLayer), "restart").transform.localPosition = new Vector3(0f, 0f, 0f);
+        Icon(Btn("GoToHome", option, "GoToHome", "", GamePlayLayer), "home").transform.localPosition = new Vector3(2.3f, 0f, 0f);
         hud.ModeChangeButton = Obj("ModeChange", option);
         hud.ModeChangeButton.transform.localPosition = new Vector3(1f, 0f, 0f);
         hud.ChangeToExtremeButton = Btn("ChangeToExtreme", hud.ModeChangeButton.transform, "ChangeMode", "1", GamePlayLayer).gameObject;
@@ -137,9 +137,9 @@ public static partial class Scenes
         hud.NextValues = Obj("NextValues", bottom);
         hud.NextValues.transform.localPosition = new Vector3(3.7f, 0f, 0f);
         board.NextVals = Add<exSpriteFont>("NextVals", hud.NextValues.transform);
-        board.UndoButtonObj = Btn("UseUndo", bottom, "UseUndo", "", GamePlayLayer);
+        board.UndoButtonObj = Icon(Btn("UseUndo", bottom, "UseUndo", "", GamePlayLayer), "undo");
         board.UndoButtonObj.transform.localPosition = new Vector3(2.2f, 0f, 0f);
-        board.PowerIcon = Btn("UserPower", bottom, "UserPower", "", GamePlayLayer).gameObject;
+        board.PowerIcon = Icon(Btn("UserPower", bottom, "UserPower", "", GamePlayLayer), "remove_tiles").gameObject;
         board.PowerIcon.transform.localPosition = new Vector3(5.2f, 0f, 0f);
         board.PowerClearText = Label("PowerClear", board.PowerIcon.transform);
         hud.GPBotOption = Obj("GPBotOption", t);
@@ -199,6 +199,13 @@ public static partial class Scenes
 
         FillReferences(hud.gameObject);
         SetLayer(hud.gameObject, "UI");
+    }
+
+    /// <summary>The button's picture, so that the screen shows it.</summary>
+    static Button Icon(Button b, string sprite)
+    {
+        b.gameObject.AddComponent<SpriteRenderer>().sprite = new Sprite { name = sprite };
+        return b;
     }
 
     /// <summary>A HUD menu shown by scaling it in; closed it is inactive at scale 0.</summary>
@@ -363,9 +370,9 @@ public static partial class Scenes
         over.EarnedCoinTM.transform.localPosition = new Vector3(1.5f, 0f, 0f);
         over.Coins = Label("Wallet", p);
         over.Coins.transform.localPosition = new Vector3(1.5f, 4.2f, 0f);
-        over.RestartButton = Btn("ReplyGame", r, "ReplyGame", "", "Game Over");
+        over.RestartButton = Icon(Btn("ReplyGame", r, "ReplyGame", "", "Game Over"), "replay");
         over.RestartButton.transform.localPosition = new Vector3(-1f, -2f, 0f);
-        Btn("GoToHome", r, "GoToHome", "", "Game Over").transform.localPosition = new Vector3(1f, -2f, 0f);
+        Icon(Btn("GoToHome", r, "GoToHome", "", "Game Over"), "home").transform.localPosition = new Vector3(1f, -2f, 0f);
         over.SwitchToExtreme = Btn("SwitchToExtreme", r, "ChangeMode", "1", "Game Over").gameObject;
         Text("Label", over.SwitchToExtreme.transform, "stExtreme", 0f);
         over.SwitchToExtreme.transform.localPosition = new Vector3(0f, -3f, 0f);
@@ -376,7 +383,7 @@ public static partial class Scenes
         over.ShareSprite = over.ShareButton.AddComponent<SpriteRenderer>();
         over.ShareSprite.sprite = new Sprite { name = "share" };
         over.ShareButton.transform.localPosition = new Vector3(0f, -4f, 0f);
-        over.FreeCashButton = Btn("ShowFreeCoinMenu", p, "ShowFreeCoinMenu", "", "Game Over").gameObject;
+        over.FreeCashButton = Icon(Btn("ShowFreeCoinMenu", p, "ShowFreeCoinMenu", "", "Game Over"), "free_coins").gameObject;
         over.FreeCashButton.transform.localPosition = new Vector3(2.3f, 4.2f, 0f);
         over.Background = Obj("Background", p);
         over.OuterBgSprite = SpriteObj("Outer", over.Background.transform, "gameover_outer");

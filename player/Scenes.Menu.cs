@@ -36,7 +36,7 @@ public static partial class Scenes
         top.transform.localPosition = new Vector3(0f, 4.2f, 0f);
         menu.MainMenuCoins = Label("Coins", top.transform);
         menu.MainMenuCoins.transform.localPosition = new Vector3(1.5f, 0f, 0f);
-        Btn("OpenStoreButtonMainMenu", top.transform, "OpenStoreButtonMainMenu", "", "MainMenu").transform.localPosition = new Vector3(2.5f, 0f, 0f);
+        Icon(Btn("OpenStoreButtonMainMenu", top.transform, "OpenStoreButtonMainMenu", "", "MainMenu"), "store").transform.localPosition = new Vector3(2.5f, 0f, 0f);
         menu.ExtremeModeIcon = SpriteObj("ExtremeModeIcon", top.transform, "extreme_icon_locked");
         menu.ExtremeModeIcon.transform.localPosition = new Vector3(-2.5f, 0f, 0f);
         menu.ExtremeRegularIcon = new Sprite();
