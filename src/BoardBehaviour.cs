@@ -484,10 +484,15 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
     private void OnApplicationPause(bool isPauseApp)
     {
+        if (isPauseApp && Singleton<GUtility>.Me.GameStatus.Equals(GamePlayState.Gameplay))
+        {
+            GenData2Save(true, true);
+        }
     }
 
     private void OnApplicationQuit()
     {
+        OnApplicationPause(true);
     }
 
     private void OnEnable()

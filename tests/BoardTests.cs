@@ -378,9 +378,9 @@ public class BoardTests
     [Fact]
     public void QuittingMidGameAndStartingAgainResumesTheBoardAndScore()
     {
-        StartGame(new Dictionary<(int, int), int> { { (1, 4), 2 }, { (3, 4), 2 }, { (2, 5), 2 }, { (0, 0), 2 }, { (4, 0), 1 } });
-        Move(0, 0, 2, 4);
-        string board = GUtility.Me.CurPMode.BoardData;
+        // The merge makes a 256, whose bonus clears it just before the quit: it must not pay again.
+        StartGame(new Dictionary<(int, int), int> { { (1, 4), 64 }, { (3, 4), 64 }, { (2, 5), 64 }, { (0, 0), 64 }, { (4, 0), 1 } });
+        Move(0, 0, 2, 4, 4f);
         string dataPath = Runtime.DataPath;
         Runtime.Quit();
 
@@ -388,10 +388,10 @@ public class BoardTests
         Runtime.LoadScene("GamePlay");
         Runtime.Run(2f);
 
-        Assert.Equal(board, GUtility.Me.CurPMode.BoardData);
-        Assert.Equal(8, Value(2, 4));
+        Runtime.Run(3f);
+        Assert.Equal(0, Value(2, 4));
         Assert.Equal(1, Value(4, 0));
-        Assert.Equal(8, GUtility.Me.Score);
-        Assert.Equal("8", MenuOptions.Me.Score.text);
+        Assert.Equal(256 + 500, GUtility.Me.Score);
+        Assert.Equal("756", MenuOptions.Me.Score.text);
     }
 }
