@@ -351,6 +351,21 @@ public class BoardTests
     }
 
     [Fact]
+    public void ScoringPastTheUnlockScoreUnlocksExtremeOnTheMainMenu()
+    {
+        StartGame(new Dictionary<(int, int), int> { { (1, 4), 64 }, { (3, 4), 64 }, { (2, 5), 64 }, { (0, 0), 64 } }, 9500);
+        Assert.False(ModeManager.IsExtremeModeUnlocked);
+
+        Move(0, 0, 2, 4, 4f);
+        Assert.True(ModeManager.IsExtremeModeUnlocked);
+
+        Click("MenuOptions/GPTopRegular/ShowOption");
+        Click("MenuOptions/GPTopOption/GoToHome", 4f);
+        Assert.Equal("MainMenu", Application.loadedLevelName);
+        Assert.NotNull(GameObject.Find("MainMenu/MainMenuParent/ModeChooser/Boards/ExtremeBoard/Unlocked"));
+    }
+
+    [Fact]
     public void TheTutorialRunsOnFirstPlayAndItsEndPopupStartsAClassicGame()
     {
         StartGame(tutorialDone: false);
