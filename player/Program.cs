@@ -150,7 +150,7 @@ public static class Program
 
     private static void ShowTree(GameObject go, string filter)
     {
-        // Inactive, or shrunk to nothing (a hidden popup): nothing of it is drawn.
+        // A zero scale collapses the object and its children: nothing of them is drawn.
         if (!go.activeInHierarchy || go.transform.localScale.x == 0f || go.transform.localScale.y == 0f)
         {
             return;
