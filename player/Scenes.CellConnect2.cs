@@ -109,10 +109,10 @@ public static partial class Scenes
         ui.GetFreeTTs = new[] { CC2Text("Message", free.transform, "videoNotAvailable") };
         CC2Button("GetCoinsBack", free.transform, "GetCoinsBack", 0f, -2f, "back");
 
-        // The store screen and its close button; the coin store itself comes with the shop's part.
-        GameObject store = CC2Screen("StoreScreen", ScreenType.StoreScreen, TweenType.TweenFromLeft, 0f, 0f);
+        // The store screen this game tweens in; the coin store on it is the shop's, packs and close button included.
+        CC2Screen("StoreScreen", ScreenType.StoreScreen, TweenType.TweenFromLeft, 0f, 0f);
+        ShopStore();
         ui.StoreTTs = new TextTranslator[0];
-        CC2Button("CloseStore", store.transform, "CloseStore", 0f, -3.5f, "back");
         GameObject coinBar = CC2Screen("CoinBar", ScreenType.CommonScreen, TweenType.TweenFromTop, 0f, 5.2f);
         CC2Sprite("Coin", coinBar.transform, "coin");
 

@@ -492,7 +492,8 @@ public class CellConnect2Tests : IDisposable
 
         Click("GameOverScreen/GoToStore", 1.5f);
         Assert.Equal(ScreenType.StoreScreen, GU2.ActiveScreen);
-        Click("StoreScreen/CloseStore", 1.5f);
+        Assert.NotNull(GameObject.Find("StoreMenuParent/Panel/INAPP_COINS_MINI"));
+        Click("CloseStore", 1.5f);
         Assert.Equal(ScreenType.GameOverScreen, GU2.ActiveScreen);
         Assert.Equal("Game Over", GameEngine.CurrentLayer);
 
@@ -553,6 +554,24 @@ public class CellConnect2Tests : IDisposable
 
         Runtime.Run(3.5f);
         Assert.Equal(2.5f, options.localPosition.y, 3);
+    }
+
+    [Fact]
+    public void TheStoreOpensFromTheGameAndClosesBackToIt()
+    {
+        Start();
+
+        Click("GamePlayTop/GoToStore", 1.5f);
+        Assert.Equal(ScreenType.StoreScreen, GU2.ActiveScreen);
+        Assert.Equal("Store", GameEngine.CurrentLayer);
+        Assert.False(Gps.BoardParent.activeSelf);
+        Assert.False(Slot(0).activeSelf);
+
+        Click("CloseStore", 1.5f);
+        Assert.Equal(ScreenType.GamePlay, GU2.ActiveScreen);
+        Assert.True(Gps.BoardParent.activeSelf);
+        Assert.True(Slot(0).activeSelf);
+        Assert.True(Gps.CoinsButton.enabled);
     }
 
     [Fact]
