@@ -55,7 +55,7 @@ public static partial class Scenes
 
         // The game screen: score and coins on top, the powers below the tray.
         GamePlayScriptCellConnect2 gps = Add<GamePlayScriptCellConnect2>("GamePlayScriptCellConnect2");
-        GameObject top = CC2Screen("GamePlayTop", ScreenType.GamePlay, TweenType.TweenFromTop, 0f, 6.2f);
+        GameObject top = CC2Screen("GamePlayTop", ScreenType.GamePlay, TweenType.TweenScale, 0f, 6.2f);
         Label("tmscoreGamePlay", top.transform, "0").transform.localPosition = new Vector3(-2f, 0f, 0f);
         Label("tmbestscoreGamePlay", top.transform, "0").transform.localPosition = new Vector3(2f, 0f, 0f);
         gps.ModeText = Label("ModeText", top.transform, "Classic");
@@ -63,7 +63,7 @@ public static partial class Scenes
         gps.CoinsButton = CC2Button("GoToStore", top.transform, "GoToStore", 0f, 0f, "coin");
         Label("tmCoinsGamePlay", gps.CoinsButton.transform, "0");
 
-        GameObject bottom = CC2Screen("GamePlayBottom", ScreenType.GamePlay, TweenType.TweenFromBottom, 0f, -7.8f);
+        GameObject bottom = CC2Screen("GamePlayBottom", ScreenType.GamePlay, TweenType.TweenScale, 0f, -7.8f);
         Button clear = CC2Button("ClearFiveTilesPopUp", bottom.transform, "ClearFiveTilesPopUp", -3f, 0f, "power_clear");
         Add<exSpriteFont>("MinusFiveText", clear.transform).text = "-5";
         Button fresh = CC2Button("GenerateOptionSetsPopUp", bottom.transform, "GenerateOptionSetsPopUp", -1f, 0f, "power_new");
@@ -85,7 +85,7 @@ public static partial class Scenes
 
         // The second game's own main menu, language list, free coins and store screens.
         List<TextTranslator> mainTTs = new List<TextTranslator>();
-        GameObject main = CC2Screen("MainMenuScreen", ScreenType.MainMenuScreen, TweenType.TweenFromLeft, 0f, 0f);
+        GameObject main = CC2Screen("MainMenuScreen", ScreenType.MainMenuScreen, TweenType.TweenScale, 0f, 0f);
         mainTTs.Add(CC2Text("Title", main.transform, "BlockLockTitle"));
         mainTTs.Add(CC2Text("Label", CC2Button("StartClassicMode", main.transform, "StartClassicMode", 0f, 1f, "play").transform, "classic"));
         mainTTs.Add(CC2Text("Label", CC2Button("StartExtremeMode", main.transform, "StartExtremeMode", 0f, -0.5f, "play").transform, "extreme"));
@@ -96,7 +96,7 @@ public static partial class Scenes
         ui.LangFlag.transform.localPosition = new Vector3(0f, -3f, 0f);
         ui.MainMenuTTs = mainTTs.ToArray();
 
-        GameObject lang = CC2Screen("LocalizationScreen", ScreenType.Localization, TweenType.TweenFromRight, 0f, 0f);
+        GameObject lang = CC2Screen("LocalizationScreen", ScreenType.Localization, TweenType.TweenScale, 0f, 0f);
         string[] languages = { "English", "French" };
         for (int i = 0; i < languages.Length; i++)
         {
@@ -105,15 +105,15 @@ public static partial class Scenes
         CC2Button("CallLangBack", lang.transform, "CallLangBack", 0f, -2f, "back");
         ui.LanguageTTs = new TextTranslator[0];
 
-        GameObject free = CC2Screen("GetFreeCoinsScreen", ScreenType.GetFreeCoins, TweenType.TweenFromLeft, 0f, 0f);
+        GameObject free = CC2Screen("GetFreeCoinsScreen", ScreenType.GetFreeCoins, TweenType.TweenScale, 0f, 0f);
         ui.GetFreeTTs = new[] { CC2Text("Message", free.transform, "videoNotAvailable") };
         CC2Button("GetCoinsBack", free.transform, "GetCoinsBack", 0f, -2f, "back");
 
         // The store screen this game tweens in; the coin store on it is the shop's, packs and close button included.
-        CC2Screen("StoreScreen", ScreenType.StoreScreen, TweenType.TweenFromLeft, 0f, 0f);
+        CC2Screen("StoreScreen", ScreenType.StoreScreen, TweenType.TweenScale, 0f, 0f);
         ShopStore();
         ui.StoreTTs = new TextTranslator[0];
-        GameObject coinBar = CC2Screen("CoinBar", ScreenType.CommonScreen, TweenType.TweenFromTop, 0f, 5.2f);
+        GameObject coinBar = CC2Screen("CoinBar", ScreenType.CommonScreen, TweenType.TweenScale, 0f, 5.2f);
         CC2Sprite("Coin", coinBar.transform, "coin");
 
         CC2GameOver(ui);
@@ -178,7 +178,7 @@ public static partial class Scenes
     /// <summary>The game-over screen and its GameOver presenter.</summary>
     static void CC2GameOver(UIButtonsScript ui)
     {
-        GameObject screen = CC2Screen("GameOverScreen", ScreenType.GameOverScreen, TweenType.TweenFromRight, 0f, 0f);
+        GameObject screen = CC2Screen("GameOverScreen", ScreenType.GameOverScreen, TweenType.TweenScale, 0f, 0f);
         GameOver over = Add<GameOver>(screen);
         Add<AudioSource>(screen);
         List<TextTranslator> tts = new List<TextTranslator>();
