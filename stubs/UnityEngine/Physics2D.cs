@@ -1,6 +1,6 @@
 // Stands in for the Unity engine: 2D physics as geometry only. Colliders are hit-tested at their transforms
-// (Raycast, OverlapPoint), front to back by z; overlapping colliders where one is a trigger get
-// OnTriggerEnter2D/Stay2D/Exit2D each frame. Rigidbody2D is a plain holder; nothing moves by itself. LayerMask.
+// (Raycast, OverlapPoint), front to back by z; overlapping colliders where one is a trigger and at least one has
+// a Rigidbody2D get OnTriggerEnter2D/Stay2D/Exit2D each frame. Rigidbody2D is a plain holder; nothing moves by itself. LayerMask.
 using System.Collections.Generic;
 using UnityEngine.Internal;
 
@@ -309,7 +309,9 @@ namespace UnityEngine
 
         private static readonly Dictionary<long, KeyValuePair<Collider2D, Collider2D>> pairs = new Dictionary<long, KeyValuePair<Collider2D, Collider2D>>();
 
-        /// <summary>Called once a frame: trigger messages for pairs of overlapping colliders where one is a trigger.</summary>
+        /// <summary>Called once a frame: trigger messages for pairs of overlapping colliders where one is a trigger,
+        /// as Unity sends them only when at least one of the two has a Rigidbody2D (itself or a parent) and not the
+        /// same one.</summary>
         internal static void SendTriggers(HashSet<long> touching)
         {
             List<Collider2D> all = Colliders(AllLayers);
@@ -322,7 +324,8 @@ namespace UnityEngine
                 }
                 foreach (Collider2D o in all)
                 {
-                    if (o == t || (o.isTrigger && o.GetInstanceID() < t.GetInstanceID()) || o.gameObject == t.gameObject)
+                    if (o == t || (o.isTrigger && o.GetInstanceID() < t.GetInstanceID()) || o.gameObject == t.gameObject
+                        || t.attachedRigidbody == o.attachedRigidbody)
                     {
                         continue;
                     }
