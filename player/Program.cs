@@ -97,7 +97,7 @@ public static class Program
         return go;
     }
 
-    /// <summary>drag NAME X Y: press on NAME, move in steps to world point (X, Y), release there.</summary>
+    /// <summary>drag NAME X Y: press on NAME, move in steps to world point (X, Y), hold there 0.5 s, release.</summary>
     private static bool Drag(string rest)
     {
         int a = rest.LastIndexOf(' ');
@@ -125,6 +125,7 @@ public static class Program
             Runtime.MovePointer(Vector3.Lerp(from, to, (float)i / steps));
             Runtime.Frame();
         }
+        Runtime.Run(0.5f);
         Runtime.Release(null, to);
         Runtime.Frame();
         return true;
