@@ -28,6 +28,8 @@ public static class Program
             {
                 continue;
             }
+            // At least one frame: a game that moves on from Update (nothing pending) is not stalled by idle.
+            Runtime.Frame();
             Runtime.RunUntilIdle(1f);
             if (Runtime.QuitRequested)
             {
