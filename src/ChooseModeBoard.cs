@@ -120,8 +120,8 @@ public class ChooseModeBoard : MonoBehaviour
             dot2Active.SetActive(false);
 
             classicModeContainer.SetActive(true);
-            extremeModeLockedContainer.SetActive(!IsExtremeModeUnlocked);
-            extremeModeUnlockedContainter.SetActive(IsExtremeModeUnlocked);
+            extremeModeLockedContainer.SetActive(false);
+            extremeModeUnlockedContainter.SetActive(false);
 
             titleTT.key = "classic";
             titleTT.Refresh();

@@ -212,16 +212,16 @@ public class ShopTests
     }
 
     [Fact]
-    public void ModeBoardArrowsSwitchPagesAndLockedExtremeDoesNotStart()
+    public void ModeBoardArrowsSwitchPagesEachShowingOnlyItsMode()
     {
         Click("MainMenuRightArrow");
         Assert.Equal("Extreme", Text("ChooseModeBoard/Title"));
         Assert.NotNull(GameObject.Find("ChooseModeBoard/Boards/ExtremeLocked"));
+        Assert.Null(GameObject.Find("StartExtremeMode"));
 
         Click("MainMenuLeftArrow");
         Assert.Equal("Classic", Text("ChooseModeBoard/Title"));
-        Click("StartExtremeMode");
-        Assert.Equal("MainMenu", Application.loadedLevelName);
+        Assert.Null(GameObject.Find("ChooseModeBoard/Boards/ExtremeUnlocked"));
         Click("StartClassicMode", 0.5f);
         Assert.Equal("GamePlay", Application.loadedLevelName);
         Assert.Equal(GameModes.Classic, GU.curMode);
