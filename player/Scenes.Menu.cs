@@ -168,7 +168,9 @@ public static partial class Scenes
         Transform t = chooser.transform;
         chooser.orthoCam = cam;
         chooser.notSelectedScale = 0.8f;
-        chooser.modeOffsetX = 12f;
+        // Negative: board i sits at (i - selected) * 12, the lower boards on the left, as the dots and the arrows
+        // (left shown while a lower board exists) place them; a drag then brings in the board it pulls.
+        chooser.modeOffsetX = -12f;
         chooser.modeOffsetY = 6f;
         chooser.dotsOffsetX = 0.5f;
         chooser.sensivity = 0.005f;

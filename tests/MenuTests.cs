@@ -73,6 +73,8 @@ public class MenuTests
     {
         StartMainMenu(NewDataDir());
         Assert.Equal(1, ModeChooser.instance.GetCurrentBoard);
+        // The right arrow brings in the board on the right.
+        Assert.True(GameObject.Find(Chooser + "Boards/BlockLockBoard").transform.position.x > 0f);
 
         Click(Chooser + "RightArrow");
         Assert.Equal(2, ModeChooser.instance.GetCurrentBoard);
@@ -80,9 +82,9 @@ public class MenuTests
         Assert.Equal(3, ModeChooser.instance.GetCurrentBoard);
         Assert.Null(GameObject.Find(Chooser + "RightArrow"));
 
-        Drag(Chooser + "Boards/ExtremeBoard", -3f);
+        Drag(Chooser + "Boards/ExtremeBoard", 3f);
         Assert.Equal(2, ModeChooser.instance.GetCurrentBoard);
-        Drag(Chooser + "Boards/BlockLockBoard", -3f);
+        Drag(Chooser + "Boards/BlockLockBoard", 3f);
         Assert.Equal(1, ModeChooser.instance.GetCurrentBoard);
         Assert.Equal("classic", ModeChooser.instance.titleTT.key);
     }
