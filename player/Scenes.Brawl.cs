@@ -18,9 +18,15 @@ public static partial class Scenes
         popup.descriptionTT = Text("Description", content.transform, "", 0.5f);
         PopupButton("WeeklyBrawlPopupPlay", content.transform, "WeeklyBrawlPopupPlay", "WeeklyBrawlPopup", "ok", -1f);
         PopupButton("WeeklyBrawlPopupClose", content.transform, "WeeklyBrawlPopupClose", "WeeklyBrawlPopup", "noThanks", 1f);
+    }
 
-        ModeChooserButton leaderboard = CarouselButton("EventLeaderboard", null, ModeChooserButton.ModeChooserButtonType.Leaderboards, 0, "leaderboard");
-        leaderboard.transform.localPosition = new Vector3(0f, -4.2f, -1f);
+    /// <summary>The event leaderboard button on the carousel's event board (built by MainMenu_Core, hence this part's
+    /// name), so it leaves with the main menu.</summary>
+    public static void MainMenu_EventLeaderboard()
+    {
+        Transform eventBoard = Object.FindObjectOfType<ModeChooser>().modes[0].mode.transform;
+        ModeChooserButton leaderboard = CarouselButton("EventLeaderboard", eventBoard, ModeChooserButton.ModeChooserButtonType.Leaderboards, 0, "leaderboard");
+        leaderboard.transform.localPosition = new Vector3(1.5f, -2f, -1f);
     }
 
     public static void GamePlay_Brawl()

@@ -76,7 +76,7 @@ public static partial class Scenes
         free.VRewardDetail = ShopLabel("VRewardDetail", free.VideoRewardButton.transform, 0f);
         free.VRewardTimer = ShopLabel("VRewardTimer", free.VideoRewardButton.transform, -0.5f);
         free.OtherSharePObj = Obj("OtherShare", panel);
-        Btn("CloseFreeCoinMenu", panel, "CloseFreeCoinMenu", "", "FreeCoin").transform.localPosition = new Vector3(0f, -3f, 0f);
+        ShopButton("CloseFreeCoinMenu", panel, "CloseFreeCoinMenu", "FreeCoin", "close", 0f, -3f);
     }
 
     /// <summary>The unlock-extreme screen (pay coins or watch a video), hidden until shown.</summary>
