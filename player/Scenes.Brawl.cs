@@ -125,7 +125,9 @@ public static partial class Scenes
         reply.transform.localPosition = new Vector3(0f, -3.5f, 0f);
         SpriteObj("ReplyIcon", reply.transform, "replay");
         panel.CellReplyButton = reply.gameObject;
-        Btn("GoToHome", c, "GoToHome", "", "Game Over").transform.localPosition = new Vector3(1.5f, -3.5f, 0f);
+        Button home = Btn("GoToHome", c, "GoToHome", "", "Game Over");
+        home.transform.localPosition = new Vector3(1.5f, -3.5f, 0f);
+        SpriteObj("HomeIcon", home.transform, "home");
 
         panel.PunchInOutObjects = new List<GameObject> { panel.ModeName.gameObject, panel.scoreTitle.gameObject, panel.HighscoreTT.gameObject, panel.highscore.gameObject };
 
