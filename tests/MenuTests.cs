@@ -181,4 +181,37 @@ public class MenuTests
         Assert.Equal("MainMenu", GameEngine.CurrentLayer);
         Assert.False(GUtility.Me.IsCustPopupOn);
     }
+    [Fact]
+    public void RateMePopupShowsAfterEnoughHighscoresAndYesClosesItForGood()
+    {
+        Reset(NewDataDir());
+        // Five best scores reported by earlier games.
+        PlayerPrefs.SetInt("RateMePopupCounter", 5);
+        Runtime.LoadScene("MainMenu");
+        Runtime.Run(3f);
+        Assert.Equal("RateMePopup", GameEngine.CurrentLayer);
+
+        Click("RateMePopup/Content/RateMePopupYes");
+        Assert.Equal("MainMenu", GameEngine.CurrentLayer);
+        Runtime.LoadScene("MainMenu");
+        Runtime.Run(3f);
+        Assert.Equal("MainMenu", GameEngine.CurrentLayer);
+    }
+
+    [Fact]
+    public void ExtremeInviteAfterThreeClassicGamesStartsExtreme()
+    {
+        Reset(NewDataDir());
+        // Three classic games ended before.
+        PlayerPrefs.SetInt("ExtremeModePopupState", 3);
+        Runtime.LoadScene("MainMenu");
+        Runtime.Run(3f);
+        Assert.Equal("ExtremeModePopup", GameEngine.CurrentLayer);
+
+        Click("ExtremeModePopup/Content/PlayExtremeMode");
+        Runtime.Run(2f);
+        Assert.Equal("GamePlay", Application.loadedLevelName);
+        Assert.Equal(GameModes.Challenge, GUtility.Me.CurPMode.ModeName);
+        Assert.Equal(-1, PlayerPrefs.GetInt("ExtremeModePopupState"));
+    }
 }

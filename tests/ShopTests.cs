@@ -235,6 +235,21 @@ public class ShopTests
     }
 
     [Fact]
+    public void PauseShowsThePauseBoardAndAPressResumes()
+    {
+        PlayClassic();
+        Runtime.Pause(true);
+        Runtime.Pause(false);
+        Runtime.Run(0.5f);
+        Assert.True(PauseBoard.IsGamePaused);
+        Assert.Equal("Tap to resume", Text("PauseBoard/Resume"));
+
+        Click("PauseBoard/Background");
+        Assert.False(PauseBoard.IsGamePaused);
+        Assert.Null(GameObject.Find("PauseBoard/Resume"));
+    }
+
+    [Fact]
     public void StoreOpensFromTheGameHudAndClosesBackToPlay()
     {
         PlayClassic();
