@@ -73,6 +73,8 @@ public class MenuTests
     {
         StartMainMenu(NewDataDir());
         Assert.Equal(1, ModeChooser.instance.GetCurrentBoard);
+        // The right arrow brings in the board on the right.
+        Assert.True(GameObject.Find(Chooser + "Boards/BlockLockBoard").transform.position.x > 0f);
 
         Click(Chooser + "RightArrow");
         Assert.Equal(2, ModeChooser.instance.GetCurrentBoard);
@@ -80,9 +82,9 @@ public class MenuTests
         Assert.Equal(3, ModeChooser.instance.GetCurrentBoard);
         Assert.Null(GameObject.Find(Chooser + "RightArrow"));
 
-        Drag(Chooser + "Boards/ExtremeBoard", -3f);
+        Drag(Chooser + "Boards/ExtremeBoard", 3f);
         Assert.Equal(2, ModeChooser.instance.GetCurrentBoard);
-        Drag(Chooser + "Boards/BlockLockBoard", -3f);
+        Drag(Chooser + "Boards/BlockLockBoard", 3f);
         Assert.Equal(1, ModeChooser.instance.GetCurrentBoard);
         Assert.Equal("classic", ModeChooser.instance.titleTT.key);
     }
@@ -178,5 +180,38 @@ public class MenuTests
         Assert.Equal("No", answer);
         Assert.Equal("MainMenu", GameEngine.CurrentLayer);
         Assert.False(GUtility.Me.IsCustPopupOn);
+    }
+    [Fact]
+    public void RateMePopupShowsAfterEnoughHighscoresAndYesClosesItForGood()
+    {
+        Reset(NewDataDir());
+        // Five best scores reported by earlier games.
+        PlayerPrefs.SetInt("RateMePopupCounter", 5);
+        Runtime.LoadScene("MainMenu");
+        Runtime.Run(3f);
+        Assert.Equal("RateMePopup", GameEngine.CurrentLayer);
+
+        Click("RateMePopup/Content/RateMePopupYes");
+        Assert.Equal("MainMenu", GameEngine.CurrentLayer);
+        Runtime.LoadScene("MainMenu");
+        Runtime.Run(3f);
+        Assert.Equal("MainMenu", GameEngine.CurrentLayer);
+    }
+
+    [Fact]
+    public void ExtremeInviteAfterThreeClassicGamesStartsExtreme()
+    {
+        Reset(NewDataDir());
+        // Three classic games ended before.
+        PlayerPrefs.SetInt("ExtremeModePopupState", 3);
+        Runtime.LoadScene("MainMenu");
+        Runtime.Run(3f);
+        Assert.Equal("ExtremeModePopup", GameEngine.CurrentLayer);
+
+        Click("ExtremeModePopup/Content/PlayExtremeMode");
+        Runtime.Run(2f);
+        Assert.Equal("GamePlay", Application.loadedLevelName);
+        Assert.Equal(GameModes.Challenge, GUtility.Me.CurPMode.ModeName);
+        Assert.Equal(-1, PlayerPrefs.GetInt("ExtremeModePopupState"));
     }
 }
