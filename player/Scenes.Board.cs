@@ -163,9 +163,9 @@ public static partial class Scenes
         board.UndoCostCoinImage = SpriteObj("CostCoin", undo, "coin");
         board.UndoPowerCoinB = Label("Coins", undo);
         board.UndoPowerCoinB.transform.localPosition = new Vector3(0f, 3f, 0f);
-        board.PowerUndoYesBtnTT = MenuButton("UndoButtonYes", undo, "UndoButton", "yes", "Undo Menu", "Yes", -1f);
+        board.PowerUndoYesBtnTT = PopupButtonText(PopupButton("UndoButtonYes", undo, "UndoButton", "Undo Menu", "Yes", -1f, "yes"));
         board.PowerUndoYesBtn = board.PowerUndoYesBtnTT.GetComponent<TextMesh>();
-        board.PowerUndoNoBtnTT = MenuButton("UndoButtonNo", undo, "UndoButton", "no", "Undo Menu", "No", 1f);
+        board.PowerUndoNoBtnTT = PopupButtonText(PopupButton("UndoButtonNo", undo, "UndoButton", "Undo Menu", "No", 1f, "no"));
         board.PowerUndoNoBtn = board.PowerUndoNoBtnTT.GetComponent<TextMesh>();
 
         // Remove-tiles confirm menu (layer "Power Up").
@@ -179,20 +179,20 @@ public static partial class Scenes
         board.PowerCostCoinImage = SpriteObj("CostCoin", power, "coin");
         board.RemovePowerCoinB = Label("Coins", power);
         board.RemovePowerCoinB.transform.localPosition = new Vector3(0f, 3f, 0f);
-        board.PowerRemoveYesBtnTT = MenuButton("PowerUpYes", power, "PowerUp", "yes", "Power Up", "Yes", -1f);
+        board.PowerRemoveYesBtnTT = PopupButtonText(PopupButton("PowerUpYes", power, "PowerUp", "Power Up", "Yes", -1f, "yes"));
         board.PowerRemoveYesBtn = board.PowerRemoveYesBtnTT.GetComponent<TextMesh>();
-        board.PowerRemoveNoBtnTT = MenuButton("PowerUpNo", power, "PowerUp", "no", "Power Up", "No", 1f);
+        board.PowerRemoveNoBtnTT = PopupButtonText(PopupButton("PowerUpNo", power, "PowerUp", "Power Up", "No", 1f, "no"));
         board.PowerRemoveNoBtn = board.PowerRemoveNoBtnTT.GetComponent<TextMesh>();
 
         // Help screens.
         hud.PowerHelpScreen = HudMenu("PowerHelpScreen", t);
         board.PowerHelpTitleTT = Text("Title", hud.PowerHelpScreen.transform, "powerHelpTitle", 2f);
         board.PowerHelpMsgTT = Text("Message", hud.PowerHelpScreen.transform, "powerHelpMessage", 1f);
-        board.PowerHelpOKBtnTT = MenuButton("PowerHelp", hud.PowerHelpScreen.transform, "PowerHelp", "", "Power Help", "ok", 0f);
+        board.PowerHelpOKBtnTT = PopupButtonText(PopupButton("PowerHelp", hud.PowerHelpScreen.transform, "PowerHelp", "Power Help", "ok", 0f));
         hud.BrawlHelpScreen = HudMenu("BrawlHelpScreen", t);
         board.BrawlHelpTitleTT = Text("Title", hud.BrawlHelpScreen.transform, "", 2f);
         board.BrawlHelpMsgTT = Text("Message", hud.BrawlHelpScreen.transform, "", 1f);
-        board.BrawlHelpOKBtnTT = MenuButton("CloseBrawlHelp", hud.BrawlHelpScreen.transform, "CloseBrawlHelp", "", "Brawl Help", "ok", 0f);
+        board.BrawlHelpOKBtnTT = PopupButtonText(PopupButton("CloseBrawlHelp", hud.BrawlHelpScreen.transform, "CloseBrawlHelp", "Brawl Help", "ok", 0f));
         hud.TutorialEndMenu = HudMenu("TutorialEndMenu", t);
         board.TutoEndTitleTT = Text("Title", hud.TutorialEndMenu.transform, "tutorialEndTitle", 1f);
         board.TutoEndMsgTT = Text("Message", hud.TutorialEndMenu.transform, "tutorialEndMessage", 0f);
@@ -217,14 +217,6 @@ public static partial class Scenes
         SpriteObj("Background", menu.transform, "popup_bg");
         menu.SetActive(false);
         return menu;
-    }
-
-    /// <summary>A button in a menu with its translated label; returns the label's translator.</summary>
-    static TextTranslator MenuButton(string name, Transform parent, string notification, string data, string layer, string labelKey, float x)
-    {
-        Button b = Btn(name, parent, notification, data, layer);
-        b.transform.localPosition = new Vector3(x, -1.5f, 0f);
-        return Text("Label", b.transform, labelKey, 0f);
     }
 
     static void SetLayer(GameObject root, string layer)

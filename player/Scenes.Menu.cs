@@ -137,9 +137,9 @@ public static partial class Scenes
         return tt;
     }
 
-    static Button PopupButton(string name, Transform parent, string notification, string layer, string labelKey, float x)
+    static Button PopupButton(string name, Transform parent, string notification, string layer, string labelKey, float x, string data = "")
     {
-        Button b = Btn(name, parent, notification, "", layer);
+        Button b = Btn(name, parent, notification, data, layer);
         b.transform.localPosition = new Vector3(x, -1.5f, 0f);
         Text("Label", b.transform, labelKey, 0f);
         return b;
