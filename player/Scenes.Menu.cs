@@ -255,8 +255,14 @@ public static partial class Scenes
         PopupButton("RateMePopupYes", content.transform, "RateMePopupYes", "RateMePopup", "Yes", -1f);
         PopupButton("RateMePopupNo", content.transform, "RateMePopupNo", "RateMePopup", "No", 1f);
 
+        UnlockExtremeScreen();
+    }
+
+    /// <summary>The unlock-extreme screen (pay coins or watch a video), hidden until shown.</summary>
+    static void UnlockExtremeScreen()
+    {
         ScreenExtremeMode unlock = Add<ScreenExtremeMode>("ScreenExtremeMode");
-        content = PopupContent(unlock.transform);
+        GameObject content = PopupContent(unlock.transform);
         unlock.content = content;
         unlock.titleGT = Text("Title", content.transform, "extreme", 2.5f);
         unlock.messageGT = Text("Message", content.transform, "reachX", 1.5f);

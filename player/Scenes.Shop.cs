@@ -24,7 +24,7 @@ public static partial class Scenes
         ShopFreeCoins();
         if (Object.FindObjectOfType<ScreenExtremeMode>() == null)
         {
-            ShopUnlockExtreme();
+            UnlockExtremeScreen();
         }
     }
 
@@ -47,7 +47,7 @@ public static partial class Scenes
         {
             Button buy = ShopButton("INAPP_COINS_" + packs[i], panel, "BuyInApp", "Store", "price", 0f, 2.2f - i * 0.8f);
             buy.ClickEvent[0].EventData.Data = buy.name;
-            buy.gameObject.AddComponent<SpriteRenderer>().sprite = ShopSprite("coins_" + packs[i].ToLower());
+            buy.gameObject.AddComponent<SpriteRenderer>().sprite = new Sprite { name = "coins_" + packs[i].ToLower() };
             prices[i] = buy.GetComponentInChildren<TextTranslator>();
         }
         store.inappMiniPackPrice = prices[0];
@@ -77,25 +77,6 @@ public static partial class Scenes
         free.VRewardTimer = ShopLabel("VRewardTimer", free.VideoRewardButton.transform, -0.5f);
         free.OtherSharePObj = Obj("OtherShare", panel);
         ShopButton("CloseFreeCoinMenu", panel, "CloseFreeCoinMenu", "FreeCoin", "close", 0f, -3f);
-    }
-
-    /// <summary>The unlock-extreme screen (pay coins or watch a video), hidden until shown.</summary>
-    static void ShopUnlockExtreme()
-    {
-        ScreenExtremeMode unlock = Add<ScreenExtremeMode>("ScreenExtremeMode");
-        unlock.content = Obj("Content", unlock.transform);
-        Transform content = unlock.content.transform;
-        content.localPosition = new Vector3(0f, 0f, -5f);
-        SpriteObj("Background", content, "popup_bg");
-        unlock.titleGT = ShopText("Title", content, "extreme", 2.5f);
-        unlock.messageGT = ShopText("Message", content, "reachX", 1.5f);
-        unlock.coinsTM = ShopLabel("Coins", content, 3.5f);
-        unlock.unlock1GT = ShopButton("ExtremeModeScreenUseCoins", content, Notifications.ExtremeModeScreenUseCoins, "UnlockExtreme", "unlockForCoins", -1f, -1.5f).GetComponentInChildren<TextTranslator>();
-        Button video = ShopButton("ExtremeModeScreenVideo", content, Notifications.ExtremeModeScreenVideo, "UnlockExtreme", "unlockForVideo", 1f, -1.5f);
-        unlock.videoButton = video.gameObject;
-        unlock.unlock2GT = video.GetComponentInChildren<TextTranslator>();
-        unlock.noThanksGT = ShopButton("NoThanksExtremeModeScreen", content, Notifications.NoThanksExtremeModeScreen, "UnlockExtreme", "noThanks", 0f, -3f).GetComponentInChildren<TextTranslator>();
-        unlock.content.SetActive(false);
     }
 
     /// <summary>The settings screen with its language picker.</summary>
@@ -177,15 +158,15 @@ public static partial class Scenes
         board.boardsContainer = Obj("Boards", t);
         board.classicModeContainer = Obj("Classic", board.boardsContainer.transform);
         ShopButton("StartClassicMode", board.classicModeContainer.transform, "StartClassicMode", "MainMenu", "classic", 0f, 0f);
-        board.highscoreClassicModeTT = ShopText("Highscore", board.classicModeContainer.transform, "bestScore", -0.4f);
+        board.highscoreClassicModeTT = Text("Highscore", board.classicModeContainer.transform, "bestScore", -0.4f);
         board.extremeModeUnlockedContainter = Obj("ExtremeUnlocked", board.boardsContainer.transform);
         ShopButton("StartExtremeMode", board.extremeModeUnlockedContainter.transform, "StartExtremeMode", "MainMenu", "extreme", 0f, 0f);
-        board.highScoreExtremeModeTT = ShopText("Highscore", board.extremeModeUnlockedContainter.transform, "bestScore", -0.4f);
+        board.highScoreExtremeModeTT = Text("Highscore", board.extremeModeUnlockedContainter.transform, "bestScore", -0.4f);
         board.extremeModeLockedContainer = Obj("ExtremeLocked", board.boardsContainer.transform);
         SpriteObj("Padlock", board.extremeModeLockedContainer.transform, "padlock");
-        board.reachXTT = ShopText("ReachX", board.extremeModeLockedContainer.transform, "reachX", -0.4f);
+        board.reachXTT = Text("ReachX", board.extremeModeLockedContainer.transform, "reachX", -0.4f);
 
-        board.titleTT = ShopText("Title", t, "", 0.5f);
+        board.titleTT = Text("Title", t, "", 0.5f);
         board.dot1Active = SpriteObj("Dot1", t, "dot_active").gameObject;
         board.dot1Active.transform.localPosition = new Vector3(-0.25f, -0.8f, 0f);
         board.dot2Active = SpriteObj("Dot2", t, "dot_active").gameObject;
@@ -197,7 +178,7 @@ public static partial class Scenes
     {
         Transform panel = Obj("Panel", parent).transform;
         SpriteObj("Background", panel, "panel_bg");
-        ShopText("Title", panel, titleKey, 4.2f);
+        Text("Title", panel, titleKey, 4.2f);
         return panel;
     }
 
@@ -208,15 +189,8 @@ public static partial class Scenes
         Button b = Btn(name, parent, notification, "", layer);
         b.ignoreScroll = true;
         b.transform.localPosition = new Vector3(x, y, 0f);
-        ShopText("Label", b.transform, labelKey, 0f);
+        Text("Label", b.transform, labelKey, 0f);
         return b;
-    }
-
-    static TextTranslator ShopText(string name, Transform parent, string key, float y)
-    {
-        TextTranslator tt = Add<TextTranslator>(ShopLabel(name, parent, y).gameObject);
-        tt.key = key;
-        return tt;
     }
 
     static TextMesh ShopLabel(string name, Transform parent, float y)
@@ -224,12 +198,5 @@ public static partial class Scenes
         TextMesh tm = Label(name, parent);
         tm.transform.localPosition = new Vector3(0f, y, 0f);
         return tm;
-    }
-
-    static Sprite ShopSprite(string name)
-    {
-        Sprite s = new Sprite();
-        s.name = name;
-        return s;
     }
 }
