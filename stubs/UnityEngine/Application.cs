@@ -8,7 +8,6 @@ using UnityEngine.Internal;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
@@ -26,18 +25,10 @@ namespace UnityEngine
 
         public static string version { get { return "1.0"; } }
 
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-
-        public static bool isEditor { get { return false; } }
-
-        public static bool isMobilePlatform { get { return false; } }
-
         /// <summary>Online: the services the game reaches are the in-process stand-ins of stubs/Services.</summary>
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
         public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
 
         public static void OpenURL(string url) { Console.Error.WriteLine("Application.OpenURL: " + url); }
     }
@@ -115,12 +106,6 @@ namespace UnityEngine
         public static bool HasKey(string key) { return values.ContainsKey(key); }
 
         public static void DeleteKey(string key) { dirty |= values.Remove(key); }
-
-        public static void DeleteAll()
-        {
-            values.Clear();
-            dirty = true;
-        }
     }
 
     public static class Resources

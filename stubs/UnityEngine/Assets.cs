@@ -27,7 +27,6 @@ namespace UnityEngine
         public Vector2 mainTextureScale = Vector2.one;
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
 
@@ -46,12 +45,6 @@ namespace UnityEngine
         }
 
         public void SetTexture(string propertyName, Texture value) { textures[propertyName] = value; }
-
-        public Texture GetTexture(string propertyName)
-        {
-            Texture t;
-            return textures.TryGetValue(propertyName, out t) ? t : null;
-        }
     }
 
     public class Texture : Object

@@ -11,10 +11,6 @@ namespace UnityEngine
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 1f);
         public int cullingMask = -1;
         public float depth;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         /// <summary>The first enabled camera tagged "MainCamera".</summary>
         public static Camera main
@@ -62,16 +58,6 @@ namespace UnityEngine
             Vector3 c = transform.position;
             float u = UnitsPerPixel;
             return new Vector3((w.x - c.x) / u + Screen.width / 2f, (w.y - c.y) / u + Screen.height / 2f, w.z - c.z);
-        }
-
-        public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-
-        public Vector3 ViewportToWorldPoint(Vector3 v) { return ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z)); }
-
-        public Vector3 WorldToViewportPoint(Vector3 w)
-        {
-            Vector3 s = WorldToScreenPoint(w);
-            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
         }
 
         private bool Sees(Vector3 w)

@@ -9,7 +9,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool mute;
         public bool loop;
-        public float volume = 1f;
 
         /// <summary>Plays from Play until Stop or Pause (clips have no length headless).</summary>
         public bool isPlaying { get; private set; }
@@ -99,7 +98,6 @@ namespace UnityEngine
         public readonly string url;
         public readonly string error = "No network access";
         public readonly byte[] bytes = new byte[0];
-        public readonly bool isDone = true;
 
         public WWW(string url)
         {

@@ -41,8 +41,6 @@ namespace UnityEngine
         public bool IsInvoking() { return Runtime.IsInvoking(this, null); }
 
         public bool IsInvoking(string methodName) { return Runtime.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction

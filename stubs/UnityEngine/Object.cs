@@ -91,8 +91,6 @@ namespace UnityEngine
         /// <summary>Destroys the object at the end of the frame (or after t seconds of game time).</summary>
         public static void Destroy(Object obj, float t = 0f) { Runtime.Destroy(obj, t); }
 
-        public static void DestroyImmediate(Object obj) { Runtime.DestroyNow(obj); }
-
         public static void DontDestroyOnLoad(Object target)
         {
             Transform t = target is GameObject g ? g.transform : (target as Component)?.transform;
@@ -307,14 +305,6 @@ namespace UnityEngine
         /// <summary>The first active object named so, or matching a path "a/b/c" (a leading "/" anchors at a root).</summary>
         public static GameObject Find(string name) { return Runtime.Find(name); }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             List<GameObject> found = new List<GameObject>();
@@ -390,7 +380,5 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled { get { return enabledValue && owner != null && owner.activeInHierarchy; } }
     }
 }

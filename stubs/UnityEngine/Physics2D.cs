@@ -28,21 +28,6 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName) { return System.Array.IndexOf(names, layerName); }
 
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l >= 0)
-                {
-                    mask |= 1 << l;
-                }
-            }
-            return mask;
-        }
     }
 
     public struct RaycastHit2D
@@ -52,16 +37,12 @@ namespace UnityEngine
         public float distance;
 
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public class Rigidbody2D : Component
     {
-        public Vector2 velocity;
-        public float angularVelocity;
-        public float gravityScale = 1f;
         public bool isKinematic;
     }
 
@@ -148,13 +129,6 @@ namespace UnityEngine
             float x = size.x / 2f, y = size.y / 2f;
             return ToWorld(new[] { new Vector2(-x, -y), new Vector2(x, -y), new Vector2(x, y), new Vector2(-x, y) });
         }
-    }
-
-    public class PolygonCollider2D : Collider2D
-    {
-        public Vector2[] points = new Vector2[0];
-
-        internal override Vector2[] Outline() { return ToWorld(points); }
     }
 
     public static class Physics2D

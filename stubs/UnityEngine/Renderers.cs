@@ -12,17 +12,6 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
-
-        public Material sharedMaterial
-        {
-            get { return sharedMat; }
-            set
-            {
-                sharedMat = value;
-                instanceMat = null;
-            }
-        }
 
         /// <summary>This renderer's own copy of its material, made on first use (a clone gets its own copy).</summary>
         public Material material
@@ -72,8 +61,6 @@ namespace UnityEngine
         public void SetVertexCount(int count) { positionCount = count; }
 
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-
-        public Vector3 GetPosition(int index) { return positions[index]; }
 
         public override Bounds bounds
         {

@@ -668,7 +668,6 @@ namespace UnityEngine.Internal
             }
             Objects.RemoveAll(g => g.destroyed);
             Application.loadedLevelName = name;
-            Time.LevelLoaded();
             Action<string> builder = SceneBuilder;
             if (builder == null)
             {

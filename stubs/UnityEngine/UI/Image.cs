@@ -21,13 +21,6 @@ namespace UnityEngine
             return Mathf.Lerp(fromAlpha, toAlpha, (Now - fadeStart) / fadeDuration);
         }
 
-        public void SetAlpha(float alpha)
-        {
-            fromAlpha = alpha;
-            toAlpha = alpha;
-            fadeDuration = 0f;
-        }
-
         internal void FadeTo(float alpha, float duration, bool ignoreTimeScale)
         {
             fromAlpha = GetAlpha();
