@@ -5,6 +5,7 @@ using IxlaVel.Gaming.Engine;
 using UnityEngine;
 using UnityEngine.Internal;
 using Xunit;
+using static Play;
 
 // The hex board game as the start's "GamePlay" scene joins it: each test loads the scene, plays it
 // with clicks on tiles and buttons, and reads what the player would see.
@@ -62,14 +63,6 @@ public class BoardTests
     static int Value(int x, int y)
     {
         return Tile(x, y).CurrentValue;
-    }
-
-    static void Click(string path, float wait = 1f)
-    {
-        GameObject go = GameObject.Find(path);
-        Assert.True(go != null, "no active object " + path);
-        Runtime.Click(go);
-        Runtime.Run(wait);
     }
 
     static void Move(int fx, int fy, int tx, int ty, float wait = 2f)

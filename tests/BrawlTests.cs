@@ -5,6 +5,7 @@ using IxlaVel.Gaming.Engine;
 using UnityEngine;
 using UnityEngine.Internal;
 using Xunit;
+using static Play;
 
 // The weekly event ("brawl") as the start runs it: the main menu's event popup and board, the event game,
 // its tutorial and game-over panel, and the rules of which event is on and what the server's results make of it.
@@ -33,24 +34,6 @@ public class BrawlTests : IDisposable
     static int Week { get { return BrawlsDataHandler.GetWeek(DateTime.UtcNow); } }
     static GameModes Current { get { return (GameModes)BrawlsDataHandler.GetModeOfWeek(Week); } }
     static string CurrentName { get { return Translator.GetString(GameModesHandler.GetBrawlTitleKey(Current)); } }
-
-    static GameObject Find(string path)
-    {
-        GameObject go = GameObject.Find(path);
-        Assert.True(go != null, "no active " + path);
-        return go;
-    }
-
-    static string Text(string path)
-    {
-        return Find(path).GetComponent<TextMesh>().text;
-    }
-
-    static void Click(string path, float seconds = 1f)
-    {
-        Runtime.Click(Find(path));
-        Runtime.Run(seconds);
-    }
 
     static void MainMenu()
     {

@@ -4,6 +4,7 @@ using IxlaVel.Gaming.Engine;
 using UnityEngine;
 using UnityEngine.Internal;
 using Xunit;
+using static Play;
 
 [Collection("Engine")]
 public class MenuTests
@@ -29,14 +30,6 @@ public class MenuTests
         Reset(dataDir);
         Runtime.LoadScene("MainMenu");
         Runtime.Run(3f);
-    }
-
-    static void Click(string path)
-    {
-        GameObject go = GameObject.Find(path);
-        Assert.NotNull(go);
-        Runtime.Click(go);
-        Runtime.Run(1f);
     }
 
     static void Drag(string path, float worldDX)

@@ -4,6 +4,7 @@ using IxlaVel.Gaming.Engine.Notifications;
 using UnityEngine;
 using UnityEngine.Internal;
 using Xunit;
+using static Play;
 
 /// <summary>The store, free coins, settings, language picker, unlock-extreme screen and classic/extreme board,
 /// driven from the main menu as a player would.</summary>
@@ -27,19 +28,6 @@ public class ShopTests
     }
 
     private static GUtility GU { get { return Singleton<GUtility>.Me; } }
-
-    private static void Click(string path, float seconds = 1.5f)
-    {
-        GameObject go = GameObject.Find(path);
-        Assert.True(go != null, path + " is not shown");
-        Runtime.Click(go);
-        Runtime.Run(seconds);
-    }
-
-    private static string Text(string path)
-    {
-        return GameObject.Find(path).GetComponent<TextMesh>().text;
-    }
 
     [Fact]
     public void StoreOpensFromTheMainMenuWithThePackPricesAndClosesBackToIt()
