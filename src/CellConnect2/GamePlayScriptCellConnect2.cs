@@ -1038,7 +1038,10 @@ namespace CellConnect2
 			yield return new WaitForSeconds(0.3f);
 			Instance.BoardParent.SetActive(true);
 			IsUndoActive = true;
+			// The saved board brings back the saved prices; the undo price just doubled is kept.
+			int undoCost = CurrentUndoCost;
 			Instance.CreateNewGrid();
+			CurrentUndoCost = undoCost;
 			UndoOptions = new List<OptionProperties>();
 			SavedBoardForUndo = new List<List<int>>();
 			// IsUndoActive stays set for one second so option generation still sees the undo
