@@ -109,9 +109,10 @@ public static partial class Scenes
         ui.GetFreeTTs = new[] { CC2Text("Message", free.transform, "videoNotAvailable") };
         CC2Button("GetCoinsBack", free.transform, "GetCoinsBack", 0f, -2f, "back");
 
-        // The store screen this game tweens in; the coin store on it is the shop's, packs and close button included.
+        // The store screen this game tweens in; the coin store on it is the shop's, packs, free coins and close button included.
         CC2Screen("StoreScreen", ScreenType.StoreScreen, TweenType.TweenScale, 0f, 0f);
         ShopStore();
+        ShopFreeCoins();
         ui.StoreTTs = new TextTranslator[0];
         GameObject coinBar = CC2Screen("CoinBar", ScreenType.CommonScreen, TweenType.TweenScale, 0f, 5.2f);
         CC2Sprite("Coin", coinBar.transform, "coin");

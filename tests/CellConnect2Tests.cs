@@ -408,6 +408,7 @@ public class CellConnect2Tests : IDisposable
         Click("OkayButton", 3f);
 
         Assert.Equal(950, Singleton<GUtility>.Me.PProgress.Coins);
+        Assert.Equal(100, Gps.CurrentUndoCost);
         Assert.Null(Value(4, 4));
         Assert.Equal("4", Value(2, 0));
         Assert.Equal(4, Gps.CurrentScore);
@@ -572,6 +573,18 @@ public class CellConnect2Tests : IDisposable
         Assert.True(Gps.BoardParent.activeSelf);
         Assert.True(Slot(0).activeSelf);
         Assert.True(Gps.CoinsButton.enabled);
+    }
+
+    [Fact]
+    public void TheStoresFreeCoinsButtonOpensTheFreeCoinsMenuOverTheGame()
+    {
+        Start();
+        Click("GamePlayTop/GoToStore", 1.5f);
+
+        Click("ShowFreeCoinMenu", 2f);
+        Assert.Equal("FreeCoin", GameEngine.CurrentLayer);
+        Assert.Equal(ScreenType.GamePlay, GU2.ActiveScreen);
+        Assert.NotNull(GameObject.Find("FreeCoinPanel/GetVideoReward"));
     }
 
     [Fact]
