@@ -87,20 +87,34 @@ public class ZenTests
     }
 
     [Fact]
-    public void RankingWindowShowsReportedScoresGlobalAndFriends()
+    public void RankingWindowShowsTheScoreOfAFinishedGameGlobalAndFriends()
     {
-        ReportScore(120, null);
-        ReportScore(90, null);
-        ReportScore(500, "extreme");
+        // A classic game resumed at 250 points on a full board of distinct numbers but (4,4) and (4,5):
+        // one move and the next spawn fill it, and the player declines the powers.
+        PlayerPrefs.SetInt("TutorialCompleted", 5);
+        Runtime.LoadScene("GamePlay");
+        string[] cells = new string[30];
+        for (int i = 0; i < cells.Length; i++)
+            cells[i] = i >= 28 ? "0" : (10 + i).ToString();
+        GUtility.Me.CurPMode.BoardData = string.Join(",", cells);
+        GUtility.Me.CurPMode.Score = 250;
+        Runtime.Run(2f);
+        Click("Hexagon [4,3]/Cylinder");
+        Click("Hexagon [4,4]/Cylinder");
+        Runtime.Run(3f);
+        Click("ScreenPowerUps/Content/" + Notifications.NoThanksPowerUpsButton);
+        Runtime.Run(6f);
+        Click("GameOverMenu/GameOverParent/Regular/GoToHome");
+        Runtime.Run(3f);
 
         Click("ChallengeButton");
         Click("ZENVINIA/MainWindow/Rankings");
-        Assert.Equal("1. You  120", Text("ZENVINIA/RankingWindow/List/Row1"));
+        Assert.Equal("1. You  250", Text("ZENVINIA/RankingWindow/List/Row1"));
         Assert.False(Active("ZENVINIA/RankingWindow/List/Row2"));
         Assert.Equal(1, PlayerProfile.positionInRanking);
 
         Click("ZENVINIA/RankingWindow/Friends");
-        Assert.Equal("1. You  120", Text("ZENVINIA/RankingWindow/List/Row1"));
+        Assert.Equal("1. You  250", Text("ZENVINIA/RankingWindow/List/Row1"));
         Assert.Single(PlayerProfile.currentFriendsHighscores);
         Assert.False(Active("ZENVINIA/LoadingWindow"));
     }
