@@ -18,9 +18,15 @@ public static partial class Scenes
         popup.descriptionTT = Text("Description", content.transform, "", 0.5f);
         PopupButton("WeeklyBrawlPopupPlay", content.transform, "WeeklyBrawlPopupPlay", "WeeklyBrawlPopup", "ok", -1f);
         PopupButton("WeeklyBrawlPopupClose", content.transform, "WeeklyBrawlPopupClose", "WeeklyBrawlPopup", "noThanks", 1f);
+    }
 
-        ModeChooserButton leaderboard = CarouselButton("EventLeaderboard", null, ModeChooserButton.ModeChooserButtonType.Leaderboards, 0, "leaderboard");
-        leaderboard.transform.localPosition = new Vector3(0f, -4.2f, -1f);
+    /// <summary>The event leaderboard button on the carousel's event board (built by MainMenu_Core, hence this part's
+    /// name), so it leaves with the main menu.</summary>
+    public static void MainMenu_EventLeaderboard()
+    {
+        Transform eventBoard = Object.FindObjectOfType<ModeChooser>().modes[0].mode.transform;
+        ModeChooserButton leaderboard = CarouselButton("EventLeaderboard", eventBoard, ModeChooserButton.ModeChooserButtonType.Leaderboards, 0, "leaderboard");
+        leaderboard.transform.localPosition = new Vector3(1.5f, -2f, -1f);
     }
 
     public static void GamePlay_Brawl()
@@ -119,7 +125,9 @@ public static partial class Scenes
         reply.transform.localPosition = new Vector3(0f, -3.5f, 0f);
         SpriteObj("ReplyIcon", reply.transform, "replay");
         panel.CellReplyButton = reply.gameObject;
-        Btn("GoToHome", c, "GoToHome", "", "Game Over").transform.localPosition = new Vector3(1.5f, -3.5f, 0f);
+        Button home = Btn("GoToHome", c, "GoToHome", "", "Game Over");
+        home.transform.localPosition = new Vector3(1.5f, -3.5f, 0f);
+        SpriteObj("HomeIcon", home.transform, "home");
 
         panel.PunchInOutObjects = new List<GameObject> { panel.ModeName.gameObject, panel.scoreTitle.gameObject, panel.HighscoreTT.gameObject, panel.highscore.gameObject };
 

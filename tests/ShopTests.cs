@@ -212,16 +212,16 @@ public class ShopTests
     }
 
     [Fact]
-    public void ModeBoardArrowsSwitchPagesAndLockedExtremeDoesNotStart()
+    public void ModeBoardArrowsSwitchPagesEachShowingOnlyItsMode()
     {
         Click("MainMenuRightArrow");
         Assert.Equal("Extreme", Text("ChooseModeBoard/Title"));
         Assert.NotNull(GameObject.Find("ChooseModeBoard/Boards/ExtremeLocked"));
+        Assert.Null(GameObject.Find("StartExtremeMode"));
 
         Click("MainMenuLeftArrow");
         Assert.Equal("Classic", Text("ChooseModeBoard/Title"));
-        Click("StartExtremeMode");
-        Assert.Equal("MainMenu", Application.loadedLevelName);
+        Assert.Null(GameObject.Find("ChooseModeBoard/Boards/ExtremeUnlocked"));
         Click("StartClassicMode", 0.5f);
         Assert.Equal("GamePlay", Application.loadedLevelName);
         Assert.Equal(GameModes.Classic, GU.curMode);
@@ -232,6 +232,21 @@ public class ShopTests
         GU.PProgress.IsTutorial = false;
         GU.StartClassicMode();
         Runtime.Run(3f);
+    }
+
+    [Fact]
+    public void PauseShowsThePauseBoardAndAPressResumes()
+    {
+        PlayClassic();
+        Runtime.Pause(true);
+        Runtime.Pause(false);
+        Runtime.Run(0.5f);
+        Assert.True(PauseBoard.IsGamePaused);
+        Assert.Equal("Tap to resume", Text("PauseBoard/Resume"));
+
+        Click("PauseBoard/Background");
+        Assert.False(PauseBoard.IsGamePaused);
+        Assert.Null(GameObject.Find("PauseBoard/Resume"));
     }
 
     [Fact]
