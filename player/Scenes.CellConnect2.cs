@@ -23,7 +23,7 @@ public static partial class Scenes
         cam.orthographicSize = 8.2f;
         cam.transform.position = new Vector3(0f, -0.5f, -9f);
 
-        gu2.FakeTint = CC2Tint("FakeTint", gu2.transform, -8f).gameObject;
+        gu2.FakeTint = Tint("FakeTint", gu2.transform, -8f).gameObject;
         List<TextTranslator> settingTTs = new List<TextTranslator>();
         GameObject bar = Obj("OptionsBar");
         bar.transform.position = new Vector3(0f, 7.2f, -2f);
@@ -32,7 +32,7 @@ public static partial class Scenes
         gu2.Options.transform.localPosition = new Vector3(0f, 2.5f, 0f);
 
         UIButtonsScript ui = Add<UIButtonsScript>("UIButtons");
-        SpriteRenderer tint = CC2Tint("PowerUpTint", ui.transform, -1f);
+        SpriteRenderer tint = Tint("PowerUpTint", ui.transform, -1f);
         ui.PowerUpTint = tint.gameObject;
         ui.SoundSprites = CC2Sprites("sound_on", "sound_off");
         ui.SoundSpritesSettings = CC2Sprites("sfx_on", "sfx_off");
@@ -304,15 +304,6 @@ public static partial class Scenes
             sprites[i].name = names[i];
         }
         return sprites;
-    }
-
-    static SpriteRenderer CC2Tint(string name, Transform parent, float z)
-    {
-        SpriteRenderer sr = SpriteObj(name, parent, "tint");
-        sr.color = new Color(0f, 0f, 0f, 0f);
-        sr.transform.localPosition = new Vector3(0f, 0f, z);
-        sr.transform.localScale = new Vector3(20f, 30f, 1f);
-        return sr;
     }
 
     /// <summary>A glow or a pointing hand over a power button, with the animator the game drives.</summary>

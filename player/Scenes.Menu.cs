@@ -60,8 +60,8 @@ public static partial class Scenes
         GUtility gu = Add<GUtility>("GUtility");
         Transform t = gu.transform;
         Add<BackButtonManager>(gu.gameObject);
-        gu.FakeTint = Tint("FakeTint", t, -8f);
-        gu.BlockingTint = Tint("BlockingTint", t, -9f);
+        gu.FakeTint = Add<TintHandler>(Tint("FakeTint", t, -8f).gameObject);
+        gu.BlockingTint = Add<TintHandler>(Tint("BlockingTint", t, -9f).gameObject);
         gu.SelectedTile = SpriteObj("SelectedTile", t, "selected_tile").transform;
         gu.SelectedTile.gameObject.SetActive(false);
         gu.LineRend = Add<LineRenderer>("LineRend", t);
@@ -118,13 +118,14 @@ public static partial class Scenes
         return cam;
     }
 
-    static TintHandler Tint(string name, Transform parent, float z)
+    /// <summary>A screen-wide tint sprite, clear until faded in.</summary>
+    static SpriteRenderer Tint(string name, Transform parent, float z)
     {
         SpriteRenderer sr = SpriteObj(name, parent, "tint");
         sr.color = new Color(0f, 0f, 0f, 0f);
         sr.transform.localPosition = new Vector3(0f, 0f, z);
         sr.transform.localScale = new Vector3(20f, 30f, 1f);
-        return Add<TintHandler>(sr.gameObject);
+        return sr;
     }
 
     /// <summary>A label whose text comes from the string table key.</summary>
