@@ -58,9 +58,10 @@ public static partial class Scenes
         board.TutHand.SetActive(false);
         board.HexRipple = Add<ParticleSystem>("HexRipple", t);
 
-        // The message box of the tutorial (and of multiplayer turns), shown by scaling it in.
+        // The message box of the tutorial (and of multiplayer turns), shown by scaling it in on the UI layer (the HUD
+        // camera's view), above the board.
         board.MPMessages = Obj("Messages", t);
-        board.MPMessages.transform.localPosition = new Vector3(2f, 6f, -5f);
+        board.MPMessages.transform.localPosition = new Vector3(0f, 3.2f, -5f);
         board.MPMessages.transform.localScale = new Vector3(0f, 0f, 1f);
         board.MPMessageBGRnd = Add<MeshRenderer>("MessageBG", board.MPMessages.transform);
         board.MPMessgeBG = Add<SpriteRenderer>("MessageFrame", board.MPMessages.transform);
@@ -135,13 +136,19 @@ public static partial class Scenes
         hud.GPBotRegular.transform.localPosition = new Vector3(-8f, -4.2f, 0f);
         Transform bottom = hud.GPBotRegular.transform;
         hud.NextValues = Obj("NextValues", bottom);
-        hud.NextValues.transform.localPosition = new Vector3(3.7f, 0f, 0f);
+        // The game slides this bar between x -3.738 (in) and -8 (out): in, its contents span x -2 to 0.8 on the
+        // screen (-2.81 to 2.81 wide); out, they all lie past its left edge.
+        hud.NextValues.transform.localPosition = new Vector3(3.1f, 0f, 0f);
         board.NextVals = Add<exSpriteFont>("NextVals", hud.NextValues.transform);
+        board.NextVals.renderCamera = board.HUDCam;
         board.UndoButtonObj = Icon(Btn("UseUndo", bottom, "UseUndo", "", GamePlayLayer), "undo");
-        board.UndoButtonObj.transform.localPosition = new Vector3(2.2f, 0f, 0f);
+        board.UndoButtonObj.transform.localPosition = new Vector3(1.7f, 0f, 0f);
         board.PowerIcon = Icon(Btn("UserPower", bottom, "UserPower", "", GamePlayLayer), "remove_tiles").gameObject;
-        board.PowerIcon.transform.localPosition = new Vector3(5.2f, 0f, 0f);
+        board.PowerIcon.transform.localPosition = new Vector3(4.5f, 0f, 0f);
         board.PowerClearText = Label("PowerClear", board.PowerIcon.transform);
+        // The event timer, shown in place of the next values (where the bar puts them when in).
+        hud.BrawlTimer = Obj("BrawlTimer", t);
+        hud.BrawlTimer.transform.localPosition = new Vector3(-3.738f + 3.1f, -4.2f, 0f);
         hud.GPBotOption = Obj("GPBotOption", t);
         hud.GPBotOption.transform.localPosition = new Vector3(0f, -hud.GPBarYOutPos, 0f);
 

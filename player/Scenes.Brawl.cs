@@ -38,6 +38,7 @@ public static partial class Scenes
         BrawlsTimersHandler timers = Add<BrawlsTimersHandler>("BrawlsTimersHandler");
         timers.timer = options.BrawlTimer;
         timers.timerText = Label("Time", timers.timer.transform);
+        timers.timerText.gameObject.layer = timers.timer.layer;
         timers.gameDurations = new float[] { 180f, 180f, 180f, 180f, 180f };
 
         DecoratingSpreeTutorial tutorial = Add<DecoratingSpreeTutorial>("DecoratingSpreeTutorial");
@@ -60,6 +61,7 @@ public static partial class Scenes
         PopupButton("DecoratingSpreeNext", tutorial.popup.transform, "DecoratingSpreeNext", "DecoratingSpree", "ok", -1f);
         PopupButton("DecoratingSpreeClose", tutorial.popup.transform, "DecoratingSpreeClose", "DecoratingSpree", "noThanks", 1f);
         tutorial.content.SetActive(false);
+        SetLayer(tutorial.gameObject, "UI");
 
         BrawlModesArt art = Add<BrawlModesArt>("BrawlModesArt");
         art.tile = Object.FindObjectOfType<BoardBehaviour>().Tile.GetComponentInChildren<TileBehaviour>(true);
@@ -155,6 +157,7 @@ public static partial class Scenes
         }
         panel.content.SetActive(false);
         panel.Background.SetActive(false);
+        SetLayer(panel.gameObject, "UI");
     }
 }
 

@@ -90,6 +90,8 @@ public static partial class Scenes
         gu.CustYesButton = PopupButton("CustomPopupYes", gu.CustPopup.transform, "CustomPopupYes", "Custom Popup", "Yes", -1f).gameObject;
         gu.CustNoButton = PopupButton("CustomPopupNo", gu.CustPopup.transform, "CustomPopupNo", "Custom Popup", "No", 1f).gameObject;
         gu.CustPopup.SetActive(false);
+        // Shown over any screen: on the UI layer, the game's HUD camera shows it over the board too.
+        SetLayer(gu.CustPopup, "UI");
 
         SFX sfx = Add<SFX>("SFX", t);
         Add<AudioSource>(sfx.gameObject);
@@ -221,9 +223,9 @@ public static partial class Scenes
         SpriteObj("Active", chooser.dotPrefab.transform, "dot_active");
 
         chooser.leftArrow = CarouselButton("LeftArrow", t, ModeChooserButton.ModeChooserButtonType.TargetChar, -1, "arrow_left").gameObject;
-        chooser.leftArrow.transform.localPosition = new Vector3(-3f, 0f, -1f);
+        chooser.leftArrow.transform.localPosition = new Vector3(-2.4f, 0f, -1f);
         chooser.rightArrow = CarouselButton("RightArrow", t, ModeChooserButton.ModeChooserButtonType.TargetChar, 1, "arrow_right").gameObject;
-        chooser.rightArrow.transform.localPosition = new Vector3(3f, 0f, -1f);
+        chooser.rightArrow.transform.localPosition = new Vector3(2.4f, 0f, -1f);
         return chooser;
     }
 

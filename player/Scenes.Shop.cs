@@ -26,6 +26,10 @@ public static partial class Scenes
         {
             UnlockExtremeScreen();
         }
+        // Over the board: on the UI layer, the HUD camera shows them (the board's camera looks at the board).
+        SetLayer(Object.FindObjectOfType<StoreMenu>().gameObject, "UI");
+        SetLayer(Object.FindObjectOfType<FreeCoinMenu>().gameObject, "UI");
+        SetLayer(Object.FindObjectOfType<ScreenExtremeMode>().gameObject, "UI");
     }
 
     /// <summary>The store: coins, the five coin packs with their prices, remove ads, free coins and close.</summary>
@@ -147,7 +151,7 @@ public static partial class Scenes
     {
         ChooseModeBoard board = Add<ChooseModeBoard>("ChooseModeBoard", parent);
         Transform t = board.transform;
-        t.localPosition = new Vector3(0f, -4.4f, 0f);
+        t.localPosition = new Vector3(0f, -4.2f, 0f);
         board.leftArrowContainer = ShopButton("MainMenuLeftArrow", t, "MainMenuLeftArrow", "MainMenu", "", -2.5f, 0f).gameObject;
         board.leftArrowActive = SpriteObj("Active", board.leftArrowContainer.transform, "arrow_left").gameObject;
         board.leftArrowInactive = SpriteObj("Inactive", board.leftArrowContainer.transform, "arrow_left_off").gameObject;
@@ -168,9 +172,9 @@ public static partial class Scenes
 
         board.titleTT = Text("Title", t, "", 0.5f);
         board.dot1Active = SpriteObj("Dot1", t, "dot_active").gameObject;
-        board.dot1Active.transform.localPosition = new Vector3(-0.25f, -0.8f, 0f);
+        board.dot1Active.transform.localPosition = new Vector3(-0.25f, -0.6f, 0f);
         board.dot2Active = SpriteObj("Dot2", t, "dot_active").gameObject;
-        board.dot2Active.transform.localPosition = new Vector3(0.25f, -0.8f, 0f);
+        board.dot2Active.transform.localPosition = new Vector3(0.25f, -0.6f, 0f);
     }
 
     /// <summary>The punched panel of a screen, with its background and title.</summary>

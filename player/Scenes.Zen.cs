@@ -20,7 +20,8 @@ public static partial class Scenes
     {
         BuildZenKit();
         new GameObject("RemoteNotiManager").AddComponent<RemoteNotiManager>();
-        ZenButton("ChallengeButton", null, "ZenShowMain", "CHALLENGE", 0f, -4f);
+        // On the main menu's screen, so it leaves with the menu when the store or settings open.
+        ZenButton("ChallengeButton", Object.FindObjectOfType<MainMenu>().MainMenuParentObj.transform, "ZenShowMain", "CHALLENGE", 0f, -4f);
     }
 
     public static void GamePlay_Zen()
@@ -173,6 +174,8 @@ public static partial class Scenes
         loading.AddComponent<LoadingWindowView>().text = ZenText("Text", loading.transform, "", 0f, 0f);
 
         screen.mainWindowControl.dependentWindows = new WindowControl[] { screen.battleWindowControl, screen.rankingWindowControl, screen.chooseAvatarWindowControl };
+        // The kit's windows overlay the screen: on the UI layer, the game's HUD camera shows them over the board too.
+        SetLayer(root, "UI");
         root.SetActive(true);
     }
 
