@@ -133,7 +133,8 @@ public static class Program
         return true;
     }
 
-    /// <summary>show [TEXT]: the input layer, then every active object that shows something, filtered by TEXT.</summary>
+    /// <summary>show [TEXT]: the input layer, then every active object on the screen that shows something, filtered by
+    /// TEXT.</summary>
     private static void Show(string filter)
     {
         Type engine = Type.GetType("IxlaVel.Gaming.Engine.GameEngine");
@@ -158,7 +159,8 @@ public static class Program
         {
             return;
         }
-        if (go.layer != LayerMask.NameToLayer("NoRender"))
+        // Shown only inside the view of the camera that draws it: what is slid off the screen is not seen.
+        if (go.layer != LayerMask.NameToLayer("NoRender") && Camera.InView(go))
         {
             string path = Runtime.PathOf(go);
             foreach (Component c in go.GetComponents<Component>())

@@ -90,6 +90,13 @@ namespace UnityEngine
             return best ?? any ?? main;
         }
 
+        /// <summary>Whether an object lies inside the view of the camera that shows it (true when no camera does).</summary>
+        internal static bool InView(GameObject go)
+        {
+            Camera cam = For(go);
+            return cam == null || cam.Sees(go.transform.position);
+        }
+
         /// <summary>Where an object lies on the screen, through the camera that shows it.</summary>
         public static Vector3 ScreenPointOf(GameObject go)
         {
