@@ -8,6 +8,7 @@ using IxlaVel.Gaming.Engine;
 using UnityEngine;
 using UnityEngine.Internal;
 using Xunit;
+using static Play;
 
 // The second hex game as the start's "CellConnect2" scene runs it: a board and tray given as saved
 // progress, pieces pressed, dragged and released with the mouse, buttons clicked.
@@ -113,14 +114,6 @@ public class CellConnect2Tests : IDisposable
         Runtime.Run(0.5f);
         Runtime.Release(null, to);
         Runtime.Run(2f);
-    }
-
-    static void Click(string path, float wait = 1f)
-    {
-        GameObject go = GameObject.Find(path);
-        Assert.True(go != null, "no active " + path);
-        Runtime.Click(go);
-        Runtime.Run(wait);
     }
 
     /// <summary>Every cell filled with 1, 2, 4 or 8 (times 2^lowest) so that no two neighbours are equal, except the cells listed free.</summary>
@@ -487,7 +480,7 @@ public class CellConnect2Tests : IDisposable
 
         Assert.Equal(ScreenType.GameOverScreen, GU2.ActiveScreen);
         Assert.Equal(5, Singleton<GUtility>.Me.PProgress.Coins);
-        Assert.Equal("1000", GameObject.Find("GameOverScreen/Score").GetComponent<TextMesh>().text);
+        Assert.Equal("1000", Text("GameOverScreen/Score"));
         Assert.Empty(GU2.PProgress.SavedBoardClassic);
         Assert.True(GameOver.isShowed);
 
@@ -620,7 +613,7 @@ public class CellConnect2Tests : IDisposable
         Click("French", 1.5f);
 
         Assert.Equal("French", Translator.usedLanguage);
-        Assert.Equal("Classique", GameObject.Find("StartClassicMode/Label").GetComponent<TextMesh>().text);
+        Assert.Equal("Classique", Text("StartClassicMode/Label"));
         Assert.Equal(ScreenType.MainMenuScreen, GU2.ActiveScreen);
 
         Click("StartClassicMode", 2f);
