@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.Internal;
 using Xunit;
 using ZENVINIA;
+using static Play;
 
 [Collection("Engine")]
 public class ZenTests
@@ -19,9 +20,7 @@ public class ZenTests
 
     static void Click(string path)
     {
-        GameObject go = GameObject.Find(path);
-        Assert.True(go != null, "no active " + path);
-        Runtime.Click(go);
+        Runtime.Click(Find(path));
         Runtime.RunUntilIdle(2f);
         Assert.Empty(Runtime.Errors);
     }
@@ -29,11 +28,6 @@ public class ZenTests
     static bool Active(string path)
     {
         return GameObject.Find(path) != null;
-    }
-
-    static string Text(string path)
-    {
-        return GameObject.Find(path).GetComponent<TextMesh>().text;
     }
 
     static void ReportScore(int score, string category)
@@ -173,7 +167,7 @@ public class ZenTests
     public void LoadingOverlayShowsWhileARequestIsOut()
     {
         Click("ChallengeButton");
-        Runtime.Click(GameObject.Find("ZENVINIA/MainWindow/Rankings"));
+        Runtime.Click(Find("ZENVINIA/MainWindow/Rankings"));
         Assert.True(Active("ZENVINIA/LoadingWindow"));
         Assert.Equal("RETRIEVING GLOBAL HIGHSCORES...", Text("ZENVINIA/LoadingWindow/Text"));
         Runtime.RunUntilIdle(2f);
