@@ -34,16 +34,36 @@ public class CellConnect2Tests : IDisposable
 
     /// <summary>Loads the scene (fresh engine on this test's data folder) and lets setup change the
     /// progress read when the board is built.</summary>
-    void Start(Action<CellConnect2.PlayerPrefrence> setup = null, bool keepData = false)
+    void Start(Action<CellConnect2.PlayerPrefrence> setup = null)
     {
-        if (!keepData)
-        {
-            Runtime.Reset(data);
-        }
+        Runtime.Reset(data);
         Runtime.LoadScene("CellConnect2");
         GU2.PProgress.IsTutorial = false;
         setup?.Invoke(GU2.PProgress);
         Runtime.Run(3f);
+    }
+
+    /// <summary>A classic game resumed on the board and tray given.</summary>
+    void Start(List<List<int>> board, params OptionProperties[] tray)
+    {
+        Start(p =>
+        {
+            p.SavedBoardClassic = board;
+            Tray(p, tray);
+        });
+    }
+
+    /// <summary>A classic game resumed on a full board but cell (2,2) (numbers from 2^lowest up) with a
+    /// tray of two- and three-cell pieces: no piece fits. The powers' help was seen before.</summary>
+    void StartStuck(int lowest = 0, int score = 0)
+    {
+        Start(p =>
+        {
+            p.SavedBoardClassic = FullBoard(6, lowest, (2, 2));
+            p.SavedClassicScore = score;
+            p.IsPowerHelpPopUpCalled = true;
+            Tray(p, Piece(0, 0, -1, 0, -1, -1, -1), Piece(1, 1, -1, 1, -1, -1, -1), Piece(2, 2, -1, 2, -1, 2, -1));
+        });
     }
 
     /// <summary>A board from rows of characters: '.' empty, '0'..'9','a' a colour index (number 1, 2, 4, ...).</summary>
@@ -117,11 +137,6 @@ public class CellConnect2Tests : IDisposable
     }
 
     /// <summary>Every cell filled with 1, 2, 4 or 8 (times 2^lowest) so that no two neighbours are equal, except the cells listed free.</summary>
-    static List<List<int>> FullBoard(int size, params (int, int)[] free)
-    {
-        return FullBoard(size, 0, free);
-    }
-
     static List<List<int>> FullBoard(int size, int lowest, params (int, int)[] free)
     {
         List<List<int>> board = new List<List<int>>();
@@ -174,12 +189,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void APieceDroppedOnFreeCellsIsPlacedAndOnATileGoesBack()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board(Empty(6));
-            p.SavedBoardClassic[2][2] = 3;
-            Tray(p, Piece(0, 1), Piece(1, 0, -1, 1, -1, -1, -1), Piece(2, 2));
-        });
+        Start(Board("......", "......", "..3...", "......", "......", "......"), Piece(0, 1), Piece(1, 0, -1, 1, -1, -1, -1), Piece(2, 2));
         GameObject single = Slot(0);
 
         Drop(single, 2, 2);
@@ -197,11 +207,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void ATwoCellPieceLandsOnTwoNeighbourCellsAndTheTrayShiftsTowardsTheRight()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board(Empty(6));
-            Tray(p, Piece(0, 1), Piece(1, 0, -1, 1, -1, -1, -1), Piece(2, 2));
-        });
+        Start(Board(Empty(6)), Piece(0, 1), Piece(1, 0, -1, 1, -1, -1, -1), Piece(2, 2));
         GameObject first = Slot(0);
 
         Drop(Slot(1), 3, 2, 0);
@@ -216,11 +222,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void ATapTurnsAPieceOneSlotClockwise()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board(Empty(6));
-            Tray(p, Piece(0, 1), Piece(1, 0, -1, 1, -1, -1, -1), Piece(2, 2));
-        });
+        Start(Board(Empty(6)), Piece(0, 1), Piece(1, 0, -1, 1, -1, -1, -1), Piece(2, 2));
         OptionScript piece = Slot(1).GetComponent<OptionScript>();
         GameObject a = piece.ObjectsAtPositions[0], b = piece.ObjectsAtPositions[2];
 
@@ -236,11 +238,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void ThreeEqualNeighboursMergeIntoTheirDoubleTwiceAndScoreIt()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board("0.....", "0.....", "......", "......", "......", "......");
-            Tray(p, Piece(0, 0), Piece(1, 2), Piece(2, 2));
-        });
+        Start(Board("0.....", "0.....", "......", "......", "......", "......"), Piece(0, 0), Piece(1, 2), Piece(2, 2));
 
         Drop(Slot(0), 2, 0);
 
@@ -255,11 +253,7 @@ public class CellConnect2Tests : IDisposable
     public void EqualNumbersThatAreNotHexNeighboursDoNotMerge()
     {
         // (0,1) sits in a raised column: it touches (1,1) but not (1,0) or (2,1).
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board(".0....", "......", ".0....", "......", "......", "......");
-            Tray(p, Piece(0, 0), Piece(1, 2), Piece(2, 2));
-        });
+        Start(Board(".0....", "......", ".0....", "......", "......", "......"), Piece(0, 0), Piece(1, 2), Piece(2, 2));
 
         Drop(Slot(0), 1, 0);
 
@@ -272,11 +266,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void ClassicCashesInTilesOf256AndMoreForABonus()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board("7.....", "7.....", "......", "......", "......", "......");
-            Tray(p, Piece(0, 7), Piece(1, 2), Piece(2, 2));
-        });
+        Start(Board("7.....", "7.....", "......", "......", "......", "......"), Piece(0, 7), Piece(1, 2), Piece(2, 2));
 
         Drop(Slot(0), 2, 0);
         Runtime.Run(2f);
@@ -313,11 +303,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void ClearTilesPowerTakesCoinsAndRemovesTheFiveSmallestTiles()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board("0.1.2.", "......", "3.0.1.", "......", "5.6...", "......");
-            Tray(p, Piece(0, 0), Piece(1, 2), Piece(2, 2));
-        });
+        Start(Board("0.1.2.", "......", "3.0.1.", "......", "5.6...", "......"), Piece(0, 0), Piece(1, 2), Piece(2, 2));
         Singleton<GUtility>.Me.PProgress.Coins = 1000;
 
         Click("ClearFiveTilesPopUp");
@@ -335,7 +321,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void APowerWithoutEnoughCoinsOpensTheStore()
     {
-        Start(p => p.SavedBoardClassic = Board("0.1.2.", "......", "3.0.1.", "......", "......", "......"));
+        Start(Board("0.1.2.", "......", "3.0.1.", "......", "......", "......"));
         Singleton<GUtility>.Me.PProgress.Coins = 10;
 
         Click("ClearFiveTilesPopUp");
@@ -349,7 +335,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void SwitchTilePowerMovesOneTileToAFreeCell()
     {
-        Start(p => p.SavedBoardClassic = Board("3.....", "......", "......", "......", "......", "......"));
+        Start(Board("3.....", "......", "......", "......", "......", "......"));
         Singleton<GUtility>.Me.PProgress.Coins = 1000;
 
         Click("SwitchTileButtonPopUp");
@@ -367,7 +353,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void NewPiecesPowerReplacesTheWholeTray()
     {
-        Start(p => Tray(p, Piece(0, 0), Piece(1, 2), Piece(2, 2)));
+        Start(new List<List<int>>(), Piece(0, 0), Piece(1, 2), Piece(2, 2));
         Singleton<GUtility>.Me.PProgress.Coins = 1000;
         GameObject[] before = Gps.GeneratedOptions.ToArray();
 
@@ -387,11 +373,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void UndoPowerPutsBackTheBoardTrayAndScoreOfBeforeTheLastMove()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board("0.....", "0.....", "......", "......", "......", "......");
-            Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 3));
-        });
+        Start(Board("0.....", "0.....", "......", "......", "......", "......"), Piece(0, 0), Piece(1, 1), Piece(2, 3));
         Singleton<GUtility>.Me.PProgress.Coins = 1000;
         Drop(Slot(0), 2, 0);
         Drop(Slot(2), 4, 4);
@@ -412,12 +394,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void WhenNoPieceFitsTheGameOffersToContinueForCoins()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = FullBoard(6, (2, 2));
-            p.IsPowerHelpPopUpCalled = true;
-            Tray(p, Piece(0, 0, -1, 0, -1, -1, -1), Piece(1, 1, -1, 1, -1, -1, -1), Piece(2, 2, -1, 2, -1, 2, -1));
-        });
+        StartStuck();
         Singleton<GUtility>.Me.PProgress.Coins = 1000;
 
         Assert.Equal(PopUpKind.GameOverPopUp, PopUpScript.Instance.popUpType);
@@ -431,12 +408,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void ContinuingWithTooFewSmallTilesSpendsTheCoinsAndOffersTheEndAgain()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = FullBoard(6, 7, (2, 2));
-            p.IsPowerHelpPopUpCalled = true;
-            Tray(p, Piece(0, 0, -1, 0, -1, -1, -1), Piece(1, 1, -1, 1, -1, -1, -1), Piece(2, 2, -1, 2, -1, 2, -1));
-        });
+        StartStuck(7);
         Singleton<GUtility>.Me.PProgress.Coins = 1000;
 
         Click("OkayButton", 1.5f);
@@ -454,7 +426,7 @@ public class CellConnect2Tests : IDisposable
     {
         Start(p =>
         {
-            p.SavedBoardClassic = FullBoard(6, (1, 1), (1, 4), (3, 1), (3, 4), (4, 2));
+            p.SavedBoardClassic = FullBoard(6, 0, (1, 1), (1, 4), (3, 1), (3, 4), (4, 2));
             p.IsPowerHelpPopUpCalled = true;
             Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
         });
@@ -467,13 +439,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void DecliningToContinueEndsTheGameWithScoreAndCoins()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = FullBoard(6, (2, 2));
-            p.SavedClassicScore = 1000;
-            p.IsPowerHelpPopUpCalled = true;
-            Tray(p, Piece(0, 0, -1, 0, -1, -1, -1), Piece(1, 1, -1, 1, -1, -1, -1), Piece(2, 2, -1, 2, -1, 2, -1));
-        });
+        StartStuck(0, 1000);
         Singleton<GUtility>.Me.PProgress.Coins = 0;
 
         Click("NoButton", 8f);
@@ -601,11 +567,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void TheLanguageScreenSwitchesTheTextsAndTheGameGoesOnAfterwards()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board(Empty(6));
-            Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
-        });
+        Start(Board(Empty(6)), Piece(0, 0), Piece(1, 1), Piece(2, 2));
         Drop(Slot(0), 3, 3);
 
         Click("Options/GoToLang", 1.5f);
@@ -626,11 +588,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void QuittingAndStartingAgainResumesBoardTrayAndScore()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board(Empty(6));
-            Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
-        });
+        Start(Board(Empty(6)), Piece(0, 0), Piece(1, 1), Piece(2, 2));
         Drop(Slot(1), 4, 4);
         List<string> tray = Enumerable.Range(0, 3).Select(i => string.Join(",", GU2.PProgress.OptionsForClassic[i].ColorIndexesAtPosition)).ToList();
         Runtime.Quit();
@@ -648,11 +606,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void AutosaveWritesTheBoardWhilePlaying()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board("3.....", "......", "......", "......", "......", "......");
-            Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
-        });
+        Start(Board("3.....", "......", "......", "......", "......", "......"), Piece(0, 0), Piece(1, 1), Piece(2, 2));
         GU2.PProgress.SavedBoardClassic = new List<List<int>>();
 
         Runtime.Run(60f);
@@ -663,11 +617,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void LeavingTheGameSavesItAndReturnsToTheMainMenu()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board(Empty(6));
-            Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
-        });
+        Start(Board(Empty(6)), Piece(0, 0), Piece(1, 1), Piece(2, 2));
         Drop(Slot(0), 0, 0);
 
         Click("Options/GoToMenu", 2f);
