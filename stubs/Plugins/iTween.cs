@@ -17,7 +17,6 @@ public class iTween : MonoBehaviour
     }
 
     public string type;
-    public string tweenName;
 
     private Hashtable args;
     private float time;
@@ -201,7 +200,6 @@ public class iTween : MonoBehaviour
         tween.useRealTime = args.ContainsKey("ignoretimescale") && (bool)args["ignoretimescale"];
         tween.easeType = args.ContainsKey("easetype") ? (EaseType)args["easetype"] : EaseType.easeOutExpo;
         tween.pingPong = args.ContainsKey("looptype") && args["looptype"].ToString().ToLower() == "pingpong";
-        tween.tweenName = args.ContainsKey("name") ? (string)args["name"] : "";
         return tween;
     }
 
