@@ -6,11 +6,6 @@ public static class GameCenter
 {
     public static readonly Dictionary<string, float> ReportedAchievements = new Dictionary<string, float>();
 
-    public static bool IsSignedIn
-    {
-        get { return false; }
-    }
-
     public static void ReportAchievement(string id, float percent)
     {
         ReportedAchievements[id] = percent;
