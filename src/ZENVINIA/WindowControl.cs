@@ -15,11 +15,9 @@ public class WindowControl : MonoBehaviour
     [HideInInspector]
     public bool isRegistered = false;
 
-    protected ScreenControl screenControl;
-
+    /// <summary>The windows' own Init calls this first; the base has nothing to set up.</summary>
     protected void Init()
     {
-        screenControl = ZENVINIASingleton<ScreenControl>.Instance;
     }
 
     /// <summary>

@@ -80,8 +80,6 @@ public class ZENVINIAManager : MonoBehaviour
 /// </summary>
 public class FBHandler
 {
-    public string[] friendIds = new string[0];
-
     public void Login(ZENVINIAAction<bool> done)
     {
         FacebookSDK.LogIn(success => done(success));
@@ -99,7 +97,6 @@ public class FBHandler
     {
         FacebookSDK.GetFriends(ids =>
         {
-            friendIds = ids;
             ScreenControl screen = ZENVINIASingleton<ScreenControl>.Instance;
             screen.loadingWindowControl.Hide();
             screen.battleWindowControl.RefreshBattles(true);
