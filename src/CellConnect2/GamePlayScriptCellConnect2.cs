@@ -1964,8 +1964,8 @@ namespace CellConnect2
 				}
 			}
 
-		// Eight or fewer free cells counts as a nearly full board. The help popup shows once ever,
-		// because the saved IsPowerHelpPopUpCalled flag stays true.
+		// Eight or fewer free cells counts as a nearly full board: the powers are highlighted in every game,
+		// the help popup once ever, because the saved IsPowerHelpPopUpCalled flag stays true.
 		if(tempNonAvailableCellsCount <= 8 && !IsPowerHelpPopUpInMiddleCalled)
 		{
 			if(!Singleton<GUtilityForCellConnect2>.Me.PProgress.IsPowerHelpPopUpCalled)
