@@ -8,6 +8,7 @@ using IxlaVel.Gaming.Engine;
 using UnityEngine;
 using UnityEngine.Internal;
 using Xunit;
+using static Play;
 
 // The second hex game as the start's "CellConnect2" scene runs it: a board and tray given as saved
 // progress, pieces pressed, dragged and released with the mouse, buttons clicked.
@@ -33,16 +34,36 @@ public class CellConnect2Tests : IDisposable
 
     /// <summary>Loads the scene (fresh engine on this test's data folder) and lets setup change the
     /// progress read when the board is built.</summary>
-    void Start(Action<CellConnect2.PlayerPrefrence> setup = null, bool keepData = false)
+    void Start(Action<CellConnect2.PlayerPrefrence> setup = null)
     {
-        if (!keepData)
-        {
-            Runtime.Reset(data);
-        }
+        Runtime.Reset(data);
         Runtime.LoadScene("CellConnect2");
         GU2.PProgress.IsTutorial = false;
         setup?.Invoke(GU2.PProgress);
         Runtime.Run(3f);
+    }
+
+    /// <summary>A classic game resumed on the board and tray given.</summary>
+    void Start(List<List<int>> board, params OptionProperties[] tray)
+    {
+        Start(p =>
+        {
+            p.SavedBoardClassic = board;
+            Tray(p, tray);
+        });
+    }
+
+    /// <summary>A classic game resumed on a full board but cell (2,2) (numbers from 2^lowest up) with a
+    /// tray of two- and three-cell pieces: no piece fits. The powers' help was seen before.</summary>
+    void StartStuck(int lowest = 0, int score = 0)
+    {
+        Start(p =>
+        {
+            p.SavedBoardClassic = FullBoard(6, lowest, (2, 2));
+            p.SavedClassicScore = score;
+            p.IsPowerHelpPopUpCalled = true;
+            Tray(p, Piece(0, 0, -1, 0, -1, -1, -1), Piece(1, 1, -1, 1, -1, -1, -1), Piece(2, 2, -1, 2, -1, 2, -1));
+        });
     }
 
     /// <summary>A board from rows of characters: '.' empty, '0'..'9','a' a colour index (number 1, 2, 4, ...).</summary>
@@ -115,20 +136,7 @@ public class CellConnect2Tests : IDisposable
         Runtime.Run(2f);
     }
 
-    static void Click(string path, float wait = 1f)
-    {
-        GameObject go = GameObject.Find(path);
-        Assert.True(go != null, "no active " + path);
-        Runtime.Click(go);
-        Runtime.Run(wait);
-    }
-
     /// <summary>Every cell filled with 1, 2, 4 or 8 (times 2^lowest) so that no two neighbours are equal, except the cells listed free.</summary>
-    static List<List<int>> FullBoard(int size, params (int, int)[] free)
-    {
-        return FullBoard(size, 0, free);
-    }
-
     static List<List<int>> FullBoard(int size, int lowest, params (int, int)[] free)
     {
         List<List<int>> board = new List<List<int>>();
@@ -181,12 +189,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void APieceDroppedOnFreeCellsIsPlacedAndOnATileGoesBack()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board(Empty(6));
-            p.SavedBoardClassic[2][2] = 3;
-            Tray(p, Piece(0, 1), Piece(1, 0, -1, 1, -1, -1, -1), Piece(2, 2));
-        });
+        Start(Board("......", "......", "..3...", "......", "......", "......"), Piece(0, 1), Piece(1, 0, -1, 1, -1, -1, -1), Piece(2, 2));
         GameObject single = Slot(0);
 
         Drop(single, 2, 2);
@@ -204,11 +207,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void ATwoCellPieceLandsOnTwoNeighbourCellsAndTheTrayShiftsTowardsTheRight()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board(Empty(6));
-            Tray(p, Piece(0, 1), Piece(1, 0, -1, 1, -1, -1, -1), Piece(2, 2));
-        });
+        Start(Board(Empty(6)), Piece(0, 1), Piece(1, 0, -1, 1, -1, -1, -1), Piece(2, 2));
         GameObject first = Slot(0);
 
         Drop(Slot(1), 3, 2, 0);
@@ -223,11 +222,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void ATapTurnsAPieceOneSlotClockwise()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board(Empty(6));
-            Tray(p, Piece(0, 1), Piece(1, 0, -1, 1, -1, -1, -1), Piece(2, 2));
-        });
+        Start(Board(Empty(6)), Piece(0, 1), Piece(1, 0, -1, 1, -1, -1, -1), Piece(2, 2));
         OptionScript piece = Slot(1).GetComponent<OptionScript>();
         GameObject a = piece.ObjectsAtPositions[0], b = piece.ObjectsAtPositions[2];
 
@@ -243,11 +238,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void ThreeEqualNeighboursMergeIntoTheirDoubleTwiceAndScoreIt()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board("0.....", "0.....", "......", "......", "......", "......");
-            Tray(p, Piece(0, 0), Piece(1, 2), Piece(2, 2));
-        });
+        Start(Board("0.....", "0.....", "......", "......", "......", "......"), Piece(0, 0), Piece(1, 2), Piece(2, 2));
 
         Drop(Slot(0), 2, 0);
 
@@ -262,11 +253,7 @@ public class CellConnect2Tests : IDisposable
     public void EqualNumbersThatAreNotHexNeighboursDoNotMerge()
     {
         // (0,1) sits in a raised column: it touches (1,1) but not (1,0) or (2,1).
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board(".0....", "......", ".0....", "......", "......", "......");
-            Tray(p, Piece(0, 0), Piece(1, 2), Piece(2, 2));
-        });
+        Start(Board(".0....", "......", ".0....", "......", "......", "......"), Piece(0, 0), Piece(1, 2), Piece(2, 2));
 
         Drop(Slot(0), 1, 0);
 
@@ -279,11 +266,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void ClassicCashesInTilesOf256AndMoreForABonus()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board("7.....", "7.....", "......", "......", "......", "......");
-            Tray(p, Piece(0, 7), Piece(1, 2), Piece(2, 2));
-        });
+        Start(Board("7.....", "7.....", "......", "......", "......", "......"), Piece(0, 7), Piece(1, 2), Piece(2, 2));
 
         Drop(Slot(0), 2, 0);
         Runtime.Run(2f);
@@ -320,11 +303,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void ClearTilesPowerTakesCoinsAndRemovesTheFiveSmallestTiles()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board("0.1.2.", "......", "3.0.1.", "......", "5.6...", "......");
-            Tray(p, Piece(0, 0), Piece(1, 2), Piece(2, 2));
-        });
+        Start(Board("0.1.2.", "......", "3.0.1.", "......", "5.6...", "......"), Piece(0, 0), Piece(1, 2), Piece(2, 2));
         Singleton<GUtility>.Me.PProgress.Coins = 1000;
 
         Click("ClearFiveTilesPopUp");
@@ -342,7 +321,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void APowerWithoutEnoughCoinsOpensTheStore()
     {
-        Start(p => p.SavedBoardClassic = Board("0.1.2.", "......", "3.0.1.", "......", "......", "......"));
+        Start(Board("0.1.2.", "......", "3.0.1.", "......", "......", "......"));
         Singleton<GUtility>.Me.PProgress.Coins = 10;
 
         Click("ClearFiveTilesPopUp");
@@ -356,7 +335,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void SwitchTilePowerMovesOneTileToAFreeCell()
     {
-        Start(p => p.SavedBoardClassic = Board("3.....", "......", "......", "......", "......", "......"));
+        Start(Board("3.....", "......", "......", "......", "......", "......"));
         Singleton<GUtility>.Me.PProgress.Coins = 1000;
 
         Click("SwitchTileButtonPopUp");
@@ -374,7 +353,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void NewPiecesPowerReplacesTheWholeTray()
     {
-        Start(p => Tray(p, Piece(0, 0), Piece(1, 2), Piece(2, 2)));
+        Start(new List<List<int>>(), Piece(0, 0), Piece(1, 2), Piece(2, 2));
         Singleton<GUtility>.Me.PProgress.Coins = 1000;
         GameObject[] before = Gps.GeneratedOptions.ToArray();
 
@@ -394,11 +373,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void UndoPowerPutsBackTheBoardTrayAndScoreOfBeforeTheLastMove()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board("0.....", "0.....", "......", "......", "......", "......");
-            Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 3));
-        });
+        Start(Board("0.....", "0.....", "......", "......", "......", "......"), Piece(0, 0), Piece(1, 1), Piece(2, 3));
         Singleton<GUtility>.Me.PProgress.Coins = 1000;
         Drop(Slot(0), 2, 0);
         Drop(Slot(2), 4, 4);
@@ -419,12 +394,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void WhenNoPieceFitsTheGameOffersToContinueForCoins()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = FullBoard(6, (2, 2));
-            p.IsPowerHelpPopUpCalled = true;
-            Tray(p, Piece(0, 0, -1, 0, -1, -1, -1), Piece(1, 1, -1, 1, -1, -1, -1), Piece(2, 2, -1, 2, -1, 2, -1));
-        });
+        StartStuck();
         Singleton<GUtility>.Me.PProgress.Coins = 1000;
 
         Assert.Equal(PopUpKind.GameOverPopUp, PopUpScript.Instance.popUpType);
@@ -438,12 +408,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void ContinuingWithTooFewSmallTilesSpendsTheCoinsAndOffersTheEndAgain()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = FullBoard(6, 7, (2, 2));
-            p.IsPowerHelpPopUpCalled = true;
-            Tray(p, Piece(0, 0, -1, 0, -1, -1, -1), Piece(1, 1, -1, 1, -1, -1, -1), Piece(2, 2, -1, 2, -1, 2, -1));
-        });
+        StartStuck(7);
         Singleton<GUtility>.Me.PProgress.Coins = 1000;
 
         Click("OkayButton", 1.5f);
@@ -461,7 +426,7 @@ public class CellConnect2Tests : IDisposable
     {
         Start(p =>
         {
-            p.SavedBoardClassic = FullBoard(6, (1, 1), (1, 4), (3, 1), (3, 4), (4, 2));
+            p.SavedBoardClassic = FullBoard(6, 0, (1, 1), (1, 4), (3, 1), (3, 4), (4, 2));
             p.IsPowerHelpPopUpCalled = true;
             Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
         });
@@ -474,20 +439,14 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void DecliningToContinueEndsTheGameWithScoreAndCoins()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = FullBoard(6, (2, 2));
-            p.SavedClassicScore = 1000;
-            p.IsPowerHelpPopUpCalled = true;
-            Tray(p, Piece(0, 0, -1, 0, -1, -1, -1), Piece(1, 1, -1, 1, -1, -1, -1), Piece(2, 2, -1, 2, -1, 2, -1));
-        });
+        StartStuck(0, 1000);
         Singleton<GUtility>.Me.PProgress.Coins = 0;
 
         Click("NoButton", 8f);
 
         Assert.Equal(ScreenType.GameOverScreen, GU2.ActiveScreen);
         Assert.Equal(5, Singleton<GUtility>.Me.PProgress.Coins);
-        Assert.Equal("1000", GameObject.Find("GameOverScreen/Score").GetComponent<TextMesh>().text);
+        Assert.Equal("1000", Text("GameOverScreen/Score"));
         Assert.Empty(GU2.PProgress.SavedBoardClassic);
         Assert.True(GameOver.isShowed);
 
@@ -608,11 +567,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void TheLanguageScreenSwitchesTheTextsAndTheGameGoesOnAfterwards()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board(Empty(6));
-            Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
-        });
+        Start(Board(Empty(6)), Piece(0, 0), Piece(1, 1), Piece(2, 2));
         Drop(Slot(0), 3, 3);
 
         Click("Options/GoToLang", 1.5f);
@@ -620,7 +575,7 @@ public class CellConnect2Tests : IDisposable
         Click("French", 1.5f);
 
         Assert.Equal("French", Translator.usedLanguage);
-        Assert.Equal("Classique", GameObject.Find("StartClassicMode/Label").GetComponent<TextMesh>().text);
+        Assert.Equal("Classique", Text("StartClassicMode/Label"));
         Assert.Equal(ScreenType.MainMenuScreen, GU2.ActiveScreen);
 
         Click("StartClassicMode", 2f);
@@ -633,11 +588,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void QuittingAndStartingAgainResumesBoardTrayAndScore()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board(Empty(6));
-            Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
-        });
+        Start(Board(Empty(6)), Piece(0, 0), Piece(1, 1), Piece(2, 2));
         Drop(Slot(1), 4, 4);
         List<string> tray = Enumerable.Range(0, 3).Select(i => string.Join(",", GU2.PProgress.OptionsForClassic[i].ColorIndexesAtPosition)).ToList();
         Runtime.Quit();
@@ -655,11 +606,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void AutosaveWritesTheBoardWhilePlaying()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board("3.....", "......", "......", "......", "......", "......");
-            Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
-        });
+        Start(Board("3.....", "......", "......", "......", "......", "......"), Piece(0, 0), Piece(1, 1), Piece(2, 2));
         GU2.PProgress.SavedBoardClassic = new List<List<int>>();
 
         Runtime.Run(60f);
@@ -670,11 +617,7 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void LeavingTheGameSavesItAndReturnsToTheMainMenu()
     {
-        Start(p =>
-        {
-            p.SavedBoardClassic = Board(Empty(6));
-            Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
-        });
+        Start(Board(Empty(6)), Piece(0, 0), Piece(1, 1), Piece(2, 2));
         Drop(Slot(0), 0, 0);
 
         Click("Options/GoToMenu", 2f);
