@@ -131,6 +131,8 @@ public static partial class Scenes
         Text("Label", hud.ChangeToExtremeButton.transform, "stExtreme", 0f);
         hud.ChangeToClassicButton = Btn("ChangeToClassic", hud.ModeChangeButton.transform, "ChangeMode", "0", GamePlayLayer).gameObject;
         Text("Label", hud.ChangeToClassicButton.transform, "stClassic", 0f);
+        // One switch at a time (the regular bar's return picks the mode's); the tutorial, a classic game, offers extreme.
+        hud.ChangeToClassicButton.SetActive(false);
 
         hud.GPBotRegular = Obj("GPBotRegular", t);
         hud.GPBotRegular.transform.localPosition = new Vector3(-8f, -4.2f, 0f);
