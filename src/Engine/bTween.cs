@@ -185,12 +185,6 @@ public class bTween : MonoBehaviour
         }
     }
 
-    private static float PingPong(float t, float length)
-    {
-        t %= 2 * length;
-        return length - Math.Abs(t - length);
-    }
-
     private static void SetPosition(Transform target, Vector3 position, bool isLocal)
     {
         if (isLocal)
@@ -244,7 +238,7 @@ public class bTween : MonoBehaviour
             float phase = tween.Elapsed / tween.Duration;
             if (tween.Loop == eLoopType.PingPong)
             {
-                phase = PingPong(phase, 1f);
+                phase = Mathf.PingPong(phase, 1f);
             }
             else if (phase >= 1)
             {

@@ -222,7 +222,7 @@ public class iTween : MonoBehaviour
         float percentage = time > 0 ? (elapsed - delay) / time : 1f;
         if (pingPong)
         {
-            percentage = PingPong(percentage, 1f);
+            percentage = Mathf.PingPong(percentage, 1f);
         }
         else if (percentage >= 1)
         {
@@ -294,12 +294,6 @@ public class iTween : MonoBehaviour
         if (args.ContainsKey("y")) v.y = Convert.ToSingle(args["y"]);
         if (args.ContainsKey("z")) v.z = Convert.ToSingle(args["z"]);
         return v;
-    }
-
-    private static float PingPong(float t, float length)
-    {
-        t %= 2 * length;
-        return length - Math.Abs(t - length);
     }
 
     private static void SetPosition(Transform t, Vector3 position, bool isLocal)

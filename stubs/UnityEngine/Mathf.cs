@@ -32,6 +32,13 @@ namespace UnityEngine
             return value < min ? min : (value > max ? max : value);
         }
 
+        /// <summary>Goes from 0 up to length and back, again and again, as t grows.</summary>
+        public static float PingPong(float t, float length)
+        {
+            t %= 2 * length;
+            return length - Math.Abs(t - length);
+        }
+
         public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
