@@ -30,7 +30,6 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        public static void OpenURL(string url) { Console.Error.WriteLine("Application.OpenURL: " + url); }
     }
 
     public static class PlayerPrefs
@@ -85,20 +84,12 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Set(key, "int", value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 
-        public static void SetFloat(string key, float value) { Set(key, "float", value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
-
         public static void SetString(string key, string value) { Set(key, "string", value); }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
             string v = Get(key, "int");
             return v != null ? int.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            string v = Get(key, "float");
-            return v != null ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue = "") { return Get(key, "string") ?? defaultValue; }
@@ -143,7 +134,5 @@ namespace UnityEngine
             loaded[key] = asset;
             return asset;
         }
-
-        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
     }
 }

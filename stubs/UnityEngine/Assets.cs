@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Material : Object
     {
         private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         private readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
         public Material()
@@ -17,13 +16,10 @@ namespace UnityEngine
         {
             name = source.name;
             colors = new Dictionary<string, Color>(source.colors);
-            floats = new Dictionary<string, float>(source.floats);
             textures = new Dictionary<string, Texture>(source.textures);
-            mainTextureOffset = source.mainTextureOffset;
             mainTextureScale = source.mainTextureScale;
         }
 
-        public Vector2 mainTextureOffset = Vector2.zero;
         public Vector2 mainTextureScale = Vector2.one;
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
@@ -36,13 +32,7 @@ namespace UnityEngine
             return colors.TryGetValue(propertyName, out c) ? c : Color.white;
         }
 
-        public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-
-        public float GetFloat(string propertyName)
-        {
-            float f;
-            return floats.TryGetValue(propertyName, out f) ? f : 0f;
-        }
+        public void SetFloat(string propertyName, float value) { }
 
         public void SetTexture(string propertyName, Texture value) { textures[propertyName] = value; }
     }
@@ -76,6 +66,5 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length;
     }
 }

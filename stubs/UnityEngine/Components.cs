@@ -31,19 +31,14 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip)
         {
         }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-        }
     }
 
-    /// <summary>A headless particle system: it keeps its settings, play state and count of emitted particles.</summary>
+    /// <summary>A headless particle system: it keeps its settings and play state.</summary>
     public class ParticleSystem : Component
     {
         public float duration = 5f;
         public Color startColor = Color.white;
         public bool enableEmission = true;
-        public int particleCount;
 
         public bool isPlaying { get; private set; }
 
@@ -71,7 +66,6 @@ namespace UnityEngine
 
         public void Emit(int count)
         {
-            particleCount += count;
         }
     }
 
@@ -95,13 +89,11 @@ namespace UnityEngine
     /// <summary>Web download: never reaches the network, so it ends at once with an error.</summary>
     public class WWW
     {
-        public readonly string url;
         public readonly string error = "No network access";
         public readonly byte[] bytes = new byte[0];
 
         public WWW(string url)
         {
-            this.url = url;
         }
     }
 }

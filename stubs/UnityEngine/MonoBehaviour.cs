@@ -37,10 +37,6 @@ namespace UnityEngine
         public void CancelInvoke() { Runtime.CancelInvoke(this, null); }
 
         public void CancelInvoke(string methodName) { Runtime.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking() { return Runtime.IsInvoking(this, null); }
-
-        public bool IsInvoking(string methodName) { return Runtime.IsInvoking(this, methodName); }
     }
 
     public class YieldInstruction

@@ -239,18 +239,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                if (c.GetType().Name == type)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>() { return Runtime.Collect<T>(this, false, true, false); }
 
         public Component[] GetComponents(Type type) { return Runtime.Collect(this, type, false, true, false).ToArray(); }
@@ -292,15 +280,10 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
-            Runtime.SendMessage(this, methodName, value, false);
+            Runtime.SendMessage(this, methodName, value);
         }
 
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            Runtime.SendMessage(this, methodName, value, true);
-        }
 
         /// <summary>The first active object named so, or matching a path "a/b/c" (a leading "/" anchors at a root).</summary>
         public static GameObject Find(string name) { return Runtime.Find(name); }
@@ -338,7 +321,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public Component GetComponent(string type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
@@ -353,11 +335,6 @@ namespace UnityEngine
         }
 
         public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, null, options); }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            owner.BroadcastMessage(methodName, value, options);
-        }
     }
 
     public class Behaviour : Component

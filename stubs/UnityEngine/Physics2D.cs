@@ -1,5 +1,5 @@
 // Stands in for the Unity engine: 2D physics as geometry only. Colliders are hit-tested at their transforms
-// (Raycast, OverlapPoint), front to back by z; overlapping colliders where one is a trigger and at least one has
+// (Raycast), front to back by z; overlapping colliders where one is a trigger and at least one has
 // a Rigidbody2D get OnTriggerEnter2D/Stay2D/Exit2D each frame. Rigidbody2D is a plain holder; nothing moves by itself. LayerMask.
 using System.Collections.Generic;
 using UnityEngine.Internal;
@@ -74,26 +74,6 @@ namespace UnityEngine
             return Physics2D.Inside(Outline(), p);
         }
 
-        public Bounds bounds
-        {
-            get
-            {
-                Vector2 c;
-                float r;
-                if (Circle(out c, out r))
-                {
-                    return new Bounds(c, new Vector3(2f * r, 2f * r, 0f));
-                }
-                Vector2[] pts = Outline();
-                Bounds b = new Bounds(pts.Length > 0 ? (Vector3)pts[0] : transform.position, Vector3.zero);
-                foreach (Vector2 p in pts)
-                {
-                    b.Encapsulate(p);
-                }
-                return b;
-            }
-        }
-
         internal Vector2[] ToWorld(Vector2[] local)
         {
             Vector2[] w = new Vector2[local.Length];
@@ -147,19 +127,6 @@ namespace UnityEngine
                 }
             }
             return found;
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-        {
-            Collider2D[] all = OverlapPointAll(point, layerMask);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        /// <summary>Colliders holding the point, front (lowest z) first.</summary>
-        public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers)
-        {
-            List<Collider2D> hits = Colliders(layerMask).FindAll(c => c.OverlapPoint(point));
-            return OrderByZ(hits).ToArray();
         }
 
         private static List<Collider2D> OrderByZ(List<Collider2D> list)

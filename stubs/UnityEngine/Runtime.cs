@@ -242,7 +242,7 @@ namespace UnityEngine.Internal
             Console.Error.WriteLine("Exception in " + where + ": " + e);
         }
 
-        internal static void SendMessage(GameObject go, string name, object arg, bool broadcast)
+        internal static void SendMessage(GameObject go, string name, object arg)
         {
             foreach (Component c in go.components.ToArray())
             {
@@ -251,23 +251,13 @@ namespace UnityEngine.Internal
                     CallMessage(mb, name, arg, false);
                 }
             }
-            if (broadcast)
-            {
-                foreach (Transform t in go.transform.children.ToArray())
-                {
-                    if (t.gameObject.activeInHierarchy)
-                    {
-                        SendMessage(t.gameObject, name, arg, true);
-                    }
-                }
-            }
         }
 
         internal static void SendMessageTo(GameObject go, string name, object arg)
         {
             if (go != null && !go.destroyed)
             {
-                SendMessage(go, name, arg, false);
+                SendMessage(go, name, arg);
             }
         }
 
@@ -401,11 +391,6 @@ namespace UnityEngine.Internal
         internal static void CancelInvoke(MonoBehaviour mb, string method)
         {
             invokes.RemoveAll(i => i.target == (object)mb && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return invokes.Exists(i => i.target == (object)mb && (method == null || i.method == method));
         }
 
         private static void RunInvokes()
@@ -805,7 +790,7 @@ namespace UnityEngine.Internal
                 pressed = target;
                 if (target != null)
                 {
-                    SendMessage(target, "OnMouseDown", null, false);
+                    SendMessage(target, "OnMouseDown", null);
                 }
             });
         }
@@ -827,10 +812,10 @@ namespace UnityEngine.Internal
                 pressed = null;
                 if (was != null && !was.destroyed)
                 {
-                    SendMessage(was, "OnMouseUp", null, false);
+                    SendMessage(was, "OnMouseUp", null);
                     if (was == target)
                     {
-                        SendMessage(was, "OnMouseUpAsButton", null, false);
+                        SendMessage(was, "OnMouseUpAsButton", null);
                     }
                 }
             });
@@ -840,7 +825,7 @@ namespace UnityEngine.Internal
         {
             if (pressed != null && !pressed.destroyed && Input.held && Input.downFrame != Time.frameCount)
             {
-                SendMessage(pressed, "OnMouseDrag", null, false);
+                SendMessage(pressed, "OnMouseDrag", null);
             }
         }
 

@@ -52,10 +52,6 @@ namespace UnityEngine
             get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
         }
 
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             return position + rotation * Vector3.Scale(lossyScale, p);
@@ -153,13 +149,6 @@ namespace UnityEngine
         }
 
         public Transform FindChild(string n) { return Find(n); }
-
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-        {
-            position += relativeTo == Space.Self ? rotation * translation : translation;
-        }
-
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
