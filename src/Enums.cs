@@ -84,12 +84,11 @@ public enum MessageButtonStyle
 }
 
 /// <summary>
-/// Seat of the player in a two-player room; the values equal Model.TileStatus.User1st/User2nd,
+/// Seat of the player in a two-player room; InRoomAs1st equals Model.TileStatus.User1st,
 /// because MenuOptions compares the two as ints.
 /// </summary>
 public enum PlayerStates
 {
     None = 0,
-    InRoomAs1st = 4,
-    InRoomAs2nd = 5
+    InRoomAs1st = 4
 }

@@ -3,7 +3,4 @@
 /// </summary>
 public enum LeaderboardType
 {
-    AllTime,
-    Weekly,
-    Daily
 }

@@ -50,7 +50,7 @@ public class Avatar
 
 public enum ChallengeRankingFilter { Global, Country, Friends }
 
-public enum ChallengeRankingType { HighscoreFreeAchievements, HighscoreAdditive, Ranking }
+public enum ChallengeRankingType { HighscoreFreeAchievements, HighscoreAdditive }
 
 public enum PopupMode { PositiveOnly, PositiveAndNegative }
 

@@ -16,13 +16,7 @@ namespace ZENVINIA
     {
         public enum Type
         {
-            Login,
-            RefreshBattles,
-            PlayRandomBattle,
-            CancelBattle,
-            ReportHighscore,
             GetGlobalHighscores,
-            GetCountryHighscores,
             GetFriendsHighscores,
             GetGlobalRankings,
             GetFriendsRankings
@@ -198,7 +192,7 @@ namespace ZENVINIA
 
         void Start()
         {
-            Request login = new Request { type = Request.Type.Login };
+            Request login = new Request();
             login.Answer = s =>
             {
                 playerDataSet = true;
@@ -216,7 +210,7 @@ namespace ZENVINIA
 
         public void RefreshBattlesRequest()
         {
-            requestQueue.Add(new Request { type = Request.Type.RefreshBattles, Answer = s => GotBattles(s.Battles(playerId)) });
+            requestQueue.Add(new Request { Answer = s => GotBattles(s.Battles(playerId)) });
         }
 
         public void PlayRandomBattleRequest()
@@ -224,7 +218,6 @@ namespace ZENVINIA
             string category = ZENVINIAManager.Instance.checkedCategory;
             requestQueue.Add(new Request
             {
-                type = Request.Type.PlayRandomBattle,
                 Answer = s =>
                 {
                     s.StartRandomBattle(playerId, category);
@@ -237,7 +230,6 @@ namespace ZENVINIA
         {
             requestQueue.Add(new Request
             {
-                type = Request.Type.CancelBattle,
                 Answer = s =>
                 {
                     s.CancelBattle(playerId, battle.battleId);
@@ -276,7 +268,6 @@ namespace ZENVINIA
             string c = category ?? defaultCategory;
             return new Request
             {
-                type = Request.Type.ReportHighscore,
                 Answer = s => s.ReportScore(client.playerId, client.playerName, client.country, c, score)
             };
         }
@@ -305,7 +296,6 @@ namespace ZENVINIA
         {
             return new Request
             {
-                type = Request.Type.GetCountryHighscores,
                 Answer = s =>
                 {
                     Ranking[] all = s.Highscores(category ?? defaultCategory, client.country, null);
