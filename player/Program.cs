@@ -2,7 +2,6 @@
 // quit, show) as a player's hand on the screen, and runs the frame loop of the Unity stand-in between them.
 using System;
 using System.Globalization;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Internal;
 
@@ -137,15 +136,7 @@ public static class Program
     /// TEXT.</summary>
     private static void Show(string filter)
     {
-        Type engine = Type.GetType("IxlaVel.Gaming.Engine.GameEngine");
-        object layer = null;
-        if (engine != null)
-        {
-            PropertyInfo p = engine.GetProperty("CurrentLayer", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
-            FieldInfo f = engine.GetField("CurrentLayer", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
-            layer = p != null ? p.GetValue(null) : f?.GetValue(null);
-        }
-        Console.WriteLine("layer: " + (layer ?? ""));
+        Console.WriteLine("layer: " + IxlaVel.Gaming.Engine.GameEngine.CurrentLayer);
         foreach (GameObject root in Runtime.Roots())
         {
             ShowTree(root, filter);
@@ -194,20 +185,9 @@ public static class Program
             Renderer r = tm.GetComponent<Renderer>();
             return (r == null || r.enabled) && tm.color.a > 0f && !string.IsNullOrEmpty(tm.text) ? ": " + Flat(tm.text) : null;
         }
-        for (Type t = c.GetType(); t != null; t = t.BaseType)
+        if (c is exSpriteFont font)
         {
-            if (t.Name == "exSpriteFont")
-            {
-                if (c is Behaviour b && !b.enabled)
-                {
-                    return null;
-                }
-                const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-                PropertyInfo p = c.GetType().GetProperty("text", all);
-                FieldInfo f = c.GetType().GetField("text", all);
-                string text = (p != null ? p.GetValue(c) : f?.GetValue(c)) as string;
-                return string.IsNullOrEmpty(text) ? null : ": " + Flat(text);
-            }
+            return font.enabled && !string.IsNullOrEmpty(font.text) ? ": " + Flat(font.text) : null;
         }
         return null;
     }
