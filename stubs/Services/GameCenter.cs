@@ -1,5 +1,5 @@
-// Stand-in for Game Center / Google Play Games achievements and leaderboards (the score services).
-// The player is never signed in; reports are kept in memory for this run and written to the log.
+// Stand-in for Game Center / Google Play Games achievements (the score services).
+// The player is never signed in; achievement reports are kept in memory for this run and written to the log.
 using System.Collections.Generic;
 
 public static class GameCenter
