@@ -925,7 +925,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
     private TileBehaviour GetTileBehaviour(int x, int y)
     {
         GameObject h = _gameBoard[x, y];
-        TileBehaviour tb = h.GetComponentInChildren<TileBehaviour>();
+        TileBehaviour tb = h.GetComponentInChildren<TileBehaviour>(true);
         return tb;
     }
 

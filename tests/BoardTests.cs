@@ -402,4 +402,25 @@ public class BoardTests
         Assert.Equal(256 + 500, GUtility.Me.Score);
         Assert.Equal("756", MenuOptions.Me.Score.text);
     }
+
+    [Fact]
+    public void TheAutosaveRunsOnAfterSavingUnderTheStoreAndItsBoardResumes()
+    {
+        StartGame(new Dictionary<(int, int), int> { { (0, 0), 8 } });
+        Click("MenuOptions/GPTopRegular/OpenStore", 2f);
+        Assert.True(StoreMenu.ins.isOpen);
+        Runtime.Run(60f);
+        Click("CloseStore", 2f);
+        Move(0, 0, 4, 5);
+        Runtime.Run(60f);
+
+        // No quit: a new start finds what the autosave wrote.
+        string dataPath = Runtime.DataPath;
+        Runtime.Reset(dataPath);
+        Runtime.LoadScene("GamePlay");
+        Runtime.Run(2f);
+
+        Assert.Equal(0, Value(0, 0));
+        Assert.Equal(8, Value(4, 5));
+    }
 }
