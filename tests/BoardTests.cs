@@ -177,6 +177,7 @@ public class BoardTests
     public void AMergeReachingTheBonusValueCountsUpTheBonusAndClearsTheTile()
     {
         StartGame(new Dictionary<(int, int), int> { { (1, 4), 64 }, { (3, 4), 64 }, { (2, 5), 64 }, { (0, 0), 64 } });
+        GameCenter.ReportedAchievements.Clear();
 
         Move(0, 0, 2, 4, 4f);
 
