@@ -607,12 +607,17 @@ public class GUtility : Singleton<GUtility>
     public IEnumerator HighScore(ButtonEventArgs args)
     {
         yield return StartCoroutine(GameEngine.Wait(0.2f));
+        string category = ZENVINIA.ZENVINIAManager.Instance.checkedCategory;
         if (args.Data == "brawl")
         {
             ZENVINIA.ZENVINIAManager.Instance.checkedCategory = GameModesHandler.GetBrawlName((GameModes)BrawlsDataHandler.mode);
             ZENVINIA.ZENVINIASingleton<ZENVINIA.ScreenControl>.Instance.rankingWindowControl.Show();
         }
         BlockingTint.AlphaTo(0f, 0.2f);
+        // Once the event ranking is closed, the kit's own windows rank their category again.
+        while (ZENVINIA.ZENVINIASingleton<ZENVINIA.ScreenControl>.Instance.rankingWindowControl.gameObject.activeSelf)
+            yield return null;
+        ZENVINIA.ZENVINIAManager.Instance.checkedCategory = category;
     }
 
     public void HideProgessDialog()

@@ -13,6 +13,7 @@ public class ZenTests
         Runtime.Reset();
         MultiplayerState.touchesEnabled = true;
         MultiplayerState.multiplayerBlocked = false;
+        PlayerProfile.positionInRanking = 0;
         Runtime.LoadScene("MainMenu");
         Runtime.RunUntilIdle(2f);
         Runtime.Errors.Clear();
@@ -28,12 +29,6 @@ public class ZenTests
     static bool Active(string path)
     {
         return GameObject.Find(path) != null;
-    }
-
-    static void ReportScore(int score, string category)
-    {
-        GUtility.Me.ReportZENVINIAHighScore(score, category);
-        Runtime.RunUntilIdle(2f);
     }
 
     [Fact]
@@ -81,7 +76,7 @@ public class ZenTests
     }
 
     [Fact]
-    public void RankingWindowShowsTheScoreOfAFinishedGameGlobalAndFriends()
+    public void RankingAndCareerWindowsShowTheScoreOfAFinishedGameAfterTheEventRanking()
     {
         // A classic game resumed at 250 points on a full board of distinct numbers but (4,4) and (4,5):
         // one move and the next spawn fill it, and the player declines the powers.
@@ -100,6 +95,9 @@ public class ZenTests
         Runtime.Run(6f);
         Click("GameOverMenu/GameOverParent/Regular/GoToHome");
         Runtime.Run(3f);
+        Click("MainMenu/MainMenuParent/ModeChooser/LeftArrow");
+        Click("MainMenu/MainMenuParent/ModeChooser/Boards/EventBoard/EventLeaderboard");
+        Click("ZENVINIA/RankingWindow/RankingBack");
 
         Click("ChallengeButton");
         Click("ZENVINIA/MainWindow/Rankings");
@@ -111,21 +109,22 @@ public class ZenTests
         Assert.Equal("1. You  250", Text("ZENVINIA/RankingWindow/List/Row1"));
         Assert.Single(PlayerProfile.currentFriendsHighscores);
         Assert.False(Active("ZENVINIA/LoadingWindow"));
+
+        Click("ZENVINIA/RankingWindow/RankingBack");
+        Click("ZENVINIA/MainWindow/Career");
+        Assert.Equal("1. You  250", Text("ZENVINIA/CareerWindow/RankingsPanel/List/Row1"));
     }
 
     [Fact]
     public void CareerScreenSwitchesTabs()
     {
-        ReportScore(300, null);
         Click("ChallengeButton");
         Click("ZENVINIA/MainWindow/Career");
-        Assert.Equal("1. You  300", Text("ZENVINIA/CareerWindow/RankingsPanel/List/Row1"));
         Assert.True(Active("ZENVINIA/CareerWindow/GlobalTab/Selected"));
 
         Click("ZENVINIA/CareerWindow/CountryTab");
         Assert.True(Active("ZENVINIA/CareerWindow/CountryTab/Selected"));
         Assert.False(Active("ZENVINIA/CareerWindow/GlobalTab/Selected"));
-        Assert.Equal("1. You  300", Text("ZENVINIA/CareerWindow/RankingsPanel/List/Row1"));
 
         // Friends come from Facebook, where the player is not logged in.
         Click("ZENVINIA/CareerWindow/FriendsTab");
@@ -156,9 +155,13 @@ public class ZenTests
         Click("ZENVINIA/ChooseAvatarWindow/PlayerAvatar/Next");
         Click("ZENVINIA/ChooseAvatarWindow/PlayerAvatar/Next");
         Click("ZENVINIA/ChooseAvatarWindow/AvatarPlay");
-        Assert.False(Active("ZENVINIA/ChooseAvatarWindow"));
+        Assert.Equal("Game Play", IxlaVel.Gaming.Engine.GameEngine.CurrentLayer);
+        Find("Hexagon [2,1]/Cylinder");
         Assert.Equal(2, PlayerPrefs.GetInt("ZENVINIAAvatar"));
 
+        Runtime.LoadScene("MainMenu");
+        Runtime.RunUntilIdle(2f);
+        Click("ChallengeButton");
         Click("ZENVINIA/MainWindow/Avatar");
         Assert.Equal("AVATAR 2", Text("ZENVINIA/ChooseAvatarWindow/PlayerAvatar/Name"));
     }
@@ -256,6 +259,9 @@ public class ZenTests
             Click("ZENVINIA/ChooseAvatarWindow/AvatarPlay");
             Assert.False(Active("ZENVINIA/ChooseAvatarWindow"));
 
+            Runtime.LoadScene("MainMenu");
+            Runtime.RunUntilIdle(2f);
+            Click("ChallengeButton");
             Click("ZENVINIA/MainWindow/Avatar");
             Click("ZENVINIA/ChooseAvatarWindow/AvatarPlay");
             Assert.True(Active("ZENVINIA/ChooseAvatarWindow"));

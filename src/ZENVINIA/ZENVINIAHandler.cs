@@ -87,13 +87,17 @@ public static class ZENVINIAHandler
     }
 
     /// <summary>
-    /// Plays the challenge again from its screen: the game's own replay.
+    /// Starts the challenge game: at the game over the game's own replay; from the main menu, where no
+    /// game over answers that, the classic game, whose scores the default category ranks.
     /// </summary>
     public static void StartChallengeGame(bool fromChallengeScreen)
     {
         if (fromChallengeScreen)
             HideChallengeScreen();
-        SingletonAuto<NotificationCentre>.Me.PostNotification(new IxlaVel.Gaming.Engine.Notifications.Notification(ZENVINIAManager.Instance, "ReplyGame", new ButtonEventArgs()));
+        if (GameOverMenu.ins == null)
+            Singleton<GUtility>.Me.StartClassicMode();
+        else
+            SingletonAuto<NotificationCentre>.Me.PostNotification(new IxlaVel.Gaming.Engine.Notifications.Notification(ZENVINIAManager.Instance, "ReplyGame", new ButtonEventArgs()));
     }
 
     public static void OnGoldSingleChallenger()
