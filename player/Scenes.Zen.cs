@@ -173,7 +173,7 @@ public static partial class Scenes
         screen.loadingWindowControl.isTakingFullControl = false;
         loading.AddComponent<LoadingWindowView>().text = ZenText("Text", loading.transform, "", 0f, 0f);
 
-        screen.mainWindowControl.dependentWindows = new WindowControl[] { screen.battleWindowControl, screen.rankingWindowControl, screen.chooseAvatarWindowControl };
+        screen.mainWindowControl.dependentWindows = new WindowControl[] { screen.battleWindowControl, screen.rankingWindowControl, screen.chooseAvatarWindowControl, screen.careerWindowControl };
         // The kit's windows overlay the screen: on the UI layer, the game's HUD camera shows them over the board too.
         SetLayer(root, "UI");
         root.SetActive(true);

@@ -41,9 +41,11 @@ public class ZenTests
         Assert.True(MultiplayerState.isFullControlOnMulti);
 
         Click("ZENVINIA/MainWindow/Battles");
+        Click("ZENVINIA/MainWindow/Career");
         Click("ZENVINIA/MainWindow/MainBack");
         Assert.False(Active("ZENVINIA/MainWindow"));
         Assert.False(Active("ZENVINIA/BattleWindow"));
+        Assert.False(Active("ZENVINIA/CareerWindow"));
         Assert.False(MultiplayerState.isFullControlOnMulti);
     }
 
