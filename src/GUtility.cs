@@ -318,10 +318,12 @@ public class GUtility : Singleton<GUtility>
     }
 
     /// <summary>
-    /// Pushes the synced prefs to the cloud store.
+    /// Puts the CellConnect2 best score in the cloud store and pushes it. The higher of the cloud's and the
+    /// highscore handler's (the one the prefs get) is kept, so a fresh install's default save does not lower it.
     /// </summary>
     public void SetDataToiCould()
     {
+        AppleTVPrefs.SetInt("BlockLockBestScore", Mathf.Max(AppleTVPrefs.GetInt("BlockLockBestScore"), CellConnect2.HighscoreHandler.GetClassicScore()));
         AppleTVPrefs.Synchronize();
     }
 

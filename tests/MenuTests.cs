@@ -159,6 +159,27 @@ public class MenuTests
     }
 
     [Fact]
+    public void BlockLockBestComesFromTheCloudOnAFreshInstallAndANewOneGoesBackOnPause()
+    {
+        // Above the best earlier tests left in the highscore handler, which a reset keeps.
+        int best = CellConnect2.HighscoreHandler.GetClassicHighScore() + 20;
+        string dir = NewDataDir();
+        string cloud = Path.Combine(dir, "cloud_prefs.json");
+        File.WriteAllText(cloud, "{\"BlockLockBestScore\":" + best + "}");
+        StartMainMenu(dir);
+        Click(Chooser + "RightArrow");
+        Click(Chooser + "Boards/BlockLockBoard/PlayIcon", 3f);
+        Click("OkayButton");
+        Click("GoToMenu", 3f);
+        Assert.Contains(">" + best + "<", Text(Chooser + "Boards/BlockLockBoard/Highscore"));
+
+        Click(Chooser + "Boards/BlockLockBoard/PlayIcon", 3f);
+        Singleton<CellConnect2.GUtilityForCellConnect2>.Me.PProgress.BestScoreClassic = best + 20;
+        Runtime.Pause(true);
+        Assert.Contains("\"BlockLockBestScore\":" + (best + 20), File.ReadAllText(cloud));
+    }
+
+    [Fact]
     public void CustomMessageAnswerRestoresTheLayerAndReportsTheButton()
     {
         StartMainMenu(NewDataDir());
