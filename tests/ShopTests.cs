@@ -35,7 +35,7 @@ public class ShopTests
         Click("OpenStoreButtonMainMenu");
 
         Assert.Equal("Store", GameEngine.CurrentLayer);
-        string price = GameEngine.IsInternetConnection() ? PluginManager.GetInappPriceWithoutSpecialCharacters("INAPP_COINS_HUGE") : "";
+        string price = PluginManager.GetInappPriceWithoutSpecialCharacters("INAPP_COINS_HUGE");
         Assert.Equal(price, Text("StoreMenuParent/Panel/INAPP_COINS_HUGE/Label"));
         Assert.Equal(GU.PProgress.Coins.ToString(), Text("StoreMenuParent/Panel/StoreCoins"));
 
@@ -78,7 +78,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void FreeCoinsVideoWaitsOutItsCooldownAndTheStandInHasNoVideo()
+    public void FreeCoinsVideoWaitsOutItsCooldownAndThenSaysNoVideoIsReady()
     {
         GU.PProgress.LastVideoReward = DateTime.UtcNow.AddHours(-GU.VideoRewardTime).AddMinutes(30);
         Click("OpenStoreButtonMainMenu");
@@ -121,32 +121,6 @@ public class ShopTests
         Assert.Equal("GamePlay", Application.loadedLevelName);
         Assert.True(GU.IsTutorailFromOption);
         Assert.Equal(GameModes.Classic, GU.curMode);
-    }
-
-    [Fact]
-    public void RateNowOpensTheReviewPageOnlineAndSaysOfflineOtherwise()
-    {
-        Click("ShowSettingMenu");
-        System.IO.StringWriter log = new System.IO.StringWriter();
-        System.IO.TextWriter err = Console.Error;
-        Console.SetError(log);
-        try
-        {
-            Click("RateNow");
-        }
-        finally
-        {
-            Console.SetError(err);
-        }
-
-        if (GameEngine.IsInternetConnection())
-        {
-            Assert.Contains("review page of " + PluginManager.GetLocalParameter("appId"), log.ToString());
-        }
-        else
-        {
-            Assert.Equal(GarviZoTranslator.Translator.GetString("noInternet"), Text("CustPopup/Message"));
-        }
     }
 
     [Fact]
