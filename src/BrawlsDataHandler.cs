@@ -56,7 +56,7 @@ public class BrawlsDataHandler : MonoBehaviour
 
     public static bool IsBrawlAvailable()
     {
-        return GameModesHandler.IsBrawlMode(mode) && DateTime.UtcNow < endTime;
+        return GameModesHandler.IsBrawlMode(mode) && DateTime.UtcNow < endTime && GUtility.Me.IsTutorialCompleted();
     }
 
     public static bool IsCurModeBrawl()

@@ -35,8 +35,12 @@ public class BrawlTests : IDisposable
     static GameModes Current { get { return (GameModes)BrawlsDataHandler.GetModeOfWeek(Week); } }
     static string CurrentName { get { return Translator.GetString(GameModesHandler.GetBrawlTitleKey(Current)); } }
 
-    static void MainMenu()
+    static void MainMenu(bool tutorialDone = true)
     {
+        if (tutorialDone)
+        {
+            PlayerPrefs.SetInt("TutorialCompleted", 5);
+        }
         Runtime.LoadScene("MainMenu");
         Runtime.Run(4f);
     }
@@ -49,8 +53,16 @@ public class BrawlTests : IDisposable
     }
 
     [Fact]
-    public void MainMenuShowsTheCurrentEventAndItsPopupOncePerWeek()
+    public void MainMenuShowsTheCurrentEventAndItsPopupOncePerWeekOnceTheTutorialIsDone()
     {
+        // A new player's first game is the classic tutorial: neither the popup nor the event board offers the event.
+        MainMenu(false);
+        Assert.Equal("MainMenu", GameEngine.CurrentLayer);
+        Assert.Equal(Translator.GetString("BrawlTitle"), Text("MainMenu/MainMenuParent/ModeChooser/Boards/EventBoard/BrawlInfo/Name"));
+        Click("MainMenu/MainMenuParent/ModeChooser/LeftArrow", 2f);
+        Click("MainMenu/MainMenuParent/ModeChooser/Boards/EventBoard/PlayIcon", 4f);
+        Assert.Equal("MainMenu", Application.loadedLevelName);
+
         MainMenu();
 
         Assert.Equal("WeeklyBrawlPopup", GameEngine.CurrentLayer);
