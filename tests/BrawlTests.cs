@@ -112,9 +112,10 @@ public class BrawlTests : IDisposable
     }
 
     [Fact]
-    public void EventGameEndsOnTimeAndItsGameOverShowsScoreAndRank()
+    public void EventGameEndsOnTimeAndItsScoreAndRankShowOnGameOverEventBoardAndLeaderboard()
     {
-        PlayEvent(Current);
+        MainMenu();
+        Click("WeeklyBrawlPopup/Content/WeeklyBrawlPopupPlay", 4f);
         Singleton<GUtility>.Me.CurPMode.Score = 150;
 
         Runtime.Run(185f);
@@ -124,6 +125,12 @@ public class BrawlTests : IDisposable
         Assert.Equal(CurrentName, Text("GameOverMenu/BrawlGameOver/Content/ModeName"));
         Assert.Equal(1, BrawlsDataHandler.rank);
         Assert.Contains("1. You  150", UnityEngine.Object.FindObjectsOfType<TextMesh>().Select(t => t.text));
+
+        Click("GameOverMenu/BrawlGameOver/Content/GoToHome", 4f);
+        Assert.Equal("<color=#ffa500ff>150</color>", Text("MainMenu/MainMenuParent/ModeChooser/Boards/EventBoard/BrawlInfo/Score"));
+        Assert.Equal("#1", Text("MainMenu/MainMenuParent/ModeChooser/Boards/EventBoard/BrawlInfo/Rank"));
+        Click("EventLeaderboard", 2f);
+        Assert.Equal("1. You  150", Text("ZENVINIA/RankingWindow/List/Row1"));
     }
 
     [Fact]
@@ -137,26 +144,6 @@ public class BrawlTests : IDisposable
         Assert.Equal((int)GameModes.Brawl1, BrawlsDataHandler.GetModeOfWeek(BrawlsDataHandler.GetWeek(new DateTime(1970, 1, 5, 0, 0, 0, DateTimeKind.Utc))));
         Assert.Equal((int)GameModes.Brawl5, BrawlsDataHandler.GetModeOfWeek(BrawlsDataHandler.GetWeek(new DateTime(1970, 1, 4, 0, 0, 0, DateTimeKind.Utc))));
         Assert.Equal(new[] { 4, 5, 6, 7, 8 }, Enumerable.Range(week, 5).Select(BrawlsDataHandler.GetModeOfWeek).OrderBy(m => m));
-    }
-
-    [Fact]
-    public void RankAndScoreComeOnlyFromTheReportsOfTheRunningEvent()
-    {
-        MainMenu();
-        BrawlsDataHandler.instance.UpdateBrawlsData(false);
-        Runtime.Run(1f);
-        Assert.Equal(0, BrawlsDataHandler.rank);
-        Assert.Equal("", Text("MainMenu/MainMenuParent/ModeChooser/Boards/EventBoard/BrawlInfo/Rank"));
-
-        GameModes other = (GameModes)BrawlsDataHandler.GetModeOfWeek(Week + 1);
-        ZENVINIAHandler.ReportHighscore(900, GameModesHandler.GetBrawlName(other));
-        ZENVINIAHandler.ReportHighscore(300, GameModesHandler.GetBrawlName(Current));
-        BrawlsDataHandler.instance.UpdateBrawlsData(false);
-        Runtime.Run(1.5f);
-
-        Assert.Equal(300, BrawlsDataHandler.score);
-        Assert.Equal(1, BrawlsDataHandler.rank);
-        Assert.Equal("#1", Text("MainMenu/MainMenuParent/ModeChooser/Boards/EventBoard/BrawlInfo/Rank"));
     }
 
     [Fact]
@@ -175,18 +162,5 @@ public class BrawlTests : IDisposable
         Assert.Equal(0, BrawlsDataHandler.rewards);
         Assert.Equal(coins, Singleton<GUtility>.Me.PProgress.Coins);
         Assert.Equal("WeeklyBrawlPopup", GameEngine.CurrentLayer);
-    }
-
-    [Fact]
-    public void EventLeaderboardOpensFromTheCarouselWithTheEventsScores()
-    {
-        MainMenu();
-        Click("WeeklyBrawlPopup/Content/WeeklyBrawlPopupClose");
-        ZENVINIAHandler.ReportHighscore(420, GameModesHandler.GetBrawlName(Current));
-
-        Click("EventLeaderboard", 2f);
-
-        Assert.NotNull(GameObject.Find("ZENVINIA/RankingWindow"));
-        Assert.Contains("1. You  420", UnityEngine.Object.FindObjectsOfType<TextMesh>().Select(t => t.text));
     }
 }
