@@ -19,11 +19,6 @@ public class ShopTests
         InAppBilling.PayNext = false;
         Runtime.LoadScene("MainMenu");
         Runtime.Run(3f);
-        // A fresh player sees the week's event popup first.
-        if (GameEngine.CurrentLayer == "WeeklyBrawlPopup")
-        {
-            Click("WeeklyBrawlPopupClose", 1f);
-        }
         Assert.Equal("MainMenu", GameEngine.CurrentLayer);
     }
 
