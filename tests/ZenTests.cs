@@ -97,6 +97,7 @@ public class ZenTests
         Runtime.Run(6f);
         Click("GameOverMenu/GameOverParent/Regular/GoToHome");
         Runtime.Run(3f);
+        Click("WeeklyBrawlPopup/Content/WeeklyBrawlPopupClose");
         Click("MainMenu/MainMenuParent/ModeChooser/LeftArrow");
         Click("MainMenu/MainMenuParent/ModeChooser/Boards/EventBoard/EventLeaderboard");
         Click("ZENVINIA/RankingWindow/RankingBack");
