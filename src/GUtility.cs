@@ -141,6 +141,7 @@ public class GUtility : Singleton<GUtility>
         Translator.UseLanguage(PProgress.UserLang);
         GetCurrentLocale();
         CellConnect2.HighscoreHandler.GetScoresFromPrefs();
+        CellConnect2.HighscoreHandler.SetClassicHighScore(AppleTVPrefs.GetInt("BlockLockBestScore"));
 
         CurEMode = GetEMode(GameModes.Classic);
         CurPMode = GetPMode(GameModes.Classic);
@@ -318,12 +319,11 @@ public class GUtility : Singleton<GUtility>
     }
 
     /// <summary>
-    /// Puts the CellConnect2 best score in the cloud store and pushes it. The higher of the cloud's and the
-    /// highscore handler's (the one the prefs get) is kept, so a fresh install's default save does not lower it.
+    /// Puts the CellConnect2 best score (the one the prefs get) in the cloud store and pushes it.
     /// </summary>
     public void SetDataToiCould()
     {
-        AppleTVPrefs.SetInt("BlockLockBestScore", Mathf.Max(AppleTVPrefs.GetInt("BlockLockBestScore"), CellConnect2.HighscoreHandler.GetClassicScore()));
+        AppleTVPrefs.SetInt("BlockLockBestScore", CellConnect2.HighscoreHandler.GetClassicScore());
         AppleTVPrefs.Synchronize();
     }
 

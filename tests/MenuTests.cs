@@ -167,12 +167,9 @@ public class MenuTests
         string cloud = Path.Combine(dir, "cloud_prefs.json");
         File.WriteAllText(cloud, "{\"BlockLockBestScore\":" + best + "}");
         StartMainMenu(dir);
-        Click(Chooser + "RightArrow");
-        Click(Chooser + "Boards/BlockLockBoard/PlayIcon", 3f);
-        Click("OkayButton");
-        Click("GoToMenu", 3f);
         Assert.Contains(">" + best + "<", Text(Chooser + "Boards/BlockLockBoard/Highscore"));
 
+        Click(Chooser + "RightArrow");
         Click(Chooser + "Boards/BlockLockBoard/PlayIcon", 3f);
         Singleton<CellConnect2.GUtilityForCellConnect2>.Me.PProgress.BestScoreClassic = best + 20;
         Runtime.Pause(true);
