@@ -281,10 +281,14 @@ public class CellConnect2Tests : IDisposable
     {
         Start(p =>
         {
+            p.SavedBoardClassic = Board("022...", "02....", "0.....", "......", "......", "......");
             p.SavedBoardExtreme = Board("........", "........", "........", "........", "9.......", "9.......", "........", "........");
             p.OptionsForExtreme = new List<OptionProperties> { Piece(0, 9), Piece(1, 2), Piece(2, 2) };
         });
 
+        // At 3 s the 4 merged from the three 1s is joining the 4s beside it: no switch then.
+        Click("GameplayOptions/SwitchMode", 3f);
+        Assert.Equal(GamePlayModes.Classic, GU2.CurrentGamePlayMode);
         Click("GameplayOptions/SwitchMode", 3f);
 
         Assert.Equal(GamePlayModes.Extreme, GU2.CurrentGamePlayMode);

@@ -818,7 +818,8 @@ namespace CellConnect2
 
         IEnumerator SwitchMode()
         {
-            if (IsPopup)
+            // Refused while tiles are joining, as GoToMenu is: a merge cut off by the new board leaves the game busy.
+            if (IsPopup || GamePlayScriptCellConnect2.Instance.IsJoiningTiles)
             {
                 yield break;
             }
