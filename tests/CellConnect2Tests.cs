@@ -377,22 +377,38 @@ public class CellConnect2Tests : IDisposable
     [Fact]
     public void UndoPowerPutsBackTheBoardTrayAndScoreOfBeforeTheLastMove()
     {
-        Start(Board("0.....", "0.....", "......", "......", "......", "......"), Piece(0, 0), Piece(1, 1), Piece(2, 3));
+        Start(Board("0.....", "0.....", "......", "2.....", "......", "......"), Piece(0, 0), Piece(1, 1), Piece(2, 2));
         Singleton<GUtility>.Me.PProgress.Coins = 1000;
         Drop(Slot(0), 2, 0);
-        Drop(Slot(2), 4, 4);
-        Assert.Equal("8", Value(4, 4));
+        Drop(Slot(2), 1, 0);
+        Assert.Equal("16", Value(1, 0));
+        Assert.Equal(20, Gps.CurrentScore);
 
         Click("UndoButtonPopUp");
         Click("OkayButton", 3f);
 
         Assert.Equal(950, Singleton<GUtility>.Me.PProgress.Coins);
         Assert.Equal(100, Gps.CurrentUndoCost);
-        Assert.Null(Value(4, 4));
-        Assert.Equal("4", Value(2, 0));
-        Assert.Equal(4, Gps.CurrentScore);
-        Assert.Equal("8", Slot(2).GetComponent<OptionScript>().CellsIncluded[0].transform.GetChild(0).GetComponent<exSpriteFont>().text);
         Assert.Empty(Gps.UndoOptions);
+        AsBeforeTheLastMove();
+
+        // Right after the undo the player opens the store and leaves the app; the next start resumes the undone game.
+        Click("GoToStore");
+        Runtime.Pause(true);
+        Runtime.Quit();
+        Runtime.Reset(data);
+        Runtime.LoadScene("CellConnect2");
+        Runtime.Run(3f);
+        AsBeforeTheLastMove();
+
+        void AsBeforeTheLastMove()
+        {
+            Assert.Null(Value(1, 0));
+            Assert.Equal("4", Value(2, 0));
+            Assert.Equal("4", Value(3, 0));
+            Assert.Equal(4, Gps.CurrentScore);
+            Assert.Equal("4", Slot(2).GetComponent<OptionScript>().CellsIncluded[0].transform.GetChild(0).GetComponent<exSpriteFont>().text);
+        }
     }
 
     [Fact]

@@ -88,6 +88,7 @@ namespace CellConnect2
 		/// index per cell, or -1 when the cell is empty.
 		/// </summary>
 		public List<List<int>> SavedBoardForUndo;
+		public int ScoreForUndo;
 		public bool IsUndoActive = false;
 		private GameObject dragScript;
 		private GameObject optionsManager;
@@ -259,8 +260,8 @@ namespace CellConnect2
 		}
 
 		/// <summary>
-		/// Records the board before a move and brightens the undo button. Only one step is kept, so
-		/// a new call replaces the previous snapshot.
+		/// Records the board and score before a move and brightens the undo button. Only one step
+		/// is kept, so a new call replaces the previous snapshot.
 		/// </summary>
 		public void SaveBoardForUndo()
 		{
@@ -284,6 +285,7 @@ namespace CellConnect2
 				}
 			}
 			SavedBoardForUndo = tempSaveBoard;
+			ScoreForUndo = CurrentScore;
 		}
 
 		/// <summary>
@@ -1009,21 +1011,24 @@ namespace CellConnect2
 		}
 
 		/// <summary>
-		/// Restores the board from before the last move. Saved progress is cleared first, so
-		/// CreateNewGrid falls through to the undo snapshot while IsUndoActive is true.
+		/// Restores the board from before the last move. The snapshot becomes the saved game first,
+		/// so its score is loaded and any save after holds it; CreateNewGrid builds from the undo
+		/// snapshot while IsUndoActive is true.
 		/// </summary>
 		public IEnumerator UndoCurrentMove()
 		{
 			DestroyOptionsPresent.Invoke();
 			if(Singleton<GUtilityForCellConnect2>.Me.CurrentGamePlayMode == GamePlayModes.Classic)
 			{
-				Singleton<GUtilityForCellConnect2>.Me.PProgress.SavedBoardClassic = new List<List<int>>();
-				Singleton<GUtilityForCellConnect2>.Me.PProgress.OptionsForClassic = new List<OptionProperties>();
+				Singleton<GUtilityForCellConnect2>.Me.PProgress.SavedBoardClassic = SavedBoardForUndo;
+				Singleton<GUtilityForCellConnect2>.Me.PProgress.OptionsForClassic = UndoOptions;
+				Singleton<GUtilityForCellConnect2>.Me.PProgress.SavedClassicScore = ScoreForUndo;
 			}
 			else
 			{
-				Singleton<GUtilityForCellConnect2>.Me.PProgress.SavedBoardExtreme = new List<List<int>>();
-				Singleton<GUtilityForCellConnect2>.Me.PProgress.OptionsForExtreme = new List<OptionProperties>();
+				Singleton<GUtilityForCellConnect2>.Me.PProgress.SavedBoardExtreme = SavedBoardForUndo;
+				Singleton<GUtilityForCellConnect2>.Me.PProgress.OptionsForExtreme = UndoOptions;
+				Singleton<GUtilityForCellConnect2>.Me.PProgress.SavedExtremeScore = ScoreForUndo;
 			}
 			StartCoroutine(Instance.DisposeAndDestroyCurrentCells(false));
 			for (int i = 0; i < 3; i++)

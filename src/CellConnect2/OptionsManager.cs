@@ -137,7 +137,7 @@ namespace CellConnect2
 
         /// <summary>
         /// Once merging has finished the board is saved, as the powers save it after their moves,
-        /// so that undo and a restart find the score and tiles of the last settled move. The match
+        /// so that a restart finds the score and tiles of the last settled move. The match
         /// scan after a placement checked for a lost game while a slot was still empty, so that
         /// check runs again with the new piece in.
         /// </summary>
