@@ -51,6 +51,12 @@ public class BattleWindowControl : WindowControl
         StartAutorefreshBattlesTimer();
     }
 
+    void OnDestroy()
+    {
+        Client.Instance.GotBattlesInfo -= UpdateBattles;
+        PluginManager.BackFromBackgroundEvent -= BackFromBackground;
+    }
+
     public void UpdateBattles()
     {
         // Skips drawing while the window is not registered, which also means the timer is not

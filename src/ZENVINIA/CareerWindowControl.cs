@@ -49,8 +49,11 @@ public class CareerWindowControl : WindowControl
     {
         careerWindowView = regularCareerWindowView;
 
-        // Creates a persistent ChallengeModeScreenControl that survives scene loads; each Awake of
-        // this component creates another one.
+        // Creates a persistent ChallengeModeScreenControl that survives scene loads, once; a later
+        // Awake of this component takes the one that is already there.
+        challengeModeScreenControl = Object.FindObjectOfType<ChallengeModeScreenControl>();
+        if (challengeModeScreenControl != null)
+            return;
         GameObject challengeControl = new GameObject("ChallengeModeScreenControl");
         challengeControl.AddComponent<ChallengeModeScreenControl>();
         GameObject.DontDestroyOnLoad(challengeControl);

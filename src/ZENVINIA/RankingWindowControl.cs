@@ -134,8 +134,8 @@ public class RankingWindowControl : WindowControl
     public void GetFriendsHighscoresRequest(string category, bool getFriendsHighscoresInBackground = false)
     {
         Request request = ZENVINIARequests.GetFriendsHighscores((x, y) => GetFriendsHighscoresSuccesful(x, y, getFriendsHighscoresInBackground), category);
-        // Background fetches show no loading overlay, although the success handler still hides the
-        // overlay and redraws the list.
+        // Background fetches show no loading overlay, and their success handler leaves the overlay
+        // and the list alone.
         if (!getFriendsHighscoresInBackground)
             request.RequestSent =
             () => ZENVINIASingleton<ScreenControl>.Instance.loadingWindowControl.Show("RetrievingFriendsHighscore", "RETRIEVING FRIENDS HIGHSCORES");
@@ -181,6 +181,8 @@ public class RankingWindowControl : WindowControl
 
         Debug.Log("ZENVINIA Manager: Get Friends Highscores Successful!");
 
+        if (getFriendsHighscoresInBackground)
+            return;
         ZENVINIASingleton<ScreenControl>.Instance.loadingWindowControl.Hide();
         rankingWindowView.ShowRankings(rankingsArray);
     }
