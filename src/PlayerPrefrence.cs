@@ -82,11 +82,11 @@ public class PlayerPrefrence {
 		IsRemoveAds = false;
 		IsExtremeModePurchased = true;
 		// Every share and reward time starts from this same fixed past time.
-		LastFBShare = DateTime.Parse("1-Aug-2015 12:00:00");//default
-		LastFBPage = DateTime.Parse("1-Aug-2015 12:00:00");//default
-		LastTwitterShare = DateTime.Parse("1-Aug-2015 12:00:00");//default
-		LastOtherShare = DateTime.Parse("1-Aug-2015 12:00:00");//default
-		LastVideoReward = DateTime.Parse("1-Aug-2015 12:00:00");//default
+		LastFBShare = DateTime.Parse("1-Aug-2015 12:00:00", System.Globalization.CultureInfo.InvariantCulture);//default
+		LastFBPage = DateTime.Parse("1-Aug-2015 12:00:00", System.Globalization.CultureInfo.InvariantCulture);//default
+		LastTwitterShare = DateTime.Parse("1-Aug-2015 12:00:00", System.Globalization.CultureInfo.InvariantCulture);//default
+		LastOtherShare = DateTime.Parse("1-Aug-2015 12:00:00", System.Globalization.CultureInfo.InvariantCulture);//default
+		LastVideoReward = DateTime.Parse("1-Aug-2015 12:00:00", System.Globalization.CultureInfo.InvariantCulture);//default
 		MyFBInfo = new FBUser ();
 		IsAppLikedOnFacebook = false;
 		IsAppFollowedOnTwitter = false;
