@@ -3270,7 +3270,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         int time = 0;
         float scoreDif = 0;
         int times = Singleton<GUtility>.Me.BotTypes[AI_INDEX].Timing.Count;
-        if (times > 1)
+        if (times > 0)
         {
             times--;
         }
