@@ -58,7 +58,7 @@ public class ModeManager : MonoBehaviour
         if (ScoreToUnlockExtreme <= score)
         {
             // Only the first qualifying score writes the pref; later calls do nothing.
-            if (!IsExtremeModeUnlocked)
+            if (!IsExtremePersistentUnlocked)
             {
                 IsExtremePersistentUnlocked = true;
                 AppleTVPrefs.SetInt("ExtremeModeUnlocked", 5);
