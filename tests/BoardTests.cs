@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using GarviZoTranslator;
 using IxlaVel.Gaming.Engine;
@@ -23,6 +24,7 @@ public class BoardTests
         GameEngine.CurrentLayer = "Base";
         InputHandler.inputsEnabled = true;
         PauseBoard.IsGamePaused = false;
+        ModeManager.IsExtremeTemporaryUnlocked = false;
     }
 
     /// <summary>Loads the gameplay scene; a board string (cells by [x,y]) and a score resume a saved game.</summary>
@@ -111,6 +113,25 @@ public class BoardTests
         Assert.Equal(GUtility.Me.CurEMode.FirstGenNumber, FilledCount());
         Assert.Equal(3, BoardBehaviour.Me.NextVals.text.Trim().Split(' ').Length);
         Assert.Equal("0", MenuOptions.Me.Score.text);
+    }
+
+    [Fact]
+    public void AGameStartsOnAFreshDeviceSetToACultureWithAnotherCalendar()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
+        try
+        {
+            StartGame();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+
+        Assert.Equal("Game Play", GameEngine.CurrentLayer);
+        Assert.Equal(200, GUtility.Me.PProgress.Coins);
+        Assert.Equal(GUtility.Me.CurEMode.FirstGenNumber, FilledCount());
     }
 
     [Fact]
@@ -357,6 +378,45 @@ public class BoardTests
         Click("MenuOptions/GPTopOption/GoToHome", 4f);
         Assert.Equal("MainMenu", Application.loadedLevelName);
         Assert.NotNull(GameObject.Find("MainMenu/MainMenuParent/ModeChooser/Boards/ExtremeBoard/Unlocked"));
+    }
+
+    [Fact]
+    public void ScoringPastTheUnlockScoreWhileExtremeIsUnlockedForTheMatchUnlocksItForGood()
+    {
+        StartGame(new Dictionary<(int, int), int> { { (1, 4), 64 }, { (3, 4), 64 }, { (2, 5), 64 }, { (0, 0), 64 } }, 9500);
+        // As unlocking extreme with coins leaves it for the current match.
+        ModeManager.IsExtremeTemporaryUnlocked = true;
+
+        Move(0, 0, 2, 4, 4f);
+
+        Assert.True(ModeManager.IsExtremePersistentUnlocked);
+        Assert.Equal(5, AppleTVPrefs.GetInt("ExtremeModeUnlocked"));
+    }
+
+    /// <summary>A bot type's move comparer, named in the inspector by its type: the shortest move first.</summary>
+    public class ShortestMoveFirst : IComparer<MoveResult>
+    {
+        public int Compare(MoveResult a, MoveResult b)
+        {
+            return a.MoveStep.CompareTo(b.MoveStep);
+        }
+    }
+
+    [Fact]
+    public void ABotWithOneTimingMovesWhileItsLeadIsNotAboveThatTimingsScore()
+    {
+        StartGame(new Dictionary<(int, int), int> { { (0, 0), 8 } });
+        string comparer = typeof(ShortestMoveFirst).AssemblyQualifiedName;
+        BotType bot = new BotType { CombinatonComparer = comparer, NonCombinatonComparer = comparer };
+        bot.Timing.Add(new BotTiming { BlockMoveAfter = 100, MinTimeNM = 100f, MaxTimeNM = 100f, Score4Dif = 0f });
+        GUtility.Me.BotTypes.Add(bot);
+
+        BoardBehaviour.Me.StartCoroutine("StartAI");
+        Runtime.Run(3f);
+
+        Assert.Empty(Runtime.Errors);
+        Assert.Equal(0, Value(0, 0));
+        Assert.Equal(1 + 3, FilledCount());
     }
 
     [Fact]
