@@ -145,11 +145,6 @@ public class PowerManager : MonoBehaviour
 		
 		if(string.IsNullOrEmpty(fbImgUrl)==false )
 		{				
-			if(fbImgUrl.StartsWith("https://"))
-			{
-				fbImgUrl=fbImgUrl.Replace("https://", "http://");
-			}
-			
 			WWW www=new WWW(fbImgUrl); 
 			
 			yield return www;
