@@ -12,11 +12,26 @@ public class FbButtonControl : MonoBehaviour
 
     void Awake()
     {
-        // Sets the initial state first, then tracks later changes; the lambdas stay subscribed
-        // after this object is destroyed.
+        // Sets the initial state first, then tracks later changes until this object is destroyed.
         SetLoggedIn(ZENVINIAHandler.IsLoggedInToFB());
-        ZENVINIAHandler.LoggedIn += () => SetLoggedIn(true);
-        ZENVINIAHandler.LoggedOut += () => SetLoggedIn(false);
+        ZENVINIAHandler.LoggedIn += OnLoggedIn;
+        ZENVINIAHandler.LoggedOut += OnLoggedOut;
+    }
+
+    void OnDestroy()
+    {
+        ZENVINIAHandler.LoggedIn -= OnLoggedIn;
+        ZENVINIAHandler.LoggedOut -= OnLoggedOut;
+    }
+
+    void OnLoggedIn()
+    {
+        SetLoggedIn(true);
+    }
+
+    void OnLoggedOut()
+    {
+        SetLoggedIn(false);
     }
 
     void SetLoggedIn(bool loggedIn)
