@@ -143,7 +143,7 @@ public class TileBehaviour : MonoBehaviour
         {
 
             Sprite sp = GUtility.Me.CurEMode.ValuesIcons[value];
-            if (!cell.sprite.Equals(sp))
+            if (icon.sprite != sp)
             {
                 icon.sprite = GUtility.Me.CurEMode.ValuesIcons[value];
 
