@@ -22,7 +22,7 @@ public static partial class Scenes
         {
             BoardAchievements();
         }
-        Add<PrefabsFactory>("PrefabsFactory");
+        FillReferences(Add<PrefabsFactory>("PrefabsFactory").gameObject);
         BoardParticles();
 
         BoardBehaviour board = Add<BoardBehaviour>("Board");

@@ -123,7 +123,7 @@ public static partial class Scenes
         AnimateHand hand = Add<AnimateHand>("AnimateHand");
         CC2Sprite("Hand", hand.transform, "hand").transform.localPosition = new Vector3(0f, 0f, -6f);
 
-        Add<PrefabsFactory>("PrefabsFactory");
+        FillReferences(Add<PrefabsFactory>("PrefabsFactory").gameObject);
         CustomParticlesHandler particles = Add<CustomParticlesHandler>("CustomParticlesHandler");
         particles.floatingTextParticleCC2 = CC2Particle("FloatingTextCC2");
         particles.growingNumberParticleCC2 = CC2Particle("GrowingNumberCC2");

@@ -112,6 +112,9 @@ public class PrefabsFactory : MonoBehaviour {
 		Instance = this;
 		sampleToPrefabMap = new Dictionary<GameObject, Prefab>();
 		instanceToPrefabMap = new Dictionary<GameObject, Prefab>();
+		for(int i=0; i<prefabs.Length; i++){
+			InitPrefab(prefabs[i]);
+		}
 	}
 
 	/// <summary>
