@@ -179,7 +179,7 @@ public class CustomParticle : MonoBehaviour
 			}
 
 			if (rotationPerSec != 0)
-				transform.Rotate(0, 0, rotationPerSec);
+				transform.Rotate(0, 0, rotationPerSec * (unscaledTime ? Time.unscaledDeltaTime : Time.deltaTime));
 
 			yield return new WaitForEndOfFrame();
 		}
