@@ -145,6 +145,11 @@ public class PowerManager : MonoBehaviour
 		
 		if(string.IsNullOrEmpty(fbImgUrl)==false )
 		{				
+			if(fbImgUrl.StartsWith("http://"))
+			{
+				fbImgUrl=fbImgUrl.Replace("http://", "https://");
+			}
+			
 			WWW www=new WWW(fbImgUrl); 
 			
 			yield return www;

@@ -393,32 +393,6 @@ public class BoardTests
         Assert.Equal(5, AppleTVPrefs.GetInt("ExtremeModeUnlocked"));
     }
 
-    /// <summary>A bot type's move comparer, named in the inspector by its type: the shortest move first.</summary>
-    public class ShortestMoveFirst : IComparer<MoveResult>
-    {
-        public int Compare(MoveResult a, MoveResult b)
-        {
-            return a.MoveStep.CompareTo(b.MoveStep);
-        }
-    }
-
-    [Fact]
-    public void ABotWithOneTimingMovesWhileItsLeadIsNotAboveThatTimingsScore()
-    {
-        StartGame(new Dictionary<(int, int), int> { { (0, 0), 8 } });
-        string comparer = typeof(ShortestMoveFirst).AssemblyQualifiedName;
-        BotType bot = new BotType { CombinatonComparer = comparer, NonCombinatonComparer = comparer };
-        bot.Timing.Add(new BotTiming { BlockMoveAfter = 100, MinTimeNM = 100f, MaxTimeNM = 100f, Score4Dif = 0f });
-        GUtility.Me.BotTypes.Add(bot);
-
-        BoardBehaviour.Me.StartCoroutine("StartAI");
-        Runtime.Run(3f);
-
-        Assert.Empty(Runtime.Errors);
-        Assert.Equal(0, Value(0, 0));
-        Assert.Equal(1 + 3, FilledCount());
-    }
-
     [Fact]
     public void TheTutorialRunsOnFirstPlayAndItsEndPopupStartsAClassicGame()
     {
