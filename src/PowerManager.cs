@@ -145,9 +145,9 @@ public class PowerManager : MonoBehaviour
 		
 		if(string.IsNullOrEmpty(fbImgUrl)==false )
 		{				
-			if(fbImgUrl.StartsWith("https://"))
+			if(fbImgUrl.StartsWith("http://"))
 			{
-				fbImgUrl=fbImgUrl.Replace("https://", "http://");
+				fbImgUrl=fbImgUrl.Replace("http://", "https://");
 			}
 			
 			WWW www=new WWW(fbImgUrl); 
