@@ -205,6 +205,7 @@ public class ModeChooser : MonoBehaviour
         {
             selectedMode = 0;
             targetSelectedMode = selectedMode;
+            lastSelectedMode = 0;
 
             UpdateSelectModeButton();
             InstantReposition();
