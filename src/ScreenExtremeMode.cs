@@ -165,6 +165,9 @@ public class ScreenExtremeMode : MonoBehaviour
                 ModeChooser.instance.UpdateLocks();
             }
             HideUnlockExtremeModeScreen(0);
+            // As in NoThanks, the show loop must not set the layer back to "UnlockExtreme" after
+            // leaving.
+            StopCoroutine("ShowScreenCoro");
             if (layerToExit.Equals("MainMenu") && !GameEngine.CurrentLayer.Equals("MainMenu"))
             {
                 GameEngine.CurrentLayer = "MainMenu";

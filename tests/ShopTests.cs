@@ -142,7 +142,14 @@ public class ShopTests
         Runtime.Run(0.5f);
         Assert.Null(GameObject.Find("ExtremeModeScreenVideo"));
 
-        Click("ExtremeModeScreenUseCoins", 1f);
+        // Within a second of opening: until extreme's scene loads, the hidden screen does not take the layer back.
+        Click("ExtremeModeScreenUseCoins", 0f);
+        for (int i = 0; i < 10 && Application.loadedLevelName == "MainMenu"; i++)
+        {
+            Assert.Equal("MainMenu", GameEngine.CurrentLayer);
+            Runtime.Frame();
+        }
+        Runtime.Run(1f);
 
         Assert.Equal(20, GU.PProgress.Coins);
         Assert.True(ModeManager.IsExtremeTemporaryUnlocked);
