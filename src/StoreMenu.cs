@@ -415,10 +415,15 @@ public class StoreMenu : MonoBehaviour
             {
                 SingletonAuto<NotificationCentre>.Me.PostNotification(new Notification(this, "InRegularMenu"));
                 Singleton<BoardBehaviour>.Me.FadeInCells();
-                // Unlike the "Game Play" branch, GPCam and GPBGTint are used here without null
-                // checks.
-                Singleton<BoardBehaviour>.Me.GPCam.backgroundColor = Singleton<GUtility>.Me.CurEMode.BGColor;
-                Singleton<BoardBehaviour>.Me.GPBGTint.SetColor(Singleton<GUtility>.Me.CurEMode.BGColor);
+                if (Singleton<BoardBehaviour>.Me.GPCam != null)
+                {
+                    Singleton<BoardBehaviour>.Me.GPCam.backgroundColor = Singleton<GUtility>.Me.CurEMode.BGColor;
+                }
+
+                if (Singleton<BoardBehaviour>.Me.GPBGTint != null)
+                {
+                    Singleton<BoardBehaviour>.Me.GPBGTint.SetColor(Singleton<GUtility>.Me.CurEMode.BGColor);
+                }
             }
 
             PluginManager.SetGameState(PMGameState.main_menu);
