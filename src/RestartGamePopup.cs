@@ -54,7 +54,7 @@ public class RestartGamePopup : MonoBehaviour
         Singleton<CellConnect2.GUtilityForCellConnect2>.Me.HideOptions();
         // Gives the options panel time to close before play restarts.
         yield return new WaitForSecondsRealtime(0.6f);
-        StartCoroutine(CellConnect2.UIButtonsScript.Instance.PlayAgain());
+        CellConnect2.UIButtonsScript.Instance.StartCoroutine(CellConnect2.UIButtonsScript.Instance.PlayAgain());
 
     }
 
