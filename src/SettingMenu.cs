@@ -345,8 +345,7 @@ public class SettingMenu : MonoBehaviour
         else
         {
             twitterReward.SetActive(true);
-            // Shows the raw remote string; with " 5" the parse gives 5 but the label reads "+ 5".
-            twitterRewardTM.text = "+" + FBAmount;
+            twitterRewardTM.text = "+" + amount;
         }
     }
 }//class
