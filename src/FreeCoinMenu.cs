@@ -59,8 +59,8 @@ public class FreeCoinMenu : MonoBehaviour
             time = 0.2f;
         }
 		
-        // The "Wait" layer is held through the transition. CurrentLayer becomes "FreeCoin" only
-        // after the punch-in.
+        // The "Wait" layer is held while the previous screen leaves. CurrentLayer becomes
+        // "FreeCoin" before the punch-in, as the store's does, and is set again after it.
         GameEngine.CurrentLayer = "Wait";
 
 		// Refreshes the cooldown text twice a second while the menu is open. HideFreeCoinMenu
