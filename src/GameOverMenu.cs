@@ -360,7 +360,7 @@ public class GameOverMenu : MonoBehaviour
 			{
 				HighscoreTT.textToInsert[0] = ((Singleton<GUtility>.Me.Score > Singleton<GUtility>.Me.CurPMode.BestScore && Singleton<GUtility>.Me.Score > 0) ? Singleton<GUtility>.Me.Score : Singleton<GUtility>.Me.CurPMode.BestScore).ToString();
 			}
-			if (Singleton<GUtility>.Me.Score > Singleton<GUtility>.Me.CurPMode.BestScore && Singleton<GUtility>.Me.Score > 0)
+			if (isHighScore)
 			{
 				SPGameOverTitleTT.key = "new highscore";
 				SPGameOverTitleTT.GetComponent<TextMesh>().color = new Color(113f / 128f, 25f / 64f, 3f / 64f);
