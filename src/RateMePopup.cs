@@ -250,6 +250,7 @@ public class RateMePopup : MonoBehaviour
         if (!isShowed) return;
         actHighscores = -1;
         PlayerPrefs.SetInt("RateMePopupCounter", actHighscores);
+        PlayerPrefs.SetString("RateMeShowedOnAppVersion", CurrentAppVersion);
 
         PluginManager.DisplayAppReviewPage(PluginManager.GetLocalParameter("appId"));
 
@@ -262,6 +263,7 @@ public class RateMePopup : MonoBehaviour
     {
         actHighscores = -1;
         PlayerPrefs.SetInt("RateMePopupCounter", actHighscores);
+        PlayerPrefs.SetString("RateMeShowedOnAppVersion", CurrentAppVersion);
         this.StopAllCoroutines();
         StartCoroutine(HideRateMePopupScreen());
 
