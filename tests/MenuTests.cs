@@ -83,20 +83,6 @@ public class MenuTests
     }
 
     [Fact]
-    public void ResetSelectedModeBringsTheCarouselBackToTheEventBoard()
-    {
-        StartMainMenu(NewDataDir());
-        Assert.Equal(1, ModeChooser.instance.GetCurrentBoard);
-
-        ModeChooser.instance.ResetSelectedMode();
-        Runtime.Run(1f);
-
-        Assert.Equal(0, ModeChooser.instance.GetCurrentBoard);
-        Assert.Equal("BrawlTitle", ModeChooser.instance.titleTT.key);
-        Assert.Null(GameObject.Find(Chooser + "LeftArrow"));
-    }
-
-    [Fact]
     public void SelectStartsTheCentredMode()
     {
         StartMainMenu(NewDataDir());

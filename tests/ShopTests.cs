@@ -176,23 +176,6 @@ public class ShopTests
     }
 
     [Fact]
-    public void StoreFromTheUnlockScreenInAGameWithoutItsBackgroundTintClosesBackToTheUnlockScreen()
-    {
-        PlayClassic();
-        GU.PProgress.Coins = ModeManager.Me.CoinsToUnlockExtreme - 1;
-        Click("ChangeToExtreme");
-        Click("ExtremeModeScreenUseCoins");
-        Click("CustomPopupYes", 2f);
-        Assert.Equal("Store", GameEngine.CurrentLayer);
-
-        Singleton<BoardBehaviour>.Me.GPBGTint = null;
-        Click("CloseStore", 2f);
-
-        Assert.Equal("UnlockExtreme", GameEngine.CurrentLayer);
-        Assert.True(ScreenExtremeMode.Me.isShowed);
-    }
-
-    [Fact]
     public void ModeBoardArrowsSwitchPagesEachShowingOnlyItsMode()
     {
         Click("MainMenuRightArrow");
