@@ -407,6 +407,7 @@ public class CellConnect2Tests : IDisposable
             Assert.Equal("4", Value(2, 0));
             Assert.Equal("4", Value(3, 0));
             Assert.Equal(4, Gps.CurrentScore);
+            Assert.Equal(4, PlayerPrefs.GetInt("BlockLockScore"));
             Assert.Equal("4", Slot(2).GetComponent<OptionScript>().CellsIncluded[0].transform.GetChild(0).GetComponent<exSpriteFont>().text);
         }
     }

@@ -41,10 +41,7 @@ namespace CellConnect2
 
         public static int SetClassicScore(int score)
         {
-            if (score > ClassicScore)
-            {
-                ClassicScore = score;
-            }
+            ClassicScore = score;
 
             return ClassicScore;
         }
@@ -58,12 +55,12 @@ namespace CellConnect2
 
         public static void GetScoresFromPrefs()
         {
-            // A missing key reads as 0, which never lowers either value.
+            // A missing key reads as 0, which never lowers the high score.
             int rHigh = PlayerPrefs.GetInt(ClassicHighScorePref);
             int rClassic = PlayerPrefs.GetInt(ClassicScorePref);
 
-            // Merges through the setters, so loading can only raise the in-memory values, never
-            // lower them.
+            // Goes through the setters: the high score can only be raised, the current score
+            // takes the stored value.
             SetClassicHighScore(rHigh);
             SetClassicScore(rClassic);
         }
