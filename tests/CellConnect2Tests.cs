@@ -484,6 +484,30 @@ public class CellConnect2Tests : IDisposable
     }
 
     [Fact]
+    public void AnExtremeGameEndsWithTheExtremeBest()
+    {
+        Start(p =>
+        {
+            p.SavedBoardClassic = Board(Empty(6));
+            Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
+            p.SavedBoardExtreme = FullBoard(8, 1, (2, 2));
+            p.OptionsForExtreme = new List<OptionProperties> { Piece(0, 1, -1, 2, -1, -1, -1), Piece(1, 2, -1, 3, -1, -1, -1), Piece(2, 3, -1, 3, -1, 3, -1) };
+            p.SavedExtremeScore = 120;
+            p.BestScoreExtreme = 300;
+            p.BestScoreClassic = 5000;
+            p.IsPowerHelpPopUpCalled = true;
+        });
+
+        Click("GameplayOptions/SwitchMode", 3f);
+        Assert.Equal(PopUpKind.GameOverPopUp, PopUpScript.Instance.popUpType);
+        Click("NoButton", 8f);
+
+        Assert.Equal(ScreenType.GameOverScreen, GU2.ActiveScreen);
+        Assert.Equal("120", Text("GameOverScreen/Score"));
+        Assert.Contains("300", Text("GameOverScreen/Highscore"));
+    }
+
+    [Fact]
     public void FirstPlayRunsTheTutorialToItsEnd()
     {
         Runtime.Reset(data);

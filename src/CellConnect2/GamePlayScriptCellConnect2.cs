@@ -2124,7 +2124,7 @@ namespace CellConnect2
 			var costDivisionfactor = Singleton<GUtilityForCellConnect2>.Me.CurrentGamePlayMode == GamePlayModes.Classic ? 200 : 400;
 			var earnedcoins = (Instance.CurrentScore) / costDivisionfactor;
 			Singleton<GUtility>.Me.AddInCoin(earnedcoins);
-			StartCoroutine(Singleton<GameOver>.Me.BackToGameOver(CurrentScore, Singleton<GUtilityForCellConnect2>.Me.PProgress.BestScoreClassic));
+			StartCoroutine(Singleton<GameOver>.Me.BackToGameOver(CurrentScore, Singleton<GUtilityForCellConnect2>.Me.CurrentGamePlayMode == GamePlayModes.Classic ? Singleton<GUtilityForCellConnect2>.Me.PProgress.BestScoreClassic : Singleton<GUtilityForCellConnect2>.Me.PProgress.BestScoreExtreme));
 
 			SingletonAuto<NotificationCentre>.Me.PostNotification(this, "GoToGameOver");
 		}
