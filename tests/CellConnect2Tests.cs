@@ -622,6 +622,7 @@ public class CellConnect2Tests : IDisposable
         Assert.Equal("French", Translator.usedLanguage);
         Assert.Equal("Classique", Text("StartClassicMode/Label"));
         Assert.Equal(ScreenType.MainMenuScreen, GU2.ActiveScreen);
+        Assert.Equal(Vector3.one, GameObject.Find("CoinBar").transform.localScale);
 
         Click("StartClassicMode", 2f);
         Assert.Equal(ScreenType.GamePlay, GU2.ActiveScreen);

@@ -117,10 +117,10 @@ namespace CellConnect2
 
         public void StartTween(ScreenType screen)
         {
-            if (screen != screenType)
+            // CommonScreen elements come in with every screen but the settings and game-over
+            // screens. Others respond only to their own screen.
+            if (screen != screenType && screenType != ScreenType.CommonScreen)
                 return;
-            // Since the first check already requires screen to equal screenType, this clause can
-            // only match when both are the same screen.
             if (screenType == ScreenType.CommonScreen && screen == ScreenType.GamePlaySettings
                 || screenType == ScreenType.CommonScreen && screen == ScreenType.GameOverScreen)
                 return;
