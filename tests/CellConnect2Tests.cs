@@ -443,6 +443,22 @@ public class CellConnect2Tests : IDisposable
     }
 
     [Fact]
+    public void ClosingTheTooFewTilesMessageJustBeforeTheEndIsOfferedAgainLeavesTheOfferShowing()
+    {
+        StartStuck(7);
+        Singleton<GUtility>.Me.PProgress.Coins = 1000;
+
+        Click("OkayButton", 1.75f);
+        Assert.Equal("notEnoughTile", PopUpScript.Instance.MessageTT.key);
+        // The move check offers the end again while this message is still hiding.
+        Click("OkayButton", 3f);
+
+        Assert.Equal(PopUpKind.GameOverPopUp, PopUpScript.Instance.popUpType);
+        Assert.True(PopUpScript.Instance.transform.Find("PopUp").gameObject.activeSelf);
+        Assert.Equal("msgGameOver", PopUpScript.Instance.MessageTT.key);
+    }
+
+    [Fact]
     public void ANearlyFullBoardHighlightsThePowersInEveryGameAfterTheFirstHelp()
     {
         Start(p =>
