@@ -43,6 +43,7 @@ namespace CellConnect2 {
 			if (IsAnimating) {
 				HandObj.SetActive (false);
 			}
+			IsAnimating = true;
 			StartCoroutine (AnimateThis ());
 		}
 
