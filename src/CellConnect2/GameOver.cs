@@ -110,6 +110,7 @@ namespace CellConnect2
             bool showBestScoreAnimation = (CurrentScore >= Highscore);
 
             Background.SetActive(false);
+            BestScoreTitle.SetActive(false);
             ShareButton.transform.localScale = new Vector3(0f, 0f, 1f);
 
             Score.text = "0";
