@@ -930,10 +930,10 @@ namespace CellConnect2
         public void SetTotalCoins()
         {
             float tmp = 0;
-            // The coins text carries a colour-tag prefix and locale group separators, so this
-            // parse usually fails and leaves tmp at 0; the tween then counts up from zero rather
-            // than from the shown value.
-            float.TryParse(GamePlayScriptCellConnect2.Instance.CoinsText.text, out tmp);
+            // The coins text carries a colour-tag prefix and locale group separators, so the
+            // prefix is dropped and the number read in that locale; the tween then counts from
+            // the shown value.
+            float.TryParse(GamePlayScriptCellConnect2.Instance.CoinsText.text.Replace("<color=#23B72D>+</color>", string.Empty), System.Globalization.NumberStyles.Number, Singleton<GUtility>.Me.CurrentLocale, out tmp);
             // iTween calls AnimateTotalCoins on this object each frame with the interpolated
             // value; from and to are floats, so the shown number is rounded up with CeilToInt in
             // the callback, e.g. 149.2 shows as 150.
