@@ -275,9 +275,7 @@ namespace CellConnect2
                 string res = string.Empty;
                 for (int i = 0; i < amountString.Length; i++)
                 {
-                    if (i == 1)
-                        res += ",";
-                    if (i == 3)
+                    if (i == 2)
                         res += ",";
                     if (i == 5)
                         res += ",";
