@@ -243,10 +243,9 @@ namespace CellConnect2
         {
             Singleton<GUtility>.Me.HideBanner();
 
-            // An interstitial is shown only when the classic best score differs from the current
-            // score, so a game that just set or equalled the best skips the ad. The classic best
-            // is compared even in extreme mode.
-            if(Singleton<GUtilityForCellConnect2>.Me.PProgress.BestScoreClassic != GamePlayScriptCellConnect2.Instance.CurrentScore)
+            // An interstitial is shown only when the best score of the mode played differs from
+            // the current score, so a game that just set or equalled the best skips the ad.
+            if((Singleton<GUtilityForCellConnect2>.Me.CurrentGamePlayMode == GamePlayModes.Classic ? Singleton<GUtilityForCellConnect2>.Me.PProgress.BestScoreClassic : Singleton<GUtilityForCellConnect2>.Me.PProgress.BestScoreExtreme) != GamePlayScriptCellConnect2.Instance.CurrentScore)
             {
                 Singleton<GUtility>.Me.ShowInterstitial();
             }
