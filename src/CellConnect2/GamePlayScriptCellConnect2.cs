@@ -1831,8 +1831,8 @@ namespace CellConnect2
 						iTween.ShakePosition(GamePlayCamera.gameObject, new Vector3(0.2f, 0.2f, 0f), 0.2f);
 					}
 					Singleton<GUtilityForCellConnect2>.Me.PProgress.BestScoreClassic = CurrentScore;
-					BestScoreText.text = CurrentScore.ToString();
 					iTween.ValueTo(BestScoreText.gameObject, iTween.Hash("from", int.Parse(BestScoreText.text.Replace(",", string.Empty)), "to", CurrentScore, "time", 0.5f, "onupdate","AnimateBestScore", "onupdatetarget", this.gameObject, "oncompletetarget", this.gameObject));
+					BestScoreText.text = CurrentScore.ToString();
 				}
 			}
 			else
