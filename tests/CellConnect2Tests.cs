@@ -510,7 +510,7 @@ public class CellConnect2Tests : IDisposable
             p.OptionsForExtreme = new List<OptionProperties> { Piece(0, 1, -1, 2, -1, -1, -1), Piece(1, 2, -1, 3, -1, -1, -1), Piece(2, 3, -1, 3, -1, 3, -1) };
             p.SavedExtremeScore = 120;
             p.BestScoreExtreme = 300;
-            p.BestScoreClassic = 5000;
+            p.BestScoreClassic = 200;
             p.IsPowerHelpPopUpCalled = true;
         });
 
