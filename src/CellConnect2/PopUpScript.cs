@@ -162,6 +162,11 @@ namespace CellConnect2
         public bool IsHiding;
 
         /// <summary>
+        ///     The pending auto-hide of the popup shown, which the swap path stops.
+        /// </summary>
+        private Coroutine hidePopUpCoro;
+
+        /// <summary>
         ///     Counter for the DisplayPopUpCoroutine.
         /// </summary>
         private int counter = 0;
@@ -279,13 +284,14 @@ namespace CellConnect2
         }
 
         /// <summary>
-        /// This is the swap path. It resets both popups to hidden and empty, then waits preWait
-        /// seconds before showing the new type. It does not stop the old auto-hide coroutine, so a
-        /// pending HidePopUpCoro can still fire later.
+        /// This is the swap path. It stops the old popup's pending auto-hide, resets both popups to
+        /// hidden and empty, then waits preWait seconds before showing the new type.
         /// </summary>
         private IEnumerator DisplayPopUpCoroutine(PopUpKind type, float preWait, string title, string message, float waittime = 4,
             string costToPassInOk = "0", bool OnlyOkayButton = false, bool NoButtons = false, bool BottomPopUp = false)
         {
+            if (hidePopUpCoro != null)
+                StopCoroutine(hidePopUpCoro);
             CancelInvoke("HidePopUpCoroutine");
             IsHiding = false;
             popupParent.SetActive(false);
@@ -415,10 +421,10 @@ namespace CellConnect2
                     // is a method, not a coroutine, so this call does not stop earlier
                     // HidePopUpCoro runs.
                     StopCoroutine("HidePopUp");
-                    StartCoroutine(HidePopUpCoro(waittime, false));
+                    hidePopUpCoro = StartCoroutine(HidePopUpCoro(waittime, false));
                 }
                 else
-                    StartCoroutine(HidePopUpCoro(waittime, true));
+                    hidePopUpCoro = StartCoroutine(HidePopUpCoro(waittime, true));
             }
             if (Singleton<GUtilityForCellConnect2>.Me.PProgress.IsTutorial)
             {
