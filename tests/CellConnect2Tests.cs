@@ -407,6 +407,7 @@ public class CellConnect2Tests : IDisposable
             Assert.Equal("4", Value(2, 0));
             Assert.Equal("4", Value(3, 0));
             Assert.Equal(4, Gps.CurrentScore);
+            Assert.Equal(4, PlayerPrefs.GetInt("BlockLockScore"));
             Assert.Equal("4", Slot(2).GetComponent<OptionScript>().CellsIncluded[0].transform.GetChild(0).GetComponent<exSpriteFont>().text);
         }
     }
@@ -439,6 +440,22 @@ public class CellConnect2Tests : IDisposable
         Assert.Equal(33, Tiles());
         Assert.Equal(PopUpKind.GameOverPopUp, PopUpScript.Instance.popUpType);
         Assert.True(UIButtonsScript.IsPopup);
+    }
+
+    [Fact]
+    public void ClosingTheTooFewTilesMessageJustBeforeTheEndIsOfferedAgainLeavesTheOfferShowing()
+    {
+        StartStuck(7);
+        Singleton<GUtility>.Me.PProgress.Coins = 1000;
+
+        Click("OkayButton", 1.75f);
+        Assert.Equal("notEnoughTile", PopUpScript.Instance.MessageTT.key);
+        // The move check offers the end again while this message is still hiding.
+        Click("OkayButton", 3f);
+
+        Assert.Equal(PopUpKind.GameOverPopUp, PopUpScript.Instance.popUpType);
+        Assert.True(PopUpScript.Instance.transform.Find("PopUp").gameObject.activeSelf);
+        Assert.Equal("msgGameOver", PopUpScript.Instance.MessageTT.key);
     }
 
     [Fact]
@@ -480,6 +497,30 @@ public class CellConnect2Tests : IDisposable
         Click("GameOverScreen/PlayAgain", 3f);
         Assert.Equal(ScreenType.GamePlay, GU2.ActiveScreen);
         Assert.InRange(Tiles(), 1, 10);
+    }
+
+    [Fact]
+    public void AnExtremeGameEndsWithTheExtremeBest()
+    {
+        Start(p =>
+        {
+            p.SavedBoardClassic = Board(Empty(6));
+            Tray(p, Piece(0, 0), Piece(1, 1), Piece(2, 2));
+            p.SavedBoardExtreme = FullBoard(8, 1, (2, 2));
+            p.OptionsForExtreme = new List<OptionProperties> { Piece(0, 1, -1, 2, -1, -1, -1), Piece(1, 2, -1, 3, -1, -1, -1), Piece(2, 3, -1, 3, -1, 3, -1) };
+            p.SavedExtremeScore = 120;
+            p.BestScoreExtreme = 300;
+            p.BestScoreClassic = 200;
+            p.IsPowerHelpPopUpCalled = true;
+        });
+
+        Click("GameplayOptions/SwitchMode", 3f);
+        Assert.Equal(PopUpKind.GameOverPopUp, PopUpScript.Instance.popUpType);
+        Click("NoButton", 8f);
+
+        Assert.Equal(ScreenType.GameOverScreen, GU2.ActiveScreen);
+        Assert.Equal("120", Text("GameOverScreen/Score"));
+        Assert.Contains("300", Text("GameOverScreen/Highscore"));
     }
 
     [Fact]
@@ -597,6 +638,7 @@ public class CellConnect2Tests : IDisposable
         Assert.Equal("French", Translator.usedLanguage);
         Assert.Equal("Classique", Text("StartClassicMode/Label"));
         Assert.Equal(ScreenType.MainMenuScreen, GU2.ActiveScreen);
+        Assert.Equal(Vector3.one, GameObject.Find("CoinBar").transform.localScale);
 
         Click("StartClassicMode", 2f);
         Assert.Equal(ScreenType.GamePlay, GU2.ActiveScreen);

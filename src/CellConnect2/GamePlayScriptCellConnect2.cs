@@ -1831,8 +1831,8 @@ namespace CellConnect2
 						iTween.ShakePosition(GamePlayCamera.gameObject, new Vector3(0.2f, 0.2f, 0f), 0.2f);
 					}
 					Singleton<GUtilityForCellConnect2>.Me.PProgress.BestScoreClassic = CurrentScore;
-					BestScoreText.text = CurrentScore.ToString();
 					iTween.ValueTo(BestScoreText.gameObject, iTween.Hash("from", int.Parse(BestScoreText.text.Replace(",", string.Empty)), "to", CurrentScore, "time", 0.5f, "onupdate","AnimateBestScore", "onupdatetarget", this.gameObject, "oncompletetarget", this.gameObject));
+					BestScoreText.text = CurrentScore.ToString();
 				}
 			}
 			else
@@ -2124,7 +2124,7 @@ namespace CellConnect2
 			var costDivisionfactor = Singleton<GUtilityForCellConnect2>.Me.CurrentGamePlayMode == GamePlayModes.Classic ? 200 : 400;
 			var earnedcoins = (Instance.CurrentScore) / costDivisionfactor;
 			Singleton<GUtility>.Me.AddInCoin(earnedcoins);
-			StartCoroutine(Singleton<GameOver>.Me.BackToGameOver(CurrentScore, Singleton<GUtilityForCellConnect2>.Me.PProgress.BestScoreClassic));
+			StartCoroutine(Singleton<GameOver>.Me.BackToGameOver(CurrentScore, Singleton<GUtilityForCellConnect2>.Me.CurrentGamePlayMode == GamePlayModes.Classic ? Singleton<GUtilityForCellConnect2>.Me.PProgress.BestScoreClassic : Singleton<GUtilityForCellConnect2>.Me.PProgress.BestScoreExtreme));
 
 			SingletonAuto<NotificationCentre>.Me.PostNotification(this, "GoToGameOver");
 		}

@@ -243,10 +243,9 @@ namespace CellConnect2
         {
             Singleton<GUtility>.Me.HideBanner();
 
-            // An interstitial is shown only when the classic best score differs from the current
-            // score, so a game that just set or equalled the best skips the ad. The classic best
-            // is compared even in extreme mode.
-            if(Singleton<GUtilityForCellConnect2>.Me.PProgress.BestScoreClassic != GamePlayScriptCellConnect2.Instance.CurrentScore)
+            // An interstitial is shown only when the best score of the mode played differs from
+            // the current score, so a game that just set or equalled the best skips the ad.
+            if((Singleton<GUtilityForCellConnect2>.Me.CurrentGamePlayMode == GamePlayModes.Classic ? Singleton<GUtilityForCellConnect2>.Me.PProgress.BestScoreClassic : Singleton<GUtilityForCellConnect2>.Me.PProgress.BestScoreExtreme) != GamePlayScriptCellConnect2.Instance.CurrentScore)
             {
                 Singleton<GUtility>.Me.ShowInterstitial();
             }
@@ -930,10 +929,10 @@ namespace CellConnect2
         public void SetTotalCoins()
         {
             float tmp = 0;
-            // The coins text carries a colour-tag prefix and locale group separators, so this
-            // parse usually fails and leaves tmp at 0; the tween then counts up from zero rather
-            // than from the shown value.
-            float.TryParse(GamePlayScriptCellConnect2.Instance.CoinsText.text, out tmp);
+            // The coins text carries a colour-tag prefix and locale group separators, so the
+            // prefix is dropped and the number read in that locale; the tween then counts from
+            // the shown value.
+            float.TryParse(GamePlayScriptCellConnect2.Instance.CoinsText.text.Replace("<color=#23B72D>+</color>", string.Empty), System.Globalization.NumberStyles.Number, Singleton<GUtility>.Me.CurrentLocale, out tmp);
             // iTween calls AnimateTotalCoins on this object each frame with the interpolated
             // value; from and to are floats, so the shown number is rounded up with CeilToInt in
             // the callback, e.g. 149.2 shows as 150.
