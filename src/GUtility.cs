@@ -319,11 +319,11 @@ public class GUtility : Singleton<GUtility>
     }
 
     /// <summary>
-    /// Puts the CellConnect2 best score (the one the prefs get) in the cloud store and pushes it.
+    /// Puts the CellConnect2 best score (as the carousel shows it) in the cloud store and pushes it.
     /// </summary>
     public void SetDataToiCould()
     {
-        AppleTVPrefs.SetInt("BlockLockBestScore", CellConnect2.HighscoreHandler.GetClassicScore());
+        AppleTVPrefs.SetInt("BlockLockBestScore", CellConnect2.HighscoreHandler.GetClassicHighScore());
         AppleTVPrefs.Synchronize();
     }
 

@@ -21,8 +21,7 @@ namespace CellConnect2
 
         public static int GetClassicScore()
         {
-            // Returns the high score field, not ClassicScore.
-            return ClassicHighScore;
+            return ClassicScore;
         }
 
         /// <summary>
