@@ -39,6 +39,7 @@ public static partial class Scenes
         Icon(Btn("OpenStoreButtonMainMenu", top.transform, "OpenStoreButtonMainMenu", "", "MainMenu"), "store").transform.localPosition = new Vector3(2.5f, 0f, 0f);
         menu.ExtremeModeIcon = SpriteObj("ExtremeModeIcon", top.transform, "extreme_icon_locked");
         menu.ExtremeModeIcon.transform.localPosition = new Vector3(-2.5f, 0f, 0f);
+        menu.ExtremeLockIcon = menu.ExtremeModeIcon.sprite;
         menu.ExtremeRegularIcon = new Sprite();
         menu.ExtremeRegularIcon.name = "extreme_icon";
         menu.ReplyKitVideo = Obj("ReplyKitVideo", parent.transform);

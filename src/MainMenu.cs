@@ -254,6 +254,6 @@ public class MainMenu : MonoBehaviour
 
     public void SetExtremeLockIcon()
     {
-        ExtremeModeIcon.sprite = ExtremeRegularIcon;
+        ExtremeModeIcon.sprite = ModeManager.IsExtremeModeUnlocked ? ExtremeRegularIcon : ExtremeLockIcon;
     }
 }
