@@ -196,8 +196,6 @@ public class RankingWindowControl : WindowControl
         if (userRanking != null)
             PlayerProfile.positionInRanking = userRanking.realRank;
 
-        List<Ranking> rankingsList = new List<Ranking>(rankingsArray);
-
         rankingWindowView.ShowRankings(rankingsArray);
     }
 
@@ -207,8 +205,6 @@ public class RankingWindowControl : WindowControl
 
         if (userRanking != null)
             PlayerProfile.positionInRanking = userRanking.realRank;
-
-        List<Ranking> rankingsList = new List<Ranking>(rankingsArray);
 
         rankingWindowView.ShowRankings(rankingsArray);
     }
