@@ -808,7 +808,7 @@ public class GUtility : Singleton<GUtility>
 
     void PlayEffect(GameObject prefab, Vector3 position)
     {
-        GameObject go = (GameObject)Instantiate(prefab, position, Quaternion.identity);
+        GameObject go = Instantiate(prefab, position, Quaternion.identity);
         go.SetActive(true);
         Destroy(go, 1f);
     }

@@ -412,7 +412,7 @@ public class GameOverMenu : MonoBehaviour
 		// Because t stops short of 1, the exact score is written after the loop.
 		for (float t = 0f; t < 1f; t += Time.unscaledDeltaTime / animationDuration)
 		{
-			Score.text = Mathf.RoundToInt((float)Singleton<GUtility>.Me.Score * t).ToString();
+			Score.text = Mathf.RoundToInt(Singleton<GUtility>.Me.Score * t).ToString();
 			yield return new WaitForEndOfFrame();
 		}
 		Score.text = Singleton<GUtility>.Me.Score.ToString();
@@ -452,7 +452,7 @@ public class GameOverMenu : MonoBehaviour
 		}
 		for (float t = 0f; t < 1f; t += Time.unscaledDeltaTime / animationDuration)
 		{
-			EarnedCoinTM.text = Mathf.RoundToInt((float)Singleton<GUtility>.Me.CoinEarned * t).ToString();
+			EarnedCoinTM.text = Mathf.RoundToInt(Singleton<GUtility>.Me.CoinEarned * t).ToString();
 			yield return new WaitForEndOfFrame();
 		}
 		EarnedCoinTM.text = Singleton<GUtility>.Me.CoinEarned.ToString();
@@ -501,9 +501,9 @@ public class GameOverMenu : MonoBehaviour
 		// when the screen is built.
 		SetBestScore();
 		BrawlsDataHandler.instance.UpdateBrawlsData(true);
-		Singleton<BoardBehaviour>.Me.GPCam.backgroundColor = (Color)(Singleton<GUtility>.Me.CurEMode.CmnMenuBGColor);
-		Singleton<GUtility>.Me.SetFakeTintColor((Color)(Singleton<GUtility>.Me.CurEMode.CmnMenuBGColor));
-		Singleton<BoardBehaviour>.Me.GPBGTint.SetColor((Color)(Singleton<GUtility>.Me.CurEMode.CmnMenuBGColor));
+		Singleton<BoardBehaviour>.Me.GPCam.backgroundColor = Singleton<GUtility>.Me.CurEMode.CmnMenuBGColor;
+		Singleton<GUtility>.Me.SetFakeTintColor(Singleton<GUtility>.Me.CurEMode.CmnMenuBGColor);
+		Singleton<BoardBehaviour>.Me.GPBGTint.SetColor(Singleton<GUtility>.Me.CurEMode.CmnMenuBGColor);
 		if (BrawlGameOver != null && BrawlsDataHandler.IsCurModeBrawl())
 		{
 			BrawlGameOver.Prepare();
@@ -586,7 +586,7 @@ public class GameOverMenu : MonoBehaviour
 		// coinsEarned is the share of CoinEarned still held back. For example, with CoinEarned 40
 		// and progress 0.25 it is (int)(0.75 * 40) = 30, so the label shows Coins - 30. At
 		// progress 1 it reaches 0 and the full total shows.
-		coinsEarned = (int)((1f - progress) * (float)Singleton<GUtility>.Me.CoinEarned);
+		coinsEarned = (int)((1f - progress) * Singleton<GUtility>.Me.CoinEarned);
 		UpdateCoins();
 		Singleton<SFX>.Me.AudioPlaySFX(SFXType.Coin, false);
 		animAddCoins.AnimCoin(progress);
