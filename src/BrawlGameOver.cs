@@ -236,7 +236,7 @@ public class BrawlGameOver : MonoBehaviour
 	{
 		// Valid only for modes whose value is 4 or more. Value 4 uses brawlColorSet[0] and value 5
 		// uses [1].
-		brawlColorSet[((int)GUtility.Me.CurPMode.ModeName) - 4].SetColors(this);
+		brawlColorSet[((int)GUtility.Me.CurPMode.ModeName) - GameModesHandler.brawlStartIndex].SetColors(this);
     }
 
     private void SetModeName()

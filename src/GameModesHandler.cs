@@ -14,8 +14,7 @@ public static class GameModesHandler
     static void Init()
     {
         BrawlNameToNumber = new Dictionary<string, int>();
-        // Uses the literal range 4..8. It must agree with brawlStartIndex and numberOfBrawls.
-        for (int i = 4; i < 9; i++)
+        for (int i = brawlStartIndex; i < brawlStartIndex + numberOfBrawls; i++)
         {
             BrawlNameToNumber.Add(GetBrawlName((GameModes)i), i);
         }

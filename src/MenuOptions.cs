@@ -92,8 +92,8 @@ public class MenuOptions : Singleton<MenuOptions> {
 		// Drops the pending auto-return so it cannot run again after a manual return.
 		CancelInvoke ("InRegularMenu");
         ModeChangeButton.SetActive(!BrawlsDataHandler.IsCurModeBrawl());
-        // Mode 0 offers the switch to extreme, and every other mode offers the switch to classic.
-        if ((int)GUtility.Me.CurPMode.ModeName == 0)
+        // Classic offers the switch to extreme, and every other mode offers the switch to classic.
+        if (GUtility.Me.CurPMode.ModeName == GameModes.Classic)
         {
             ChangeToClassicButton.SetActive(false);
             ChangeToExtremeButton.SetActive(true);

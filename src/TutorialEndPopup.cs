@@ -69,8 +69,8 @@ public class TutorialEndPopup : MonoBehaviour
         yield return StartCoroutine(GameEngine.Wait(0.2f));
         GUtility.Me.LastLayer = GameEngine.CurrentLayer;
         GameEngine.CurrentLayer = "TutorialEndPopup";
-        // Leading zeros are decimal in C#: 20 / 2 = 10 passes, about one second.
-        int counter = 0020 / 2;
+        // For about one second (10 x 0.1 s), a switch back to "MainMenu" is overridden.
+        int counter = 10;
         while (counter-- > 0)
         {
             yield return new WaitForSeconds(0.1f);
