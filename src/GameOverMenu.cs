@@ -466,7 +466,7 @@ public class GameOverMenu : MonoBehaviour
 
 	private void SetBgScales()
 	{
-		float num = 0f;
+		float widthFactor = 0f;
 		// Bigger scores widen the panel to fit more digits. Below 10,000 the factor is 0.25, below
 		// 100,000 it is 0.5, below 1,000,000 it is 0.75, and from there on it is 1. For example, a
 		// score of 50,000 gives 0.5: the inner scale x is 160 (between 140 and 180) and the outer
@@ -475,19 +475,19 @@ public class GameOverMenu : MonoBehaviour
 		{
 			if (Singleton<GUtility>.Me.Score >= 100000)
 			{
-				num = ((Singleton<GUtility>.Me.Score >= 1000000) ? 1f : 0.75f);
+				widthFactor = ((Singleton<GUtility>.Me.Score >= 1000000) ? 1f : 0.75f);
 			}
 			else
 			{
-				num = 0.5f;
+				widthFactor = 0.5f;
 			}
 		}
 		else
 		{
-			num = 0.25f;
+			widthFactor = 0.25f;
 		}
-		InnerBgSprite.transform.localScale = Vector3.Lerp(minInnerBG, maxInnerBG, num);
-		OuterBgSprite.transform.localScale = Vector3.Lerp(minOuterBG, maxOuterBG, num);
+		InnerBgSprite.transform.localScale = Vector3.Lerp(minInnerBG, maxInnerBG, widthFactor);
+		OuterBgSprite.transform.localScale = Vector3.Lerp(minOuterBG, maxOuterBG, widthFactor);
 	}
 
 	public IEnumerator ShowGameOver(GameOverData godata)

@@ -67,8 +67,8 @@ public class MenuOptions : Singleton<MenuOptions> {
 		GUtility.Me.LastLayer = string.Empty;
 		// True only when both effects and music are muted. The sound button's selected state shows
 		// that.
-		bool IsVFXSFXOn = GUtility.Me.PProgress.IsMute && GUtility.Me.PProgress.IsMuteBackgroundMusic;
-		SetSound (IsVFXSFXOn);
+		bool isMuted = GUtility.Me.PProgress.IsMute && GUtility.Me.PProgress.IsMuteBackgroundMusic;
+		SetSound (isMuted);
 		// Coins are redrawn every 0.25 s, so changes made elsewhere appear without a call here.
 		InvokeRepeating ("UpdateCoins",0f,.25f);
         GUtility.Me.HideProgessDialog();
@@ -226,16 +226,16 @@ public class MenuOptions : Singleton<MenuOptions> {
 	{
 		// Both flags are toggled together. If only one is muted, it reads as unmuted and the
 		// toggle mutes both.
-		bool IsVFXSFXOn = GUtility.Me.PProgress.IsMute && GUtility.Me.PProgress.IsMuteBackgroundMusic;
-		IsVFXSFXOn = !IsVFXSFXOn;
-		SetSound (IsVFXSFXOn);
-		GUtility.Me.PProgress.IsMute = IsVFXSFXOn;
-		GUtility.Me.PProgress.IsMuteBackgroundMusic = IsVFXSFXOn;
+		bool isMuted = GUtility.Me.PProgress.IsMute && GUtility.Me.PProgress.IsMuteBackgroundMusic;
+		isMuted = !isMuted;
+		SetSound (isMuted);
+		GUtility.Me.PProgress.IsMute = isMuted;
+		GUtility.Me.PProgress.IsMuteBackgroundMusic = isMuted;
 	}
 
-    private void SetSound(bool a)
+    private void SetSound(bool isMuted)
     {
-        MPSoundBtn.SetSelcted(a);
+        MPSoundBtn.SetSelcted(isMuted);
         GUtility.Me.SavePProgres(false, true);
     }
 
@@ -264,20 +264,20 @@ public class MenuOptions : Singleton<MenuOptions> {
 
             // Switching the layer to "Wait" makes tiles ignore taps during the transition.
             IxlaVel.Gaming.Engine.GameEngine.CurrentLayer = "Wait";
-            float f = 0;
+            float waitTime = 0;
             // Only leaving gameplay or game over waits 0.2 s for the fade-out. Other layers start
-            // at once with f = 0.
+            // at once with waitTime = 0.
             if (GUtility.Me.LastLayer.Equals("Game Play"))
             {
                 BoardBehaviour.Me.OffSelectedTile();
                 OutAllGPMenu();
                 BoardBehaviour.Me.FadeOutCells();
-                f = .2f;
+                waitTime = .2f;
             }
             else if (GUtility.Me.LastLayer.Equals("Game Over"))
             {
                 SingletonAuto<NotificationCentre>.Me.PostNotification(new IxlaVel.Gaming.Engine.Notifications.Notification(this, "HideGameOver"));
-                f = .2f;
+                waitTime = .2f;
             }
 
             // Progress is saved before StartGame replaces the current mode.
@@ -287,7 +287,7 @@ public class MenuOptions : Singleton<MenuOptions> {
 
             BoardBehaviour.Me.GPBGTint.SetColor(GUtility.Me.CurEMode.CmnMenuBGColor);
 
-            yield return StartCoroutine(IxlaVel.Gaming.Engine.GameEngine.Wait(f));
+            yield return StartCoroutine(IxlaVel.Gaming.Engine.GameEngine.Wait(waitTime));
 
             GUtility.Me.StartGame(args);
         }

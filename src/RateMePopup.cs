@@ -38,12 +38,12 @@ public class RateMePopup : MonoBehaviour
             string str = Singleton<GUtility>.Me.GetValvitixRemoteParameter("GAME_RATE_ME_HIGHSCORE_RATIO");
             if (!String.IsNullOrEmpty(str))
             {
-                int cas;
-                if (!int.TryParse(str, out cas))
+                int ratio;
+                if (!int.TryParse(str, out ratio))
                 {
-                    cas = 5;
+                    ratio = 5;
                 }
-                return cas;
+                return ratio;
             }
 
             return 5;
@@ -64,14 +64,14 @@ public class RateMePopup : MonoBehaviour
             string str = Singleton<GUtility>.Me.GetValvitixRemoteParameter("GAME_RATE_ME_ENABLE");
             if (!String.IsNullOrEmpty(str))
             {
-                bool cas;
+                bool isEnabled;
                 // bool.TryParse accepts only "true" or "false" in any letter case; anything else
                 // counts as off.
-                if (!bool.TryParse(str, out cas))
+                if (!bool.TryParse(str, out isEnabled))
                 {
-                    cas = false;
+                    isEnabled = false;
                 }
-                return cas;
+                return isEnabled;
             }
 
             return false;
@@ -90,12 +90,12 @@ public class RateMePopup : MonoBehaviour
             string str = Singleton<GUtility>.Me.GetValvitixRemoteParameter("GAME_RATE_ME_FIVE_STARS_ENABLE");
             if (!String.IsNullOrEmpty(str))
             {
-                bool cas;
-                if (!bool.TryParse(str, out cas))
+                bool isEnabled;
+                if (!bool.TryParse(str, out isEnabled))
                 {
-                    cas = false;
+                    isEnabled = false;
                 }
-                return cas;
+                return isEnabled;
             }
 
             return false;

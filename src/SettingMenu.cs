@@ -100,27 +100,27 @@ public class SettingMenu : MonoBehaviour
     public void Sound(ButtonEventArgs args)
     {
         // IsMute holds the muted state, so this flips it; SetSound stores and saves it.
-        bool b = !GUtility.Me.PProgress.IsMute;
-        SetSound(b);
+        bool isMuted = !GUtility.Me.PProgress.IsMute;
+        SetSound(isMuted);
     }
 
     public void Music(ButtonEventArgs args)
     {
-        bool b = !GUtility.Me.PProgress.IsMuteBackgroundMusic;
-        SetMusic(b);
-        GUtility.Me.PProgress.IsMuteBackgroundMusic = b;
+        bool isMuted = !GUtility.Me.PProgress.IsMuteBackgroundMusic;
+        SetMusic(isMuted);
+        GUtility.Me.PProgress.IsMuteBackgroundMusic = isMuted;
     }
 
     /// <summary>
     /// Both icons are turned off before one is turned on, so exactly one stays visible.
     /// </summary>
-    void SetSound(bool a)
+    void SetSound(bool isMuted)
     {
-        GUtility.Me.PProgress.IsMute = a;
+        GUtility.Me.PProgress.IsMute = isMuted;
         soundOn.SetActive(false);
         soundOff.SetActive(false);
         // True means muted: the "SoundOff" key and the off icon are shown.
-        if (a)
+        if (isMuted)
         {
             soundTT.key = "SoundOff";
             soundOff.SetActive(true);
@@ -134,12 +134,12 @@ public class SettingMenu : MonoBehaviour
         GUtility.Me.SavePProgres(false, true);
     }
 
-    void SetMusic(bool a)
+    void SetMusic(bool isMuted)
     {
-        GUtility.Me.PProgress.IsMuteBackgroundMusic = a;
+        GUtility.Me.PProgress.IsMuteBackgroundMusic = isMuted;
         musicOn.SetActive(false);
         musicOff.SetActive(false);
-        if (a)
+        if (isMuted)
         {
             musicTT.key = "MusicOff";
             musicOff.SetActive(true);
@@ -336,8 +336,8 @@ public class SettingMenu : MonoBehaviour
     public void SetTwitterBribe()
     {
         int amount = 0;
-        string FBAmount = GUtility.Me.GetValvitixRemoteParameter("GAME_REWARD_TWITTER");
-        int.TryParse(FBAmount, out amount);
+        string twitterAmount = GUtility.Me.GetValvitixRemoteParameter("GAME_REWARD_TWITTER");
+        int.TryParse(twitterAmount, out amount);
         if (PluginManager.IsInReview() || amount <= 0 || GUtility.Me.PProgress.IsAppFollowedOnTwitter)
         {
             twitterReward.SetActive(false);
