@@ -411,7 +411,7 @@ public class ModeChooser : MonoBehaviour
         {
             lockedExtreme.SetActive(false);
             unlockedExtreme.SetActive(true);
-            // Shows the larger of the current and best classic-progress score, Modes[1] in player
+            // Shows the larger of the current and best extreme-progress score, Modes[1] in player
             // progress.
             string highScore = GUtility.Me.PProgress.Modes[1].Score > GUtility.Me.PProgress.Modes[1].BestScore ? GUtility.Me.PProgress.Modes[1].Score.ToString() : GUtility.Me.PProgress.Modes[1].BestScore.ToString();
             modes[3].highscoreTT.Refresh("<color=#ffa500ff>" + highScore + "</color>");

@@ -192,7 +192,6 @@ public class SettingMenu : MonoBehaviour
 
     public IEnumerator ShowSettingMenu(ButtonEventArgs args)
     {
-        // Settings stay closed while the extreme mode screen is shown.
         if (ScreenExtremeMode.Me != null && ScreenExtremeMode.Me.isShowed)
         {
             // while the extreme mode screen is shown the settings stay closed
