@@ -412,7 +412,7 @@ public class GameOverMenu : MonoBehaviour
 		// Because t stops short of 1, the exact score is written after the loop.
 		for (float t = 0f; t < 1f; t += Time.unscaledDeltaTime / animationDuration)
 		{
-			Score.text = Mathf.RoundToInt((float)Singleton<GUtility>.Me.Score * t).ToString();
+			Score.text = Mathf.RoundToInt(Singleton<GUtility>.Me.Score * t).ToString();
 			yield return new WaitForEndOfFrame();
 		}
 		Score.text = Singleton<GUtility>.Me.Score.ToString();
@@ -452,7 +452,7 @@ public class GameOverMenu : MonoBehaviour
 		}
 		for (float t = 0f; t < 1f; t += Time.unscaledDeltaTime / animationDuration)
 		{
-			EarnedCoinTM.text = Mathf.RoundToInt((float)Singleton<GUtility>.Me.CoinEarned * t).ToString();
+			EarnedCoinTM.text = Mathf.RoundToInt(Singleton<GUtility>.Me.CoinEarned * t).ToString();
 			yield return new WaitForEndOfFrame();
 		}
 		EarnedCoinTM.text = Singleton<GUtility>.Me.CoinEarned.ToString();
@@ -466,7 +466,7 @@ public class GameOverMenu : MonoBehaviour
 
 	private void SetBgScales()
 	{
-		float num = 0f;
+		float widthFactor = 0f;
 		// Bigger scores widen the panel to fit more digits. Below 10,000 the factor is 0.25, below
 		// 100,000 it is 0.5, below 1,000,000 it is 0.75, and from there on it is 1. For example, a
 		// score of 50,000 gives 0.5: the inner scale x is 160 (between 140 and 180) and the outer
@@ -475,19 +475,19 @@ public class GameOverMenu : MonoBehaviour
 		{
 			if (Singleton<GUtility>.Me.Score >= 100000)
 			{
-				num = ((Singleton<GUtility>.Me.Score >= 1000000) ? 1f : 0.75f);
+				widthFactor = ((Singleton<GUtility>.Me.Score >= 1000000) ? 1f : 0.75f);
 			}
 			else
 			{
-				num = 0.5f;
+				widthFactor = 0.5f;
 			}
 		}
 		else
 		{
-			num = 0.25f;
+			widthFactor = 0.25f;
 		}
-		InnerBgSprite.transform.localScale = Vector3.Lerp(minInnerBG, maxInnerBG, num);
-		OuterBgSprite.transform.localScale = Vector3.Lerp(minOuterBG, maxOuterBG, num);
+		InnerBgSprite.transform.localScale = Vector3.Lerp(minInnerBG, maxInnerBG, widthFactor);
+		OuterBgSprite.transform.localScale = Vector3.Lerp(minOuterBG, maxOuterBG, widthFactor);
 	}
 
 	public IEnumerator ShowGameOver(GameOverData godata)
@@ -501,9 +501,9 @@ public class GameOverMenu : MonoBehaviour
 		// when the screen is built.
 		SetBestScore();
 		BrawlsDataHandler.instance.UpdateBrawlsData(true);
-		Singleton<BoardBehaviour>.Me.GPCam.backgroundColor = (Color)(Singleton<GUtility>.Me.CurEMode.CmnMenuBGColor);
-		Singleton<GUtility>.Me.SetFakeTintColor((Color)(Singleton<GUtility>.Me.CurEMode.CmnMenuBGColor));
-		Singleton<BoardBehaviour>.Me.GPBGTint.SetColor((Color)(Singleton<GUtility>.Me.CurEMode.CmnMenuBGColor));
+		Singleton<BoardBehaviour>.Me.GPCam.backgroundColor = Singleton<GUtility>.Me.CurEMode.CmnMenuBGColor;
+		Singleton<GUtility>.Me.SetFakeTintColor(Singleton<GUtility>.Me.CurEMode.CmnMenuBGColor);
+		Singleton<BoardBehaviour>.Me.GPBGTint.SetColor(Singleton<GUtility>.Me.CurEMode.CmnMenuBGColor);
 		if (BrawlGameOver != null && BrawlsDataHandler.IsCurModeBrawl())
 		{
 			BrawlGameOver.Prepare();
@@ -586,7 +586,7 @@ public class GameOverMenu : MonoBehaviour
 		// coinsEarned is the share of CoinEarned still held back. For example, with CoinEarned 40
 		// and progress 0.25 it is (int)(0.75 * 40) = 30, so the label shows Coins - 30. At
 		// progress 1 it reaches 0 and the full total shows.
-		coinsEarned = (int)((1f - progress) * (float)Singleton<GUtility>.Me.CoinEarned);
+		coinsEarned = (int)((1f - progress) * Singleton<GUtility>.Me.CoinEarned);
 		UpdateCoins();
 		Singleton<SFX>.Me.AudioPlaySFX(SFXType.Coin, false);
 		animAddCoins.AnimCoin(progress);
