@@ -19,7 +19,7 @@ namespace CellConnect2
 
         public void CreateSmallStarBrust(Vector3 pos)
         {
-            GameObject burst = (GameObject)Instantiate(SmallStarBurst, pos, Quaternion.identity);
+            GameObject burst = Instantiate(SmallStarBurst, pos, Quaternion.identity);
             Destroy(burst, EffectLifeTime);
         }
 
@@ -28,7 +28,7 @@ namespace CellConnect2
         /// </summary>
         public GameObject CreateDust(Transform at, Color color)
         {
-            GameObject dust = (GameObject)Instantiate(Dust, at.position, Quaternion.identity);
+            GameObject dust = Instantiate(Dust, at.position, Quaternion.identity);
             dust.GetComponent<Renderer>().material.color = color;
             Destroy(dust, EffectLifeTime);
             return dust;
