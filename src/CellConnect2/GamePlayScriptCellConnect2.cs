@@ -122,8 +122,8 @@ namespace CellConnect2
 			Instance = this;
 			// An empty handler is attached so both static delegates can be invoked without a null
 			// check even when no option set is listening.
-			DestroyOptionsPresent += new DestroyOptions(DOP);
-			SetOptionsIfPossible += new SetOptions(DOP);
+			DestroyOptionsPresent += new DestroyOptions(DoNothing);
+			SetOptionsIfPossible += new SetOptions(DoNothing);
 			LeftrightHelpHands[0] = GameObject.Find("uiTexHandLeft");
 			LeftrightHelpHands[1] = GameObject.Find("uiTexHandRight");
 			LeftrightHelpHands[2] = GameObject.Find("uiTexHandMiddle");
@@ -137,7 +137,7 @@ namespace CellConnect2
 			SingletonAuto<NotificationCentre>.Me.AddObserver(this, "ClearFiveTiles");
 		}
 
-		void DOP(){}
+		void DoNothing(){}
 
 		private void Start()
 		{
