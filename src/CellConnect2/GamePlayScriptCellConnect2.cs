@@ -106,10 +106,10 @@ namespace CellConnect2
 		private float CheckDelay;
 		/// <summary>
 		/// Row and column where the next CheckForMatches scan starts. In every row, columns before
-		/// jJ are skipped.
+		/// scanStartColumn are skipped.
 		/// </summary>
-		private int iI;
-		private int jJ;
+		private int scanStartRow;
+		private int scanStartColumn;
 		private bool IsForcedCalled = false;
 		List<GridIndexNew> PossibleMatches;
 		bool IsSmallestCheckk;
@@ -1131,14 +1131,14 @@ namespace CellConnect2
 		}
 
 		/// <summary>
-		/// Restarts the match scan from row ii, column jj after checkDelay seconds. A forced call
-		/// also clears the scan state and busy flags left by a previous merge.
+		/// Restarts the match scan from the given row and column after checkDelay seconds. A forced
+		/// call also clears the scan state and busy flags left by a previous merge.
 		/// </summary>
-		public void CheckForMatchesNew(float checkDelay = 0, int ii = 0, int jj = 0, bool isForcedCalled = false)
+		public void CheckForMatchesNew(float checkDelay = 0, int row = 0, int column = 0, bool isForcedCalled = false)
 		{
 			CheckDelay = checkDelay;
-			iI = ii;
-			jJ = jj;
+			scanStartRow = row;
+			scanStartColumn = column;
 			IsSmallestCheckk = false;
 			IsForcedCalled = isForcedCalled;
 			PossibleMatches = new List<GridIndexNew>();
@@ -1166,8 +1166,8 @@ namespace CellConnect2
 		public IEnumerator CheckForMatchesNew(bool IsSmallestCheck, List<GridIndex> Indexes, float checkDelay = 0, bool isForcedCalled = false)
 		{
 			CheckDelay = checkDelay;
-			iI = 0;
-			jJ = 0;
+			scanStartRow = 0;
+			scanStartColumn = 0;
 			IsSmallestCheckk = IsSmallestCheck;
 			IsForcedCalled = isForcedCalled;
 			PossibleMatches = new List<GridIndexNew>();
@@ -1223,8 +1223,8 @@ namespace CellConnect2
 							}
 						}
 					}
-					iI = PossibleMatchesImp[0].Row;
-					jJ = PossibleMatchesImp[0].Column;
+					scanStartRow = PossibleMatchesImp[0].Row;
+					scanStartColumn = PossibleMatchesImp[0].Column;
 					StartCoroutine("CheckForMatches");
 				}
 
@@ -1233,8 +1233,8 @@ namespace CellConnect2
 		}
 
 		/// <summary>
-		/// Scans cells from (iI, jJ). For each tile it flood-fills equal neighbors and, once enough
-		/// are found, starts one merge. Busy flags drop overlapping scans.
+		/// Scans cells from (scanStartRow, scanStartColumn). For each tile it flood-fills equal
+		/// neighbors and, once enough are found, starts one merge. Busy flags drop overlapping scans.
 		/// </summary>
 		public IEnumerator CheckForMatches()
 		{
@@ -1248,9 +1248,9 @@ namespace CellConnect2
 			bool IsGotInside = false;
 			IsLoopRunning = true;
 
-			for (int i = iI; i < GeneratedCells.Count; i++)
+			for (int i = scanStartRow; i < GeneratedCells.Count; i++)
 			{
-				for (int j = jJ; j <GeneratedCells[i].Count; j++)
+				for (int j = scanStartColumn; j <GeneratedCells[i].Count; j++)
 				{
 					if (GeneratedCells[i][j].LinkedObject != null && !GeneratedCells[i][j].IsDisabled)
 					{
