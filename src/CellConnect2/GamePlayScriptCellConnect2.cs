@@ -790,20 +790,20 @@ namespace CellConnect2
 			ismoveChecking = true;
 			// Starts at 3, the largest set size, so the loop finds the smallest
 			// NumberOfCellsIncluded among options still present.
-			int tempMinSortingOrder = 3;
+			int smallestOptionSize = 3;
 			for (int i = 0; i < GeneratedOptions.Length; i++)
 			{
 				if(GeneratedOptions[i] != null)
 				{
-					if(tempMinSortingOrder > GeneratedOptions[i].GetComponent<OptionScript>().NumberOfCellsIncluded)
+					if(smallestOptionSize > GeneratedOptions[i].GetComponent<OptionScript>().NumberOfCellsIncluded)
 					{
-						tempMinSortingOrder = GeneratedOptions[i].GetComponent<OptionScript>().NumberOfCellsIncluded;
+						smallestOptionSize = GeneratedOptions[i].GetComponent<OptionScript>().NumberOfCellsIncluded;
 					}
 				}
 			}
 			// No game over while tiles are clearing, merging, being checked or disposed, while the
 			// popup is already showing, or while any of the first three option slots is empty.
-			if(tempMinSortingOrder > CheckMinimumNumberOfOptionToPlace() && !IsDisposing && GeneratedOptions.Length > 0 && GeneratedOptions[0] != null && GeneratedOptions[1] != null && GeneratedOptions[2] != null && !isClearRunning && PopUpScript.Instance.popUpType != PopUpKind.GameOverPopUp && !IsJoiningTiles && !IsChecking)
+			if(smallestOptionSize > CheckMinimumNumberOfOptionToPlace() && !IsDisposing && GeneratedOptions.Length > 0 && GeneratedOptions[0] != null && GeneratedOptions[1] != null && GeneratedOptions[2] != null && !isClearRunning && PopUpScript.Instance.popUpType != PopUpKind.GameOverPopUp && !IsJoiningTiles && !IsChecking)
 			{
 				Singleton<SFX>.Me.AudioPlaySFX(SFXType.LockBlockGameOver);
 				PopUpScript.Instance.TextToReplace = new string[]{"X", "Y"};
@@ -1956,7 +1956,7 @@ namespace CellConnect2
 			}
 			
 			int maxNumber = 0;
-			int tempNonAvailableCellsCount = 0;
+			int freeCellsCount = 0;
 			for (int i = 0; i < NumberAvailableForEachCell.Count; i++)
 			{
 				if(maxNumber < NumberAvailableForEachCell[i] && NumberAvailableForEachCell[i] != -1)
@@ -1965,13 +1965,13 @@ namespace CellConnect2
 				}
 				if(NumberAvailableForEachCell[i] != -1)
 				{
-					tempNonAvailableCellsCount++;
+					freeCellsCount++;
 				}
 			}
 
 		// Eight or fewer free cells counts as a nearly full board: the powers are highlighted in every game,
 		// the help popup once ever, because the saved IsPowerHelpPopUpCalled flag stays true.
-		if(tempNonAvailableCellsCount <= 8 && !IsPowerHelpPopUpInMiddleCalled)
+		if(freeCellsCount <= 8 && !IsPowerHelpPopUpInMiddleCalled)
 		{
 			if(!Singleton<GUtilityForCellConnect2>.Me.PProgress.IsPowerHelpPopUpCalled)
 			{
@@ -1997,7 +1997,7 @@ namespace CellConnect2
 			UIButtonsScript.Instance.PowerUpSwitchTileButtonAnimator.SetBool("PlayScale", true);
 			UIButtonsScript.Instance.PowerUpNewOptionsButtonAnimator.SetBool("PlayScale", true);
 		}
-		else if(tempNonAvailableCellsCount > 8 && Singleton<GUtilityForCellConnect2>.Me.PProgress.IsPowerHelpPopUpCalled)
+		else if(freeCellsCount > 8 && Singleton<GUtilityForCellConnect2>.Me.PProgress.IsPowerHelpPopUpCalled)
 		{
 			UIButtonsScript.Instance.PowerUpMinusFiveButton.SetActive(false);
 			UIButtonsScript.Instance.PowerUpSwitchTileButton.SetActive(false);
