@@ -870,16 +870,16 @@ namespace CellConnect2
 						tempCell.transform.position = GeneratedCells[i][j].transform.position + new Vector3(0f, 0f, -0.5f);
 						// Classic tiles use indexes 0 to 3 (values 1 to 8); extreme tiles use 1 to
 						// 3 (values 2 to 8).
-						int rr = UnityEngine.Random.Range(Singleton<GUtilityForCellConnect2>.Me.CurrentGamePlayMode == GamePlayModes.Classic ? 0 : 1,4);
-						tempCell.GetComponent<SpriteRenderer>().color = GamePlayCellColors[rr];
+						int colorIndex = UnityEngine.Random.Range(Singleton<GUtilityForCellConnect2>.Me.CurrentGamePlayMode == GamePlayModes.Classic ? 0 : 1,4);
+						tempCell.GetComponent<SpriteRenderer>().color = GamePlayCellColors[colorIndex];
 						tempCell.GetComponent<SpriteRenderer>().sortingOrder = 11;
-						tempCell.transform.GetChild(0).GetComponent<exSpriteFont>().text = GamePlayNumbers[rr].ToString();
+						tempCell.transform.GetChild(0).GetComponent<exSpriteFont>().text = GamePlayNumbers[colorIndex].ToString();
 						tempCell.transform.parent = BoardParent.transform;
-						tempCell.transform.GetChild(0).GetChild(0).GetComponent<Renderer>().material.color = GamePlayCellColors[rr];
+						tempCell.transform.GetChild(0).GetChild(0).GetComponent<Renderer>().material.color = GamePlayCellColors[colorIndex];
 
 						generatedNumbersCount++;
 						GeneratedCells[i][j].IsLinked = true;
-						GeneratedCells[i][j].ColorIndex = rr;
+						GeneratedCells[i][j].ColorIndex = colorIndex;
 						GeneratedCells[i][j].LinkedObject = tempCell;
 						tempCell.transform.localScale = Vector3.zero;
 						Singleton<SFX>.Me.AudioPlaySFX(SFXType.LockBlockCreateBoard);
@@ -1216,9 +1216,9 @@ namespace CellConnect2
 							{
 								if(PossibleMatchesImp[i].value != PossibleMatchesImp[j].value)
 								{
-									GridIndexNew trd = PossibleMatchesImp[i];
+									GridIndexNew swap = PossibleMatchesImp[i];
 									PossibleMatchesImp[i] = PossibleMatchesImp[j];
-									PossibleMatchesImp[j] = trd;
+									PossibleMatchesImp[j] = swap;
 								}
 							}
 						}
@@ -1385,11 +1385,11 @@ namespace CellConnect2
 							}
 							else
 							{
-								GridIndexNew ggg = new GridIndexNew();
-								ggg.Row = i;
-								ggg.Column = j;
-								ggg.value = numberToCheck;
-								PossibleMatches.Add(ggg);
+								GridIndexNew match = new GridIndexNew();
+								match.Row = i;
+								match.Column = j;
+								match.value = numberToCheck;
+								PossibleMatches.Add(match);
 								IsGotInside = false;
 							}
 						}
@@ -1917,18 +1917,18 @@ namespace CellConnect2
 
 						// Second shape, going straight down; the larger of the two counts is kept
 						// for the cell.
-						int omegacell = 1;
+						int downwardCount = 1;
 						if (i % 2 != 0 && (i + j) % 2 == 0 || i % 2 == 0 && (i + j) % 2 != 0)
 						{
 							if (i + 1 < GeneratedCells[i].Count)
 							{
 								if(GeneratedCells[i + 1][j].LinkedObject == null && !GeneratedCells[i + 1][j].IsDisabled)
 								{
-									omegacell++;
+									downwardCount++;
 								}
 								if (j + 1 < GeneratedCells[i].Count && GeneratedCells[i][j + 1].LinkedObject == null && !GeneratedCells[i][j + 1].IsDisabled)
 								{
-									omegacell++;
+									downwardCount++;
 								}
 							}
 						}
@@ -1938,17 +1938,17 @@ namespace CellConnect2
 							{
 								if (GeneratedCells[i + 1][j].LinkedObject == null && !GeneratedCells[i + 1][j].IsDisabled)
 								{
-									omegacell++;
+									downwardCount++;
 								}
 								if (i + 1 < GeneratedCells[i].Count && j + 1 < GeneratedCells[i].Count && GeneratedCells[i + 1][j + 1].LinkedObject == null && !GeneratedCells[i + 1][j + 1].IsDisabled)
 								{
-									omegacell++;
+									downwardCount++;
 								}
 							}
 						}
-						if(NumberAvailableForEachCell[tempIndex] < omegacell)
+						if(NumberAvailableForEachCell[tempIndex] < downwardCount)
 						{
-							NumberAvailableForEachCell[tempIndex] = omegacell;
+							NumberAvailableForEachCell[tempIndex] = downwardCount;
 						}
 					}
 					tempIndex++;
