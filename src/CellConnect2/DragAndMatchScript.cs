@@ -325,7 +325,7 @@ namespace CellConnect2
             }
         }
 
-        IEnumerator AnimateCell(GameObject b,GameObject GObj,Transform positionTo,int i,int j)
+        IEnumerator AnimateCell(GameObject targetCell,GameObject movedTile,Transform positionTo,int i,int j)
         {
             // The tile is pulled 0.5 units toward the camera so it draws above the cell it lands
             // on.
@@ -334,24 +334,24 @@ namespace CellConnect2
             // before the match check runs.
             GamePlayScriptCellConnect2.Instance.IsChecking = true;
 
-            iTween.Stop(GObj);
+            iTween.Stop(movedTile);
             // During the move the tile is drawn at sorting orders 25 and 26, above everything
             // else, and afterwards it returns to 11 and 12.
             SwitchTileSelectedObject.GetComponent<SpriteRenderer>().sortingOrder = 25;
             SwitchTileSelectedObject.transform.GetChild(0).GetComponent<SetSortingOrder>().SortingOrder = 26;
             SwitchTileSelectedObject.transform.GetChild(0).GetComponent<SetSortingOrder>().SetOrder();
-            iTween.ScaleTo(GObj, Vector3.zero, 0.3f);
+            iTween.ScaleTo(movedTile, Vector3.zero, 0.3f);
             yield return new WaitForSeconds(0.4f);
 
-            GObj.transform.position = itweenPositionTo;
+            movedTile.transform.position = itweenPositionTo;
 
-            iTween.ScaleTo(GObj, iTween.Hash("scale", new Vector3(1.05f, 1.05f, 1), "time", 0.3f, "easetype", iTween.EaseType.easeOutBounce));
+            iTween.ScaleTo(movedTile, iTween.Hash("scale", new Vector3(1.05f, 1.05f, 1), "time", 0.3f, "easetype", iTween.EaseType.easeOutBounce));
             yield return new WaitForSeconds(0.11f);
 
-            b.GetComponent<GamePlayCell>().MyChildHover.SetActive(false);
+            targetCell.GetComponent<GamePlayCell>().MyChildHover.SetActive(false);
             iTween.ShakePosition(GamePlayScriptCellConnect2.Instance.GamePlayCamera.gameObject, new Vector3(0.2f, 0.2f, 0), 0.2f);
 
-            GObj.transform.localScale = new Vector3(1, 1, 1);
+            movedTile.transform.localScale = new Vector3(1, 1, 1);
             SwitchTileSelectedObject.GetComponent<SpriteRenderer>().sortingOrder = 11;
             SwitchTileSelectedObject.transform.GetChild(0).GetComponent<SetSortingOrder>().SortingOrder = 12;
             SwitchTileSelectedObject.transform.GetChild(0).GetComponent<SetSortingOrder>().SetOrder();
