@@ -448,13 +448,8 @@ namespace CellConnect2
             List<GridIndex> IndexesPlaced = new List<GridIndex>();
             if (SetOptionsIndexes.Count > 0)
             {
-                int[] tempRows = new int[SetOptionsIndexes.Count];
-                int[] tempColumns = new int[SetOptionsIndexes.Count];
-
-                for (int i = 0; i < tempRows.Length; i++)
+                for (int i = 0; i < SetOptionsIndexes.Count; i++)
                 {
-                    tempRows[i] = SetOptionsIndexes[i].Row;
-                    tempColumns[i] = SetOptionsIndexes[i].Column;
                     IndexesPlaced.Add(new GridIndex(SetOptionsIndexes[i].Row, SetOptionsIndexes[i].Column));
                 }
             }
