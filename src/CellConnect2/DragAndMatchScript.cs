@@ -30,7 +30,7 @@ namespace CellConnect2
             {
                 // Extreme mode draws tray pieces at a larger scale, and SendBackOption uses this
                 // multiplier when it returns a piece to the tray.
-                scaleMultiPlier = 1.341146f;
+                scaleMultiPlier = OptionsManager.ExtremeTrayScale;
             }
             else
             {

@@ -16,7 +16,7 @@ namespace CellConnect2
         /// <summary>
         /// Tray scale in extreme mode, the same factor DragAndMatchScript returns pieces to.
         /// </summary>
-        const float ExtremeTrayScale = 1.341146f;
+        public const float ExtremeTrayScale = 1.341146f;
 
         void Awake()
         {
