@@ -186,34 +186,34 @@ namespace CellConnect2
         public IEnumerator RefreshLang(ScreenType screen)
         {
 
-            TextTranslator[] tmp = new TextTranslator[0];
+            TextTranslator[] translators = new TextTranslator[0];
             // Screens not listed keep the empty array, so only the fade and scale steps run and no
             // text is refreshed.
             switch (screen)
             {
                 case ScreenType.MainMenuScreen:
-                    tmp = MainMenuTTs;
+                    translators = MainMenuTTs;
                     break;
                 case ScreenType.SettingsScreen:
-                    tmp = SettingTTs;
+                    translators = SettingTTs;
                     break;
                 case ScreenType.StoreScreen:
-                    tmp = StoreTTs;
+                    translators = StoreTTs;
                     break;
                 case ScreenType.GetFreeCoins:
-                    tmp = GetFreeTTs;
+                    translators = GetFreeTTs;
                     break;
                 case ScreenType.GameOverScreen:
-                    tmp = GameOverTTs;
+                    translators = GameOverTTs;
                     break;
                 case ScreenType.GamePlay:
-                    tmp = new TextTranslator[1] { GameplaySwitchMode };
+                    translators = new TextTranslator[1] { GameplaySwitchMode };
                     break;
                 case ScreenType.Localization:
-                    tmp = LanguageTTs;
+                    translators = LanguageTTs;
                     break;
                 case ScreenType.Popup:
-                    tmp = PopupTTs;
+                    translators = PopupTTs;
                     break;
             }
 
@@ -224,7 +224,7 @@ namespace CellConnect2
             // The screen is force-scaled in while its texts refresh and is scaled back out 0.1 s
             // later; callers then start the real tween.
             TweenObject.ForceScale(screen, true);
-            foreach(TextTranslator tt in tmp) {
+            foreach(TextTranslator tt in translators) {
                 tt.Refresh();
             }
             yield return new WaitForSeconds(0.1f);
@@ -290,7 +290,7 @@ namespace CellConnect2
             {
                 return;
             }
-            List<GamePlayCell> tmp = new List<GamePlayCell>();
+            List<GamePlayCell> clearableTiles = new List<GamePlayCell>();
             for (int i = 0; i < GamePlayScriptCellConnect2.Instance.GeneratedCells.Count; i++)
             {
                 for (int j = 0; j < GamePlayScriptCellConnect2.Instance.GeneratedCells[i].Count; j++)
@@ -300,14 +300,14 @@ namespace CellConnect2
                     // carrying an exSpriteFont or this line throws.
                     if (GamePlayScriptCellConnect2.Instance.GeneratedCells[i][j].LinkedObject != null && GamePlayScriptCellConnect2.Instance.GeneratedCells[i][j].LinkedObject.transform.GetChild(0).GetComponent<exSpriteFont>().text.Length <= 2)
                     {
-                        tmp.Add(GamePlayScriptCellConnect2.Instance.GeneratedCells[i][j]);
+                        clearableTiles.Add(GamePlayScriptCellConnect2.Instance.GeneratedCells[i][j]);
                     }
                 }
             }
             // Classic needs at least 5 clearable tiles and extreme at least 10; below that an info
             // popup is shown instead of the paid confirmation. The same count is put into the
             // confirmation text as "Y".
-            if (tmp.Count < (Singleton<GUtilityForCellConnect2>.Me.CurrentGamePlayMode == GamePlayModes.Classic ? 5 : 10))
+            if (clearableTiles.Count < (Singleton<GUtilityForCellConnect2>.Me.CurrentGamePlayMode == GamePlayModes.Classic ? 5 : 10))
             {
                 PopUpScript.Instance.popUpType = PopUpKind.Normal;
                 PopUpScript.Instance.TextToReplace = new string[] { };
@@ -333,19 +333,19 @@ namespace CellConnect2
             {
                 return;
             }
-            List<GamePlayCell> tmp = new List<GamePlayCell>();
+            List<GamePlayCell> movableTiles = new List<GamePlayCell>();
             for (int i = 0; i < GamePlayScriptCellConnect2.Instance.GeneratedCells.Count; i++)
             {
                 for (int j = 0; j < GamePlayScriptCellConnect2.Instance.GeneratedCells[i].Count; j++)
                 {
                     if (GamePlayScriptCellConnect2.Instance.GeneratedCells[i][j].LinkedObject != null && GamePlayScriptCellConnect2.Instance.GeneratedCells[i][j].LinkedObject.transform.GetChild(0).GetComponent<exSpriteFont>().text.Length <= 2)
                     {
-                        tmp.Add(GamePlayScriptCellConnect2.Instance.GeneratedCells[i][j]);
+                        movableTiles.Add(GamePlayScriptCellConnect2.Instance.GeneratedCells[i][j]);
                     }
                 }
             }
             // With no candidate cell the request is dropped silently, with no popup.
-            if (tmp.Count <= 0)
+            if (movableTiles.Count <= 0)
             {
                 return;
             }
@@ -788,9 +788,9 @@ namespace CellConnect2
             }
             // The pressed button's object name is used as the language key and later as the flag
             // resource name.
-            string tmp = args.Container.name;
-            GarviZoTranslator.Translator.UseLanguage(tmp);
-            Translator.UseLanguage(tmp);
+            string language = args.Container.name;
+            GarviZoTranslator.Translator.UseLanguage(language);
+            Translator.UseLanguage(language);
             Singleton<GUtilityForCellConnect2>.Me.SavePProgres();
             Singleton<GUtility>.Me.UpdateButtonStrings();
             ChangeFlag();
@@ -928,15 +928,15 @@ namespace CellConnect2
 
         public void SetTotalCoins()
         {
-            float tmp = 0;
+            float shownCoins = 0;
             // The coins text carries a colour-tag prefix and locale group separators, so the
             // prefix is dropped and the number read in that locale; the tween then counts from
             // the shown value.
-            float.TryParse(GamePlayScriptCellConnect2.Instance.CoinsText.text.Replace("<color=#23B72D>+</color>", string.Empty), System.Globalization.NumberStyles.Number, Singleton<GUtility>.Me.CurrentLocale, out tmp);
+            float.TryParse(GamePlayScriptCellConnect2.Instance.CoinsText.text.Replace("<color=#23B72D>+</color>", string.Empty), System.Globalization.NumberStyles.Number, Singleton<GUtility>.Me.CurrentLocale, out shownCoins);
             // iTween calls AnimateTotalCoins on this object each frame with the interpolated
             // value; from and to are floats, so the shown number is rounded up with CeilToInt in
             // the callback, e.g. 149.2 shows as 150.
-            iTween.ValueTo(GamePlayScriptCellConnect2.Instance.CoinsText.gameObject, iTween.Hash("from", tmp, "to", Singleton<GUtility>.Me.PProgress.Coins, "time", 0.5f, "onupdate", "AnimateTotalCoins", "onupdatetarget", gameObject, "oncompletetarget", gameObject));
+            iTween.ValueTo(GamePlayScriptCellConnect2.Instance.CoinsText.gameObject, iTween.Hash("from", shownCoins, "to", Singleton<GUtility>.Me.PProgress.Coins, "time", 0.5f, "onupdate", "AnimateTotalCoins", "onupdatetarget", gameObject, "oncompletetarget", gameObject));
             // Progress is saved at once with the final total, so the stored coins never depend on
             // the tween finishing.
             Singleton<GUtility>.Me.SavePProgres(updateAwardPanel : true);
