@@ -464,8 +464,6 @@ namespace CellConnect2
             yield return new WaitForSeconds(Singleton<GUtilityForCellConnect2>.Me.CurrentGamePlayMode == GamePlayModes.Classic ? 2f : 3f);
             yield return StartCoroutine(RefreshLang(ScreenType.GameOverScreen));
             TweenObject.StartTheTween(ScreenType.GameOverScreen);
-            // This factor is computed but not used below.
-            int costDivisionfactor = Singleton<GUtilityForCellConnect2>.Me.CurrentGamePlayMode == GamePlayModes.Classic ? 200 : 400;
             SetGameOverAdsNSetting();            
         }
 
