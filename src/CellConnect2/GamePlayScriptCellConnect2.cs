@@ -999,9 +999,9 @@ namespace CellConnect2
 
 				for (int j = i + 1; j < data.Count; j++) {
 					if (int.Parse(data[j].LinkedObject.transform.GetChild(0).GetComponent<exSpriteFont>().text) < int.Parse(data[i].LinkedObject.transform.GetChild(0).GetComponent<exSpriteFont>().text)) {
-						var tempp = data[j];
+						var swap = data[j];
 						data[j] = data[i];
-						data[i] = tempp;
+						data[i] = swap;
 					}
 
 				}
