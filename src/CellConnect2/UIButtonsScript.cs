@@ -917,10 +917,10 @@ namespace CellConnect2
 
         void AnimateEarnedScore(float val)
         {
-            string tmpval = " " + Mathf.CeilToInt(val).ToString("n0", Singleton<GUtility>.Me.CurrentLocale) + " ";
+            string paddedAmount = " " + Mathf.CeilToInt(val).ToString("n0", Singleton<GUtility>.Me.CurrentLocale) + " ";
             // Both upper and lower "X" placeholders get the same padded, rounded-up amount.
             EarnedCoinTT.textToReplace = new string[2] { "X" , "x"};
-            EarnedCoinTT.textToInsert = new string[2] { tmpval, tmpval };
+            EarnedCoinTT.textToInsert = new string[2] { paddedAmount, paddedAmount };
             EarnedCoinTT.Refresh();            
         }
 
