@@ -106,10 +106,10 @@ namespace CellConnect2
 		private float CheckDelay;
 		/// <summary>
 		/// Row and column where the next CheckForMatches scan starts. In every row, columns before
-		/// jJ are skipped.
+		/// scanStartColumn are skipped.
 		/// </summary>
-		private int iI;
-		private int jJ;
+		private int scanStartRow;
+		private int scanStartColumn;
 		private bool IsForcedCalled = false;
 		List<GridIndexNew> PossibleMatches;
 		bool IsSmallestCheckk;
@@ -122,8 +122,8 @@ namespace CellConnect2
 			Instance = this;
 			// An empty handler is attached so both static delegates can be invoked without a null
 			// check even when no option set is listening.
-			DestroyOptionsPresent += new DestroyOptions(DOP);
-			SetOptionsIfPossible += new SetOptions(DOP);
+			DestroyOptionsPresent += new DestroyOptions(DoNothing);
+			SetOptionsIfPossible += new SetOptions(DoNothing);
 			LeftrightHelpHands[0] = GameObject.Find("uiTexHandLeft");
 			LeftrightHelpHands[1] = GameObject.Find("uiTexHandRight");
 			LeftrightHelpHands[2] = GameObject.Find("uiTexHandMiddle");
@@ -137,7 +137,7 @@ namespace CellConnect2
 			SingletonAuto<NotificationCentre>.Me.AddObserver(this, "ClearFiveTiles");
 		}
 
-		void DOP(){}
+		void DoNothing(){}
 
 		private void Start()
 		{
@@ -790,20 +790,20 @@ namespace CellConnect2
 			ismoveChecking = true;
 			// Starts at 3, the largest set size, so the loop finds the smallest
 			// NumberOfCellsIncluded among options still present.
-			int tempMinSortingOrder = 3;
+			int smallestOptionSize = 3;
 			for (int i = 0; i < GeneratedOptions.Length; i++)
 			{
 				if(GeneratedOptions[i] != null)
 				{
-					if(tempMinSortingOrder > GeneratedOptions[i].GetComponent<OptionScript>().NumberOfCellsIncluded)
+					if(smallestOptionSize > GeneratedOptions[i].GetComponent<OptionScript>().NumberOfCellsIncluded)
 					{
-						tempMinSortingOrder = GeneratedOptions[i].GetComponent<OptionScript>().NumberOfCellsIncluded;
+						smallestOptionSize = GeneratedOptions[i].GetComponent<OptionScript>().NumberOfCellsIncluded;
 					}
 				}
 			}
 			// No game over while tiles are clearing, merging, being checked or disposed, while the
 			// popup is already showing, or while any of the first three option slots is empty.
-			if(tempMinSortingOrder > CheckMinimumNumberOfOptionToPlace() && !IsDisposing && GeneratedOptions.Length > 0 && GeneratedOptions[0] != null && GeneratedOptions[1] != null && GeneratedOptions[2] != null && !isClearRunning && PopUpScript.Instance.popUpType != PopUpKind.GameOverPopUp && !IsJoiningTiles && !IsChecking)
+			if(smallestOptionSize > CheckMinimumNumberOfOptionToPlace() && !IsDisposing && GeneratedOptions.Length > 0 && GeneratedOptions[0] != null && GeneratedOptions[1] != null && GeneratedOptions[2] != null && !isClearRunning && PopUpScript.Instance.popUpType != PopUpKind.GameOverPopUp && !IsJoiningTiles && !IsChecking)
 			{
 				Singleton<SFX>.Me.AudioPlaySFX(SFXType.LockBlockGameOver);
 				PopUpScript.Instance.TextToReplace = new string[]{"X", "Y"};
@@ -870,16 +870,16 @@ namespace CellConnect2
 						tempCell.transform.position = GeneratedCells[i][j].transform.position + new Vector3(0f, 0f, -0.5f);
 						// Classic tiles use indexes 0 to 3 (values 1 to 8); extreme tiles use 1 to
 						// 3 (values 2 to 8).
-						int rr = UnityEngine.Random.Range(Singleton<GUtilityForCellConnect2>.Me.CurrentGamePlayMode == GamePlayModes.Classic ? 0 : 1,4);
-						tempCell.GetComponent<SpriteRenderer>().color = GamePlayCellColors[rr];
+						int colorIndex = UnityEngine.Random.Range(Singleton<GUtilityForCellConnect2>.Me.CurrentGamePlayMode == GamePlayModes.Classic ? 0 : 1,4);
+						tempCell.GetComponent<SpriteRenderer>().color = GamePlayCellColors[colorIndex];
 						tempCell.GetComponent<SpriteRenderer>().sortingOrder = 11;
-						tempCell.transform.GetChild(0).GetComponent<exSpriteFont>().text = GamePlayNumbers[rr].ToString();
+						tempCell.transform.GetChild(0).GetComponent<exSpriteFont>().text = GamePlayNumbers[colorIndex].ToString();
 						tempCell.transform.parent = BoardParent.transform;
-						tempCell.transform.GetChild(0).GetChild(0).GetComponent<Renderer>().material.color = GamePlayCellColors[rr];
+						tempCell.transform.GetChild(0).GetChild(0).GetComponent<Renderer>().material.color = GamePlayCellColors[colorIndex];
 
 						generatedNumbersCount++;
 						GeneratedCells[i][j].IsLinked = true;
-						GeneratedCells[i][j].ColorIndex = rr;
+						GeneratedCells[i][j].ColorIndex = colorIndex;
 						GeneratedCells[i][j].LinkedObject = tempCell;
 						tempCell.transform.localScale = Vector3.zero;
 						Singleton<SFX>.Me.AudioPlaySFX(SFXType.LockBlockCreateBoard);
@@ -999,9 +999,9 @@ namespace CellConnect2
 
 				for (int j = i + 1; j < data.Count; j++) {
 					if (int.Parse(data[j].LinkedObject.transform.GetChild(0).GetComponent<exSpriteFont>().text) < int.Parse(data[i].LinkedObject.transform.GetChild(0).GetComponent<exSpriteFont>().text)) {
-						var tempp = data[j];
+						var swap = data[j];
 						data[j] = data[i];
-						data[i] = tempp;
+						data[i] = swap;
 					}
 
 				}
@@ -1131,14 +1131,14 @@ namespace CellConnect2
 		}
 
 		/// <summary>
-		/// Restarts the match scan from row ii, column jj after checkDelay seconds. A forced call
-		/// also clears the scan state and busy flags left by a previous merge.
+		/// Restarts the match scan from the given row and column after checkDelay seconds. A forced
+		/// call also clears the scan state and busy flags left by a previous merge.
 		/// </summary>
-		public void CheckForMatchesNew(float checkDelay = 0, int ii = 0, int jj = 0, bool isForcedCalled = false)
+		public void CheckForMatchesNew(float checkDelay = 0, int row = 0, int column = 0, bool isForcedCalled = false)
 		{
 			CheckDelay = checkDelay;
-			iI = ii;
-			jJ = jj;
+			scanStartRow = row;
+			scanStartColumn = column;
 			IsSmallestCheckk = false;
 			IsForcedCalled = isForcedCalled;
 			PossibleMatches = new List<GridIndexNew>();
@@ -1166,8 +1166,8 @@ namespace CellConnect2
 		public IEnumerator CheckForMatchesNew(bool IsSmallestCheck, List<GridIndex> Indexes, float checkDelay = 0, bool isForcedCalled = false)
 		{
 			CheckDelay = checkDelay;
-			iI = 0;
-			jJ = 0;
+			scanStartRow = 0;
+			scanStartColumn = 0;
 			IsSmallestCheckk = IsSmallestCheck;
 			IsForcedCalled = isForcedCalled;
 			PossibleMatches = new List<GridIndexNew>();
@@ -1216,15 +1216,15 @@ namespace CellConnect2
 							{
 								if(PossibleMatchesImp[i].value != PossibleMatchesImp[j].value)
 								{
-									GridIndexNew trd = PossibleMatchesImp[i];
+									GridIndexNew swap = PossibleMatchesImp[i];
 									PossibleMatchesImp[i] = PossibleMatchesImp[j];
-									PossibleMatchesImp[j] = trd;
+									PossibleMatchesImp[j] = swap;
 								}
 							}
 						}
 					}
-					iI = PossibleMatchesImp[0].Row;
-					jJ = PossibleMatchesImp[0].Column;
+					scanStartRow = PossibleMatchesImp[0].Row;
+					scanStartColumn = PossibleMatchesImp[0].Column;
 					StartCoroutine("CheckForMatches");
 				}
 
@@ -1233,8 +1233,8 @@ namespace CellConnect2
 		}
 
 		/// <summary>
-		/// Scans cells from (iI, jJ). For each tile it flood-fills equal neighbors and, once enough
-		/// are found, starts one merge. Busy flags drop overlapping scans.
+		/// Scans cells from (scanStartRow, scanStartColumn). For each tile it flood-fills equal
+		/// neighbors and, once enough are found, starts one merge. Busy flags drop overlapping scans.
 		/// </summary>
 		public IEnumerator CheckForMatches()
 		{
@@ -1248,9 +1248,9 @@ namespace CellConnect2
 			bool IsGotInside = false;
 			IsLoopRunning = true;
 
-			for (int i = iI; i < GeneratedCells.Count; i++)
+			for (int i = scanStartRow; i < GeneratedCells.Count; i++)
 			{
-				for (int j = jJ; j <GeneratedCells[i].Count; j++)
+				for (int j = scanStartColumn; j <GeneratedCells[i].Count; j++)
 				{
 					if (GeneratedCells[i][j].LinkedObject != null && !GeneratedCells[i][j].IsDisabled)
 					{
@@ -1385,11 +1385,11 @@ namespace CellConnect2
 							}
 							else
 							{
-								GridIndexNew ggg = new GridIndexNew();
-								ggg.Row = i;
-								ggg.Column = j;
-								ggg.value = numberToCheck;
-								PossibleMatches.Add(ggg);
+								GridIndexNew match = new GridIndexNew();
+								match.Row = i;
+								match.Column = j;
+								match.value = numberToCheck;
+								PossibleMatches.Add(match);
 								IsGotInside = false;
 							}
 						}
@@ -1917,18 +1917,18 @@ namespace CellConnect2
 
 						// Second shape, going straight down; the larger of the two counts is kept
 						// for the cell.
-						int omegacell = 1;
+						int downwardCount = 1;
 						if (i % 2 != 0 && (i + j) % 2 == 0 || i % 2 == 0 && (i + j) % 2 != 0)
 						{
 							if (i + 1 < GeneratedCells[i].Count)
 							{
 								if(GeneratedCells[i + 1][j].LinkedObject == null && !GeneratedCells[i + 1][j].IsDisabled)
 								{
-									omegacell++;
+									downwardCount++;
 								}
 								if (j + 1 < GeneratedCells[i].Count && GeneratedCells[i][j + 1].LinkedObject == null && !GeneratedCells[i][j + 1].IsDisabled)
 								{
-									omegacell++;
+									downwardCount++;
 								}
 							}
 						}
@@ -1938,17 +1938,17 @@ namespace CellConnect2
 							{
 								if (GeneratedCells[i + 1][j].LinkedObject == null && !GeneratedCells[i + 1][j].IsDisabled)
 								{
-									omegacell++;
+									downwardCount++;
 								}
 								if (i + 1 < GeneratedCells[i].Count && j + 1 < GeneratedCells[i].Count && GeneratedCells[i + 1][j + 1].LinkedObject == null && !GeneratedCells[i + 1][j + 1].IsDisabled)
 								{
-									omegacell++;
+									downwardCount++;
 								}
 							}
 						}
-						if(NumberAvailableForEachCell[tempIndex] < omegacell)
+						if(NumberAvailableForEachCell[tempIndex] < downwardCount)
 						{
-							NumberAvailableForEachCell[tempIndex] = omegacell;
+							NumberAvailableForEachCell[tempIndex] = downwardCount;
 						}
 					}
 					tempIndex++;
@@ -1956,7 +1956,7 @@ namespace CellConnect2
 			}
 			
 			int maxNumber = 0;
-			int tempNonAvailableCellsCount = 0;
+			int freeCellsCount = 0;
 			for (int i = 0; i < NumberAvailableForEachCell.Count; i++)
 			{
 				if(maxNumber < NumberAvailableForEachCell[i] && NumberAvailableForEachCell[i] != -1)
@@ -1965,13 +1965,13 @@ namespace CellConnect2
 				}
 				if(NumberAvailableForEachCell[i] != -1)
 				{
-					tempNonAvailableCellsCount++;
+					freeCellsCount++;
 				}
 			}
 
 		// Eight or fewer free cells counts as a nearly full board: the powers are highlighted in every game,
 		// the help popup once ever, because the saved IsPowerHelpPopUpCalled flag stays true.
-		if(tempNonAvailableCellsCount <= 8 && !IsPowerHelpPopUpInMiddleCalled)
+		if(freeCellsCount <= 8 && !IsPowerHelpPopUpInMiddleCalled)
 		{
 			if(!Singleton<GUtilityForCellConnect2>.Me.PProgress.IsPowerHelpPopUpCalled)
 			{
@@ -1997,7 +1997,7 @@ namespace CellConnect2
 			UIButtonsScript.Instance.PowerUpSwitchTileButtonAnimator.SetBool("PlayScale", true);
 			UIButtonsScript.Instance.PowerUpNewOptionsButtonAnimator.SetBool("PlayScale", true);
 		}
-		else if(tempNonAvailableCellsCount > 8 && Singleton<GUtilityForCellConnect2>.Me.PProgress.IsPowerHelpPopUpCalled)
+		else if(freeCellsCount > 8 && Singleton<GUtilityForCellConnect2>.Me.PProgress.IsPowerHelpPopUpCalled)
 		{
 			UIButtonsScript.Instance.PowerUpMinusFiveButton.SetActive(false);
 			UIButtonsScript.Instance.PowerUpSwitchTileButton.SetActive(false);
