@@ -90,7 +90,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
     private TileStatus sTileStatus;
 
-    private List<string> vistedCJCCC;
+    private List<string> mergeCheckVisited;
 
     private UndoData ud;
 
@@ -334,7 +334,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
     private float maxWait;
 
-    private List<Tile> filledTilesGCT;
+    private List<Tile> targetNeighbours;
 
     private TileBehaviour sTileB;
 
@@ -342,7 +342,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
     private List<TileBehaviour> matchedTBs;
 
-    private List<string> vistedTileIMR;
+    private List<string> moveResultVisited;
 
     private UnityEngine.Vector3 tilePos;
 
@@ -1794,13 +1794,13 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
     {
         // tb is marked visited before the flood fill so it is never counted among its own matches;
         // the count therefore excludes the moved tile.
-        vistedCJCCC = new List<string>
+        mergeCheckVisited = new List<string>
         {
             tb.Tile.ToString()
         };
 
         List<TileBehaviour> cellCombiCheckMatchedTBs = new List<TileBehaviour>();
-        GetJointMatch(tb, ref vistedCJCCC, ref cellCombiCheckMatchedTBs);
+        GetJointMatch(tb, ref mergeCheckVisited, ref cellCombiCheckMatchedTBs);
         if (cellCombiCheckMatchedTBs.Count >= 3)
         {
             // A merge changes score and board in ways the stored undo snapshots cannot restore, so
@@ -1835,7 +1835,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
     /// Tile.ToString() values, so a tile is added at most once. In multiplayer filledNeighbours
     /// stays empty and nothing ever matches.
     /// </summary>
-    private void GetJointMatch(TileBehaviour tb, ref List<string> vistedTGJM, ref List<TileBehaviour> matched)
+    private void GetJointMatch(TileBehaviour tb, ref List<string> visited, ref List<TileBehaviour> matched)
     {
         List<Tile> filledNeighbours = new List<Tile>();
         if (!Singleton<GUtility>.Me.CurEMode.IsMultiplyer)
@@ -1849,17 +1849,17 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         }
         foreach (Tile t in filledNeighbours)
         {
-            if (vistedTGJM.Contains(t.ToString()))
+            if (visited.Contains(t.ToString()))
             {
                 continue;
             }
-            vistedTGJM.Add(t.ToString());
+            visited.Add(t.ToString());
 
             TileBehaviour destTB = GetTileBehaviour(t.X, t.Y);
             if (destTB.CurrentValue == tb.CurrentValue)
             {
                 matched.Add(destTB);
-                GetJointMatch(destTB, ref vistedTGJM, ref matched);
+                GetJointMatch(destTB, ref visited, ref matched);
             }
         }
     }
@@ -2895,16 +2895,16 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
                 int oTileVal = ftmpTB.CurrentValue;
                 tct.Slot = ftOri;
                 List<Model.Tile> oldChain = new List<Tile>();
-                List<string> vistedSCB = new List<string> { ftOri.ToString() };
-                GetCellTarget(ftOri, ref vistedSCB, ref oldChain, oTileVal);
+                List<string> visited = new List<string> { ftOri.ToString() };
+                GetCellTarget(ftOri, ref visited, ref oldChain, oTileVal);
 
                 oldChain.ForEach(q => { tct.CurChain.Add(q.ToString()); });
 
                 emptyTiles.ForEach(dt =>
                 {
                     List<Model.Tile> newChain = new List<Tile>();
-                    vistedSCB = new List<string> { ftOri.ToString(), dt.ToString() };
-                    GetCellTarget(dt, ref vistedSCB, ref newChain, oTileVal);
+                    visited = new List<string> { ftOri.ToString(), dt.ToString() };
+                    GetCellTarget(dt, ref visited, ref newChain, oTileVal);
                     bool isSameChain = true;
                     if (newChain.Count > 0 && tct.CurChain.Count == newChain.Count)
                     {
@@ -3123,39 +3123,39 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
     }
 
     /// <summary>
-    /// Flood fill from tb over neighbours holding valToMatch. 0 walks empty cells; otherwise it
-    /// walks filled ones. The chain excludes tb unless it is reached from elsewhere.
+    /// Flood fill from tile over neighbours holding valToMatch. 0 walks empty cells; otherwise it
+    /// walks filled ones. The chain excludes tile unless it is reached from elsewhere.
     /// </summary>
-    private void GetCellTarget(Tile tb, ref List<string> vistedGCT, ref List<Tile> emptyTarget, int valToMatch = 0)
+    private void GetCellTarget(Tile tile, ref List<string> visited, ref List<Tile> chain, int valToMatch = 0)
     {
-        filledTilesGCT = new List<Tile>();
+        targetNeighbours = new List<Tile>();
         if (valToMatch == 0)
         {
-            filledTilesGCT = tb.EmptyNeighbours.ToList<Tile>();
+            targetNeighbours = tile.EmptyNeighbours.ToList<Tile>();
         }
         else
         {
-            filledTilesGCT = tb.FilledAnyNeighbours.ToList<Tile>();
+            targetNeighbours = tile.FilledAnyNeighbours.ToList<Tile>();
         }
 
-        if (filledTilesGCT.Count <= 0)
+        if (targetNeighbours.Count <= 0)
         {
             return;
         }
 
-        foreach (Tile t in filledTilesGCT)
+        foreach (Tile t in targetNeighbours)
         {
-            if (vistedGCT.Contains(t.ToString()))
+            if (visited.Contains(t.ToString()))
             {
                 continue;
             }
-            vistedGCT.Add(t.ToString());
+            visited.Add(t.ToString());
 
             TileBehaviour destTB = GetTileBehaviour(t.X, t.Y);
             if (destTB != null && destTB.CurrentValue == valToMatch)
             {
-                emptyTarget.Add(t);
-                GetCellTarget(t, ref vistedGCT, ref emptyTarget, valToMatch);
+                chain.Add(t);
+                GetCellTarget(t, ref visited, ref chain, valToMatch);
             }
         }
     }
@@ -3192,13 +3192,13 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         mr.DTile = destTB.Tile;
         // Both origin and destination are pre-visited, so the origin tile, vacated by the move,
         // cannot count as a match.
-        this.vistedTileIMR = new List<string>
+        this.moveResultVisited = new List<string>
             {
                 oriTB.Tile.ToString(), destTB.Tile.ToString()
             };
 
         matchedTBs = new List<TileBehaviour>();
-        GetJointMatch(destTB, ref vistedTileIMR, ref matchedTBs);
+        GetJointMatch(destTB, ref moveResultVisited, ref matchedTBs);
 
         mr.DENeighbours = destTB.Tile.EmptyNeighbours.ToList<Tile>().Count;
         mr.DFNeighbours = destTB.Tile.FilledAnyNeighbours.ToList<Tile>().Count;
