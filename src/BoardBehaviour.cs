@@ -2890,15 +2890,15 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
             {
                 TileBehaviour ftmpTB = GetTileBehaviour(ftOri.X, ftOri.Y);
 
-                CellTarget tct = new CellTarget();
-                List<DestiInfo> tctdi = new List<DestiInfo>();
+                CellTarget target = new CellTarget();
+                List<DestiInfo> destinations = new List<DestiInfo>();
                 int oTileVal = ftmpTB.CurrentValue;
-                tct.Slot = ftOri;
+                target.Slot = ftOri;
                 List<Model.Tile> oldChain = new List<Tile>();
                 List<string> visited = new List<string> { ftOri.ToString() };
                 GetCellTarget(ftOri, ref visited, ref oldChain, oTileVal);
 
-                oldChain.ForEach(q => { tct.CurChain.Add(q.ToString()); });
+                oldChain.ForEach(q => { target.CurChain.Add(q.ToString()); });
 
                 emptyTiles.ForEach(dt =>
                 {
@@ -2906,11 +2906,11 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
                     visited = new List<string> { ftOri.ToString(), dt.ToString() };
                     GetCellTarget(dt, ref visited, ref newChain, oTileVal);
                     bool isSameChain = true;
-                    if (newChain.Count > 0 && tct.CurChain.Count == newChain.Count)
+                    if (newChain.Count > 0 && target.CurChain.Count == newChain.Count)
                     {
                         newChain.ForEach(r =>
                         {
-                            if (!tct.CurChain.Contains(r.ToString()))
+                            if (!target.CurChain.Contains(r.ToString()))
                             {
                                 isSameChain = false;
                             }
@@ -2944,17 +2944,17 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
                         di.Steps = 0;
                         di.IsBlocked = true;
                     }
-                    tctdi.Add(di);
+                    destinations.Add(di);
                 });
-                tctdi.Sort();
-                tct.Desti = tctdi;
-                moveableTiles.Add(tct);
+                destinations.Sort();
+                target.Desti = destinations;
+                moveableTiles.Add(target);
             });
 
             newUniqueChain = 0;
             moveableTiles.ForEach(ti => { newUniqueChain += ti.Desti.Where(ip => ip.SameChain == false).ToList().Count; });
 
-            if (!Singleton<GUtility>.Me.BotTypes[0].IsCreateSameChain && newUniqueChain > 0)
+            if (!Singleton<GUtility>.Me.BotTypes[AI_INDEX].IsCreateSameChain && newUniqueChain > 0)
             {
                 moveableTiles.ForEach(ti =>
                 {
@@ -2962,7 +2962,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
                 });
             }
 
-            if (!Singleton<GUtility>.Me.BotTypes[0].IsCreateSmallChain && newUniqueChain > 0)
+            if (!Singleton<GUtility>.Me.BotTypes[AI_INDEX].IsCreateSmallChain && newUniqueChain > 0)
             {
                 int removedChains = 0;
                 int rChain = 0;
@@ -3015,10 +3015,10 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         combMoveCount = -1;
         noncombMoveCount = -1;
 
-        string mc = Singleton<GUtility>.Me.BotTypes[COMB_SELCTION].CombinatonComparer.Replace(" ", string.Empty);
-        string nmc = Singleton<GUtility>.Me.BotTypes[NCOMB_SELCTION].NonCombinatonComparer.Replace(" ", string.Empty);
-        IComparer<MoveResult> mrc = GetInstance(mc) as IComparer<MoveResult>;
-        IComparer<MoveResult> mrnc = GetInstance(nmc) as IComparer<MoveResult>;
+        string combComparerName = Singleton<GUtility>.Me.BotTypes[COMB_SELCTION].CombinatonComparer.Replace(" ", string.Empty);
+        string nonCombComparerName = Singleton<GUtility>.Me.BotTypes[NCOMB_SELCTION].NonCombinatonComparer.Replace(" ", string.Empty);
+        IComparer<MoveResult> combComparer = GetInstance(combComparerName) as IComparer<MoveResult>;
+        IComparer<MoveResult> nonCombComparer = GetInstance(nonCombComparerName) as IComparer<MoveResult>;
 
         if (moveResults != null)
         {
@@ -3026,7 +3026,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
             if (blockedResults != null)
             {
                 blockedResults.RemoveAll(bmr => bmr.IsMearge == false && bmr.ChainLength < 3);
-                blockedResults.Sort(mrc);
+                blockedResults.Sort(combComparer);
             }
 
             moveResults.RemoveAll(d => d.IsBlocked == true);
@@ -3034,7 +3034,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
             combMoveResults = moveResults.Where(o => o.IsMearge == true).ToList();
             if (combMoveResults != null)
             {
-                combMoveResults.Sort(mrc);
+                combMoveResults.Sort(combComparer);
                 combMoveCount = combMoveResults.Count;
             }
 
@@ -3047,7 +3047,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
                     noncombMoveResults = moveResults.Where(o => o.IsMearge == false).ToList();
                 }
                 noncombMoveCount = noncombMoveResults.Count;
-                noncombMoveResults.Sort(mrnc);
+                noncombMoveResults.Sort(nonCombComparer);
             }
         }
         yield return StartCoroutine(IxlaVel.Gaming.Engine.GameEngine.Wait(0f));
