@@ -374,7 +374,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         get
         {
             int result = 0;
-            int count = _game.AvailableTiles.ToList<Tile>().Count;
+            int count = _game.AvailableTiles.ToList().Count;
             int count2 = GUtility.Me.CurEMode.TileGenSystem.Count;
             for (int i = 0; i < count2; i++)
             {
@@ -745,7 +745,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
             }
         }
 
-        return length >= 0; ;
+        return length >= 0;
     }
 
     public void GenData2Save(bool saveToFile = true, bool reportScore = true)
@@ -851,10 +851,6 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
         Singleton<GUtility>.Me.GameStatus = GamePlayState.Gameover;
         Singleton<GUtility>.Me.GoToMenu = string.Empty;
-        string tmpreason = string.Empty;
-        string tmpstatus = string.Empty;
-
-        float soundWait = 0f;
         OffSelectedTile();
         FPSManager.Reset();
         switch (Singleton<GUtility>.Me.CurPMode.ModeName)
@@ -889,7 +885,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         SingletonAuto<NotificationCentre>.Me.PostNotification(new IxlaVel.Gaming.Engine.Notifications.Notification(this, "ShowGameOver", new GameOverData
         {
             Reason = reason,
-            Status = tmpstatus
+            Status = string.Empty
         }));
 
         // An empty board string is saved so the next start begins fresh instead of resuming.
@@ -901,9 +897,6 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
     public IEnumerator ShakeAndFall()
     {
-        // numberVal is never read below.
-        float numberVal = width % 2 == 1 ? width + 1 : width;
-        numberVal /= 2;
         Singleton<SFX>.Me.AudioPlaySFX(SFXType.GameOverSound);
         if (_gameBoard != null)
         {
@@ -924,9 +917,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
     private TileBehaviour GetTileBehaviour(int x, int y)
     {
-        GameObject h = _gameBoard[x, y];
-        TileBehaviour tb = h.GetComponentInChildren<TileBehaviour>(true);
-        return tb;
+        return _gameBoard[x, y].GetComponentInChildren<TileBehaviour>(true);
     }
 
     private IEnumerator TotorialTextRefresh()
@@ -1324,19 +1315,17 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         {
             for (int j = 0; j < height; j++)
             {
-                GameObject h = GameObject.Instantiate(Tile) as GameObject;
+                GameObject h = GameObject.Instantiate(Tile);
                 h.SetActive(true);
                 h.name = string.Format("Hexagon [{0},{1}]", i, j);
                 _gameBoard[i, j] = h;
                 Transform tr = h.transform;
                 tr.parent = Parrent;
                 tr.localPosition = GetWorldCoordinates(i, j);
-                Transform tr2 = tr.Find("Cylinder");
-                TileBehaviour tb = tr2.GetComponent<TileBehaviour>();
+                TileBehaviour tb = tr.Find("Cylinder").GetComponent<TileBehaviour>();
                 tb.Init();
                 tb.Tile = _game.GameBoard[i, j];
-                int val = 0;
-                tb.SetValue(val, false);
+                tb.SetValue(0, false);
             }
         }
 
@@ -1385,7 +1374,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
     /// </summary>
     private IEnumerator GetRand(int noToGet, bool isPrint = true)
     {
-        int boardCount = this._game.AvailableTiles.ToList<Tile>().Count;
+        int boardCount = this._game.AvailableTiles.ToList().Count;
         if (boardCount <= 0 || IsDynamicBoardFilled())
         {
             if (!gameReturnAfterPowerUpsScreen)
@@ -1458,7 +1447,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
                     ratio16_32Count++;
                     break;
                 }
-                else if (Singleton<GUtility>.Me.CurEMode.ValueGen[rndIndex].MinEmptyTileToGen > 0 && Singleton<GUtility>.Me.CurEMode.ValueGen[rndIndex].MinEmptyTileToGen < this._game.AvailableTiles.Count<Tile>())
+                else if (Singleton<GUtility>.Me.CurEMode.ValueGen[rndIndex].MinEmptyTileToGen > 0 && Singleton<GUtility>.Me.CurEMode.ValueGen[rndIndex].MinEmptyTileToGen < this._game.AvailableTiles.Count())
                 {
                     continue;
                 }
@@ -1475,11 +1464,10 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
             } while (true);
 
             lastGen = rndValue;
-            int s = 3;
             nextCells.Add(new RandValueInfo
             {
                 Fill = rndValue,
-                Status = s,
+                Status = (int)TileStatus.Filled,
                 Index = rndIndex,
                 BFontKey = Singleton<GUtility>.Me.CurEMode.ValueGen[rndIndex].BFValue
             });
@@ -1568,7 +1556,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
         List<TileBehaviour> justFiledTBs = new List<TileBehaviour>();
         int rndValCount = nextCells.Count;
-        int avTilesCount = this._game.AvailableTiles.ToList<Tile>().Count;
+        int avTilesCount = this._game.AvailableTiles.ToList().Count;
         isNoEnoughEmptyCell = rndValCount > avTilesCount;
         for (int i = 0; i < rndValCount; i++)
         {
@@ -1840,7 +1828,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         List<Tile> filledNeighbours = new List<Tile>();
         if (!Singleton<GUtility>.Me.CurEMode.IsMultiplyer)
         {
-            filledNeighbours = tb.Tile.FilledAnyNeighbours.ToList<Tile>();
+            filledNeighbours = tb.Tile.FilledAnyNeighbours.ToList();
         }
 
         if (filledNeighbours.Count <= 0)
@@ -2232,11 +2220,11 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
     /// </summary>
     private Path GetPath(List<GamePiece> points)
     {
-        GamePiece startPieces = points.First<GamePiece>();
-        GamePiece destPieces = points.Last<GamePiece>();
+        GamePiece startPieces = points.First();
+        GamePiece destPieces = points.Last();
 
-        Tile start = this._game.AllTiles.Single((Tile o) => o.X == startPieces.Location.X && o.Y == startPieces.Location.Y);
-        Tile destination = this._game.AllTiles.Single((Tile o) => o.X == destPieces.Location.X && o.Y == destPieces.Location.Y);
+        Tile start = this._game.AllTiles.Single(o => o.X == startPieces.Location.X && o.Y == startPieces.Location.Y);
+        Tile destination = this._game.AllTiles.Single(o => o.X == destPieces.Location.X && o.Y == destPieces.Location.Y);
 
         Func<Tile, Tile, double> movementCost = (node1, node2) => 1;
         Func<Tile, double> estimate = t => Math.Sqrt(Math.Pow(t.X - destination.X, 2) + Math.Pow(t.Y - destination.Y, 2));
@@ -2649,9 +2637,9 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
                     bTween.instance.Stop(tb.gameObject);
 
                     // The two chosen cells get the block animation; other filled cells blink.
-                    if (GamePieces.First<GamePiece>().X == i && GamePieces.First<GamePiece>().Y == j)
+                    if (GamePieces.First().X == i && GamePieces.First().Y == j)
                     { tb.StartBlockinAnimation(); }
-                    else if (GamePieces.Last<GamePiece>().X == i && GamePieces.Last<GamePiece>().Y == j)
+                    else if (GamePieces.Last().X == i && GamePieces.Last().Y == j)
                     { tb.StartBlockinAnimation(); }
                     else if (tb.CurrentValue > 0)
                     {
@@ -2670,8 +2658,8 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         }
 
         Singleton<GUtility>.Me.LineRend.gameObject.SetActive(true);
-        Vector3 sp = _gameBoard[GamePieces.First<GamePiece>().X, GamePieces.First<GamePiece>().Y].transform.position;
-        Vector3 ep = _gameBoard[GamePieces.Last<GamePiece>().X, GamePieces.Last<GamePiece>().Y].transform.position;
+        Vector3 sp = _gameBoard[GamePieces.First().X, GamePieces.First().Y].transform.position;
+        Vector3 ep = _gameBoard[GamePieces.Last().X, GamePieces.Last().Y].transform.position;
         BlockMsgBottomParGObj.SetActive(true);
         sp.z = 0;
         ep.z = 0;
@@ -2705,9 +2693,9 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
                     if (tb == null) { continue; }
                     bTween.instance.Stop(tb.gameObject);
 
-                    if (GamePieces.First<GamePiece>().X == i && GamePieces.First<GamePiece>().Y == j)
+                    if (GamePieces.First().X == i && GamePieces.First().Y == j)
                     { tb.StopBlockinAnimation(); }
-                    else if (GamePieces.Last<GamePiece>().X == i && GamePieces.Last<GamePiece>().Y == j)
+                    else if (GamePieces.Last().X == i && GamePieces.Last().Y == j)
                     { tb.StopBlockinAnimation(); }
                     else if (tb.CurrentValue > 0)
                     {
@@ -2878,8 +2866,8 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         {
             yield break;
         }
-        this.emptyTiles = this._game.AvailableTiles.ToList<Tile>();
-        this.filledTiles = this._game.FilledTiles.ToList<Tile>();
+        this.emptyTiles = this._game.AvailableTiles.ToList();
+        this.filledTiles = this._game.FilledTiles.ToList();
         moveableTiles = new List<CellTarget>();
         blockedResults = new List<MoveResult>();
 
@@ -3131,11 +3119,11 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         targetNeighbours = new List<Tile>();
         if (valToMatch == 0)
         {
-            targetNeighbours = tile.EmptyNeighbours.ToList<Tile>();
+            targetNeighbours = tile.EmptyNeighbours.ToList();
         }
         else
         {
-            targetNeighbours = tile.FilledAnyNeighbours.ToList<Tile>();
+            targetNeighbours = tile.FilledAnyNeighbours.ToList();
         }
 
         if (targetNeighbours.Count <= 0)
@@ -3200,8 +3188,8 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         matchedTBs = new List<TileBehaviour>();
         GetJointMatch(destTB, ref moveResultVisited, ref matchedTBs);
 
-        mr.DENeighbours = destTB.Tile.EmptyNeighbours.ToList<Tile>().Count;
-        mr.DFNeighbours = destTB.Tile.FilledAnyNeighbours.ToList<Tile>().Count;
+        mr.DENeighbours = destTB.Tile.EmptyNeighbours.ToList().Count;
+        mr.DFNeighbours = destTB.Tile.FilledAnyNeighbours.ToList().Count;
         mr.IsOnEadge = mr.DTile.X == 0 || mr.DTile.X == Singleton<GUtility>.Me.CurEMode.Column - 1 ||
                            mr.DTile.Y == 0 || mr.DTile.Y == Singleton<GUtility>.Me.CurEMode.Row - 1;
         mr.MoveStep = steps;
@@ -3294,7 +3282,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
     public void SetTilesValues(IEnumerable<Tile> tiles, int value)
     {
-        List<Tile> tilesList = tiles.ToList<Tile>();
+        List<Tile> tilesList = tiles.ToList();
         int len = tilesList.Count;
         for (int i = 0; i < len; i++)
         {
