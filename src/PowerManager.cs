@@ -34,12 +34,12 @@ public class PowerManager : MonoBehaviour
 	public AudioSource AudioS;
 	private void Awake()
 	{
-		curMat=((Renderer) GetComponent<Renderer>()).material;
+		curMat=GetComponent<Renderer>().material;
 				
-		shakeMe=(ShakeObject)GetComponent<ShakeObject>();
-		AudioS=(AudioSource) GetComponent<AudioSource>();
+		shakeMe=GetComponent<ShakeObject>();
+		AudioS=GetComponent<AudioSource>();
 		
-		nTimerMat=((Renderer) NewTimerBar.GetComponent<Renderer>()).material;
+		nTimerMat=NewTimerBar.GetComponent<Renderer>().material;
 	}
 	// Use this for initialization
 	private void Start ()

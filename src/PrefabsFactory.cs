@@ -49,7 +49,7 @@ public class PrefabsFactory : MonoBehaviour {
 		public void CreateNewInstance(){
 			// Copies are made from the sample's own transform and then reparented, so the sample
 			// itself is never handed out.
-			GameObject newGO = (GameObject)Object.Instantiate(sampleGO, sampleGO.transform.position, sampleGO.transform.rotation);
+			GameObject newGO = Object.Instantiate(sampleGO, sampleGO.transform.position, sampleGO.transform.rotation);
 			newGO.transform.SetParent(parent.transform);
 			newGO.transform.localPosition = new Vector3();
 			newGO.SetActive(false);
@@ -157,8 +157,7 @@ public class PrefabsFactory : MonoBehaviour {
 		}else{
 			p = Instance.CreateNewPrefab(sample, maxCount);
 		}
-		GameObject go = p.GetInstance();
-		return go;
+		return p.GetInstance();
 	}
 
 	public static GameObject Instantiate(GameObject sample, Vector3 position, Quaternion rotation){
