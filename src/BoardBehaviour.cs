@@ -2669,8 +2669,8 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
         // The texture repeats three times per world unit of line length, rounded, to keep the
         // dashes a steady size.
-        int s = (int)Math.Round(Singleton<GUtility>.Me.LineRend.bounds.size.magnitude, 0, MidpointRounding.AwayFromZero) * 3;
-        Singleton<GUtility>.Me.LineRend.material.mainTextureScale = new Vector2(s, 1f);
+        int dashRepeat = (int)Math.Round(Singleton<GUtility>.Me.LineRend.bounds.size.magnitude, 0, MidpointRounding.AwayFromZero) * 3;
+        Singleton<GUtility>.Me.LineRend.material.mainTextureScale = new Vector2(dashRepeat, 1f);
         Vector3 crossImagePos = Singleton<GUtility>.Me.LineRend.bounds.center;
         crossImagePos.z -= 1;
         Singleton<GUtility>.Me.BlockImage.position = crossImagePos;
