@@ -90,7 +90,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
     private TileStatus sTileStatus;
 
-    private List<string> vistedCJCCC;
+    private List<string> mergeCheckVisited;
 
     private UndoData ud;
 
@@ -334,7 +334,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
     private float maxWait;
 
-    private List<Tile> filledTilesGCT;
+    private List<Tile> targetNeighbours;
 
     private TileBehaviour sTileB;
 
@@ -342,7 +342,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
     private List<TileBehaviour> matchedTBs;
 
-    private List<string> vistedTileIMR;
+    private List<string> moveResultVisited;
 
     private UnityEngine.Vector3 tilePos;
 
@@ -374,7 +374,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         get
         {
             int result = 0;
-            int count = _game.AvailableTiles.ToList<Tile>().Count;
+            int count = _game.AvailableTiles.ToList().Count;
             int count2 = GUtility.Me.CurEMode.TileGenSystem.Count;
             for (int i = 0; i < count2; i++)
             {
@@ -745,7 +745,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
             }
         }
 
-        return length >= 0; ;
+        return length >= 0;
     }
 
     public void GenData2Save(bool saveToFile = true, bool reportScore = true)
@@ -851,10 +851,6 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
         Singleton<GUtility>.Me.GameStatus = GamePlayState.Gameover;
         Singleton<GUtility>.Me.GoToMenu = string.Empty;
-        string tmpreason = string.Empty;
-        string tmpstatus = string.Empty;
-
-        float soundWait = 0f;
         OffSelectedTile();
         FPSManager.Reset();
         switch (Singleton<GUtility>.Me.CurPMode.ModeName)
@@ -889,7 +885,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         SingletonAuto<NotificationCentre>.Me.PostNotification(new IxlaVel.Gaming.Engine.Notifications.Notification(this, "ShowGameOver", new GameOverData
         {
             Reason = reason,
-            Status = tmpstatus
+            Status = string.Empty
         }));
 
         // An empty board string is saved so the next start begins fresh instead of resuming.
@@ -901,9 +897,6 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
     public IEnumerator ShakeAndFall()
     {
-        // numberVal is never read below.
-        float numberVal = width % 2 == 1 ? width + 1 : width;
-        numberVal /= 2;
         Singleton<SFX>.Me.AudioPlaySFX(SFXType.GameOverSound);
         if (_gameBoard != null)
         {
@@ -924,9 +917,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
     private TileBehaviour GetTileBehaviour(int x, int y)
     {
-        GameObject h = _gameBoard[x, y];
-        TileBehaviour tb = h.GetComponentInChildren<TileBehaviour>(true);
-        return tb;
+        return _gameBoard[x, y].GetComponentInChildren<TileBehaviour>(true);
     }
 
     private IEnumerator TotorialTextRefresh()
@@ -1324,19 +1315,17 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         {
             for (int j = 0; j < height; j++)
             {
-                GameObject h = GameObject.Instantiate(Tile) as GameObject;
+                GameObject h = GameObject.Instantiate(Tile);
                 h.SetActive(true);
                 h.name = string.Format("Hexagon [{0},{1}]", i, j);
                 _gameBoard[i, j] = h;
                 Transform tr = h.transform;
                 tr.parent = Parrent;
                 tr.localPosition = GetWorldCoordinates(i, j);
-                Transform tr2 = tr.Find("Cylinder");
-                TileBehaviour tb = tr2.GetComponent<TileBehaviour>();
+                TileBehaviour tb = tr.Find("Cylinder").GetComponent<TileBehaviour>();
                 tb.Init();
                 tb.Tile = _game.GameBoard[i, j];
-                int val = 0;
-                tb.SetValue(val, false);
+                tb.SetValue(0, false);
             }
         }
 
@@ -1385,7 +1374,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
     /// </summary>
     private IEnumerator GetRand(int noToGet, bool isPrint = true)
     {
-        int boardCount = this._game.AvailableTiles.ToList<Tile>().Count;
+        int boardCount = this._game.AvailableTiles.ToList().Count;
         if (boardCount <= 0 || IsDynamicBoardFilled())
         {
             if (!gameReturnAfterPowerUpsScreen)
@@ -1458,7 +1447,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
                     ratio16_32Count++;
                     break;
                 }
-                else if (Singleton<GUtility>.Me.CurEMode.ValueGen[rndIndex].MinEmptyTileToGen > 0 && Singleton<GUtility>.Me.CurEMode.ValueGen[rndIndex].MinEmptyTileToGen < this._game.AvailableTiles.Count<Tile>())
+                else if (Singleton<GUtility>.Me.CurEMode.ValueGen[rndIndex].MinEmptyTileToGen > 0 && Singleton<GUtility>.Me.CurEMode.ValueGen[rndIndex].MinEmptyTileToGen < this._game.AvailableTiles.Count())
                 {
                     continue;
                 }
@@ -1475,11 +1464,10 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
             } while (true);
 
             lastGen = rndValue;
-            int s = 3;
             nextCells.Add(new RandValueInfo
             {
                 Fill = rndValue,
-                Status = s,
+                Status = (int)TileStatus.Filled,
                 Index = rndIndex,
                 BFontKey = Singleton<GUtility>.Me.CurEMode.ValueGen[rndIndex].BFValue
             });
@@ -1568,7 +1556,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
         List<TileBehaviour> justFiledTBs = new List<TileBehaviour>();
         int rndValCount = nextCells.Count;
-        int avTilesCount = this._game.AvailableTiles.ToList<Tile>().Count;
+        int avTilesCount = this._game.AvailableTiles.ToList().Count;
         isNoEnoughEmptyCell = rndValCount > avTilesCount;
         for (int i = 0; i < rndValCount; i++)
         {
@@ -1794,13 +1782,13 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
     {
         // tb is marked visited before the flood fill so it is never counted among its own matches;
         // the count therefore excludes the moved tile.
-        vistedCJCCC = new List<string>
+        mergeCheckVisited = new List<string>
         {
             tb.Tile.ToString()
         };
 
         List<TileBehaviour> cellCombiCheckMatchedTBs = new List<TileBehaviour>();
-        GetJointMatch(tb, ref vistedCJCCC, ref cellCombiCheckMatchedTBs);
+        GetJointMatch(tb, ref mergeCheckVisited, ref cellCombiCheckMatchedTBs);
         if (cellCombiCheckMatchedTBs.Count >= 3)
         {
             // A merge changes score and board in ways the stored undo snapshots cannot restore, so
@@ -1835,12 +1823,12 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
     /// Tile.ToString() values, so a tile is added at most once. In multiplayer filledNeighbours
     /// stays empty and nothing ever matches.
     /// </summary>
-    private void GetJointMatch(TileBehaviour tb, ref List<string> vistedTGJM, ref List<TileBehaviour> matched)
+    private void GetJointMatch(TileBehaviour tb, ref List<string> visited, ref List<TileBehaviour> matched)
     {
         List<Tile> filledNeighbours = new List<Tile>();
         if (!Singleton<GUtility>.Me.CurEMode.IsMultiplyer)
         {
-            filledNeighbours = tb.Tile.FilledAnyNeighbours.ToList<Tile>();
+            filledNeighbours = tb.Tile.FilledAnyNeighbours.ToList();
         }
 
         if (filledNeighbours.Count <= 0)
@@ -1849,17 +1837,17 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         }
         foreach (Tile t in filledNeighbours)
         {
-            if (vistedTGJM.Contains(t.ToString()))
+            if (visited.Contains(t.ToString()))
             {
                 continue;
             }
-            vistedTGJM.Add(t.ToString());
+            visited.Add(t.ToString());
 
             TileBehaviour destTB = GetTileBehaviour(t.X, t.Y);
             if (destTB.CurrentValue == tb.CurrentValue)
             {
                 matched.Add(destTB);
-                GetJointMatch(destTB, ref vistedTGJM, ref matched);
+                GetJointMatch(destTB, ref visited, ref matched);
             }
         }
     }
@@ -2232,11 +2220,11 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
     /// </summary>
     private Path GetPath(List<GamePiece> points)
     {
-        GamePiece startPieces = points.First<GamePiece>();
-        GamePiece destPieces = points.Last<GamePiece>();
+        GamePiece startPieces = points.First();
+        GamePiece destPieces = points.Last();
 
-        Tile start = this._game.AllTiles.Single((Tile o) => o.X == startPieces.Location.X && o.Y == startPieces.Location.Y);
-        Tile destination = this._game.AllTiles.Single((Tile o) => o.X == destPieces.Location.X && o.Y == destPieces.Location.Y);
+        Tile start = this._game.AllTiles.Single(o => o.X == startPieces.Location.X && o.Y == startPieces.Location.Y);
+        Tile destination = this._game.AllTiles.Single(o => o.X == destPieces.Location.X && o.Y == destPieces.Location.Y);
 
         Func<Tile, Tile, double> movementCost = (node1, node2) => 1;
         Func<Tile, double> estimate = t => Math.Sqrt(Math.Pow(t.X - destination.X, 2) + Math.Pow(t.Y - destination.Y, 2));
@@ -2649,9 +2637,9 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
                     bTween.instance.Stop(tb.gameObject);
 
                     // The two chosen cells get the block animation; other filled cells blink.
-                    if (GamePieces.First<GamePiece>().X == i && GamePieces.First<GamePiece>().Y == j)
+                    if (GamePieces.First().X == i && GamePieces.First().Y == j)
                     { tb.StartBlockinAnimation(); }
-                    else if (GamePieces.Last<GamePiece>().X == i && GamePieces.Last<GamePiece>().Y == j)
+                    else if (GamePieces.Last().X == i && GamePieces.Last().Y == j)
                     { tb.StartBlockinAnimation(); }
                     else if (tb.CurrentValue > 0)
                     {
@@ -2670,8 +2658,8 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         }
 
         Singleton<GUtility>.Me.LineRend.gameObject.SetActive(true);
-        Vector3 sp = _gameBoard[GamePieces.First<GamePiece>().X, GamePieces.First<GamePiece>().Y].transform.position;
-        Vector3 ep = _gameBoard[GamePieces.Last<GamePiece>().X, GamePieces.Last<GamePiece>().Y].transform.position;
+        Vector3 sp = _gameBoard[GamePieces.First().X, GamePieces.First().Y].transform.position;
+        Vector3 ep = _gameBoard[GamePieces.Last().X, GamePieces.Last().Y].transform.position;
         BlockMsgBottomParGObj.SetActive(true);
         sp.z = 0;
         ep.z = 0;
@@ -2681,8 +2669,8 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
         // The texture repeats three times per world unit of line length, rounded, to keep the
         // dashes a steady size.
-        int s = (int)Math.Round(Singleton<GUtility>.Me.LineRend.bounds.size.magnitude, 0, MidpointRounding.AwayFromZero) * 3;
-        Singleton<GUtility>.Me.LineRend.material.mainTextureScale = new Vector2(s, 1f);
+        int dashRepeat = (int)Math.Round(Singleton<GUtility>.Me.LineRend.bounds.size.magnitude, 0, MidpointRounding.AwayFromZero) * 3;
+        Singleton<GUtility>.Me.LineRend.material.mainTextureScale = new Vector2(dashRepeat, 1f);
         Vector3 crossImagePos = Singleton<GUtility>.Me.LineRend.bounds.center;
         crossImagePos.z -= 1;
         Singleton<GUtility>.Me.BlockImage.position = crossImagePos;
@@ -2705,9 +2693,9 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
                     if (tb == null) { continue; }
                     bTween.instance.Stop(tb.gameObject);
 
-                    if (GamePieces.First<GamePiece>().X == i && GamePieces.First<GamePiece>().Y == j)
+                    if (GamePieces.First().X == i && GamePieces.First().Y == j)
                     { tb.StopBlockinAnimation(); }
-                    else if (GamePieces.Last<GamePiece>().X == i && GamePieces.Last<GamePiece>().Y == j)
+                    else if (GamePieces.Last().X == i && GamePieces.Last().Y == j)
                     { tb.StopBlockinAnimation(); }
                     else if (tb.CurrentValue > 0)
                     {
@@ -2878,8 +2866,8 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         {
             yield break;
         }
-        this.emptyTiles = this._game.AvailableTiles.ToList<Tile>();
-        this.filledTiles = this._game.FilledTiles.ToList<Tile>();
+        this.emptyTiles = this._game.AvailableTiles.ToList();
+        this.filledTiles = this._game.FilledTiles.ToList();
         moveableTiles = new List<CellTarget>();
         blockedResults = new List<MoveResult>();
 
@@ -2890,27 +2878,27 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
             {
                 TileBehaviour ftmpTB = GetTileBehaviour(ftOri.X, ftOri.Y);
 
-                CellTarget tct = new CellTarget();
-                List<DestiInfo> tctdi = new List<DestiInfo>();
+                CellTarget target = new CellTarget();
+                List<DestiInfo> destinations = new List<DestiInfo>();
                 int oTileVal = ftmpTB.CurrentValue;
-                tct.Slot = ftOri;
+                target.Slot = ftOri;
                 List<Model.Tile> oldChain = new List<Tile>();
-                List<string> vistedSCB = new List<string> { ftOri.ToString() };
-                GetCellTarget(ftOri, ref vistedSCB, ref oldChain, oTileVal);
+                List<string> visited = new List<string> { ftOri.ToString() };
+                GetCellTarget(ftOri, ref visited, ref oldChain, oTileVal);
 
-                oldChain.ForEach(q => { tct.CurChain.Add(q.ToString()); });
+                oldChain.ForEach(q => { target.CurChain.Add(q.ToString()); });
 
                 emptyTiles.ForEach(dt =>
                 {
                     List<Model.Tile> newChain = new List<Tile>();
-                    vistedSCB = new List<string> { ftOri.ToString(), dt.ToString() };
-                    GetCellTarget(dt, ref vistedSCB, ref newChain, oTileVal);
+                    visited = new List<string> { ftOri.ToString(), dt.ToString() };
+                    GetCellTarget(dt, ref visited, ref newChain, oTileVal);
                     bool isSameChain = true;
-                    if (newChain.Count > 0 && tct.CurChain.Count == newChain.Count)
+                    if (newChain.Count > 0 && target.CurChain.Count == newChain.Count)
                     {
                         newChain.ForEach(r =>
                         {
-                            if (!tct.CurChain.Contains(r.ToString()))
+                            if (!target.CurChain.Contains(r.ToString()))
                             {
                                 isSameChain = false;
                             }
@@ -2944,17 +2932,17 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
                         di.Steps = 0;
                         di.IsBlocked = true;
                     }
-                    tctdi.Add(di);
+                    destinations.Add(di);
                 });
-                tctdi.Sort();
-                tct.Desti = tctdi;
-                moveableTiles.Add(tct);
+                destinations.Sort();
+                target.Desti = destinations;
+                moveableTiles.Add(target);
             });
 
             newUniqueChain = 0;
             moveableTiles.ForEach(ti => { newUniqueChain += ti.Desti.Where(ip => ip.SameChain == false).ToList().Count; });
 
-            if (!Singleton<GUtility>.Me.BotTypes[0].IsCreateSameChain && newUniqueChain > 0)
+            if (!Singleton<GUtility>.Me.BotTypes[AI_INDEX].IsCreateSameChain && newUniqueChain > 0)
             {
                 moveableTiles.ForEach(ti =>
                 {
@@ -2962,7 +2950,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
                 });
             }
 
-            if (!Singleton<GUtility>.Me.BotTypes[0].IsCreateSmallChain && newUniqueChain > 0)
+            if (!Singleton<GUtility>.Me.BotTypes[AI_INDEX].IsCreateSmallChain && newUniqueChain > 0)
             {
                 int removedChains = 0;
                 int rChain = 0;
@@ -3015,10 +3003,10 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         combMoveCount = -1;
         noncombMoveCount = -1;
 
-        string mc = Singleton<GUtility>.Me.BotTypes[COMB_SELCTION].CombinatonComparer.Replace(" ", string.Empty);
-        string nmc = Singleton<GUtility>.Me.BotTypes[NCOMB_SELCTION].NonCombinatonComparer.Replace(" ", string.Empty);
-        IComparer<MoveResult> mrc = GetInstance(mc) as IComparer<MoveResult>;
-        IComparer<MoveResult> mrnc = GetInstance(nmc) as IComparer<MoveResult>;
+        string combComparerName = Singleton<GUtility>.Me.BotTypes[COMB_SELCTION].CombinatonComparer.Replace(" ", string.Empty);
+        string nonCombComparerName = Singleton<GUtility>.Me.BotTypes[NCOMB_SELCTION].NonCombinatonComparer.Replace(" ", string.Empty);
+        IComparer<MoveResult> combComparer = GetInstance(combComparerName) as IComparer<MoveResult>;
+        IComparer<MoveResult> nonCombComparer = GetInstance(nonCombComparerName) as IComparer<MoveResult>;
 
         if (moveResults != null)
         {
@@ -3026,7 +3014,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
             if (blockedResults != null)
             {
                 blockedResults.RemoveAll(bmr => bmr.IsMearge == false && bmr.ChainLength < 3);
-                blockedResults.Sort(mrc);
+                blockedResults.Sort(combComparer);
             }
 
             moveResults.RemoveAll(d => d.IsBlocked == true);
@@ -3034,7 +3022,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
             combMoveResults = moveResults.Where(o => o.IsMearge == true).ToList();
             if (combMoveResults != null)
             {
-                combMoveResults.Sort(mrc);
+                combMoveResults.Sort(combComparer);
                 combMoveCount = combMoveResults.Count;
             }
 
@@ -3047,7 +3035,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
                     noncombMoveResults = moveResults.Where(o => o.IsMearge == false).ToList();
                 }
                 noncombMoveCount = noncombMoveResults.Count;
-                noncombMoveResults.Sort(mrnc);
+                noncombMoveResults.Sort(nonCombComparer);
             }
         }
         yield return StartCoroutine(IxlaVel.Gaming.Engine.GameEngine.Wait(0f));
@@ -3123,39 +3111,39 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
     }
 
     /// <summary>
-    /// Flood fill from tb over neighbours holding valToMatch. 0 walks empty cells; otherwise it
-    /// walks filled ones. The chain excludes tb unless it is reached from elsewhere.
+    /// Flood fill from tile over neighbours holding valToMatch. 0 walks empty cells; otherwise it
+    /// walks filled ones. The chain excludes tile unless it is reached from elsewhere.
     /// </summary>
-    private void GetCellTarget(Tile tb, ref List<string> vistedGCT, ref List<Tile> emptyTarget, int valToMatch = 0)
+    private void GetCellTarget(Tile tile, ref List<string> visited, ref List<Tile> chain, int valToMatch = 0)
     {
-        filledTilesGCT = new List<Tile>();
+        targetNeighbours = new List<Tile>();
         if (valToMatch == 0)
         {
-            filledTilesGCT = tb.EmptyNeighbours.ToList<Tile>();
+            targetNeighbours = tile.EmptyNeighbours.ToList();
         }
         else
         {
-            filledTilesGCT = tb.FilledAnyNeighbours.ToList<Tile>();
+            targetNeighbours = tile.FilledAnyNeighbours.ToList();
         }
 
-        if (filledTilesGCT.Count <= 0)
+        if (targetNeighbours.Count <= 0)
         {
             return;
         }
 
-        foreach (Tile t in filledTilesGCT)
+        foreach (Tile t in targetNeighbours)
         {
-            if (vistedGCT.Contains(t.ToString()))
+            if (visited.Contains(t.ToString()))
             {
                 continue;
             }
-            vistedGCT.Add(t.ToString());
+            visited.Add(t.ToString());
 
             TileBehaviour destTB = GetTileBehaviour(t.X, t.Y);
             if (destTB != null && destTB.CurrentValue == valToMatch)
             {
-                emptyTarget.Add(t);
-                GetCellTarget(t, ref vistedGCT, ref emptyTarget, valToMatch);
+                chain.Add(t);
+                GetCellTarget(t, ref visited, ref chain, valToMatch);
             }
         }
     }
@@ -3192,16 +3180,16 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
         mr.DTile = destTB.Tile;
         // Both origin and destination are pre-visited, so the origin tile, vacated by the move,
         // cannot count as a match.
-        this.vistedTileIMR = new List<string>
+        this.moveResultVisited = new List<string>
             {
                 oriTB.Tile.ToString(), destTB.Tile.ToString()
             };
 
         matchedTBs = new List<TileBehaviour>();
-        GetJointMatch(destTB, ref vistedTileIMR, ref matchedTBs);
+        GetJointMatch(destTB, ref moveResultVisited, ref matchedTBs);
 
-        mr.DENeighbours = destTB.Tile.EmptyNeighbours.ToList<Tile>().Count;
-        mr.DFNeighbours = destTB.Tile.FilledAnyNeighbours.ToList<Tile>().Count;
+        mr.DENeighbours = destTB.Tile.EmptyNeighbours.ToList().Count;
+        mr.DFNeighbours = destTB.Tile.FilledAnyNeighbours.ToList().Count;
         mr.IsOnEadge = mr.DTile.X == 0 || mr.DTile.X == Singleton<GUtility>.Me.CurEMode.Column - 1 ||
                            mr.DTile.Y == 0 || mr.DTile.Y == Singleton<GUtility>.Me.CurEMode.Row - 1;
         mr.MoveStep = steps;
@@ -3294,7 +3282,7 @@ public class BoardBehaviour : Singleton<BoardBehaviour>
 
     public void SetTilesValues(IEnumerable<Tile> tiles, int value)
     {
-        List<Tile> tilesList = tiles.ToList<Tile>();
+        List<Tile> tilesList = tiles.ToList();
         int len = tilesList.Count;
         for (int i = 0; i < len; i++)
         {
