@@ -53,7 +53,7 @@ public class iTween : MonoBehaviour
         {
             Vector3 from = t.localScale;
             Vector3 to = Axes(args, "scale", from);
-            return v => t.localScale = from + (to - from) * v;
+            return v => t.localScale = from * (1 - v) + to * v;
         });
     }
 
@@ -85,7 +85,7 @@ public class iTween : MonoBehaviour
         {
             Vector3 from = isLocal ? t.localPosition : t.position;
             Vector3 to = Axes(args, "position", from);
-            return v => SetPosition(t, from + (to - from) * v, isLocal);
+            return v => SetPosition(t, from * (1 - v) + to * v, isLocal);
         });
     }
 
@@ -96,7 +96,7 @@ public class iTween : MonoBehaviour
         Vector3 to = isLocal ? t.localPosition : t.position;
         Vector3 from = Axes(args, "position", to);
         SetPosition(t, from, isLocal);
-        Launch(target, "move", args, () => v => SetPosition(t, from + (to - from) * v, isLocal));
+        Launch(target, "move", args, () => v => SetPosition(t, from * (1 - v) + to * v, isLocal));
     }
 
     public static void FadeTo(GameObject target, float alpha, float time)
