@@ -638,7 +638,12 @@ public class CellConnect2Tests : IDisposable
         Assert.Equal("French", Translator.usedLanguage);
         Assert.Equal("Classique", Text("StartClassicMode/Label"));
         Assert.Equal(ScreenType.MainMenuScreen, GU2.ActiveScreen);
-        Assert.Equal(Vector3.one, GameObject.Find("CoinBar").transform.localScale);
+        // The common elements scale in over a random 0.2 to 0.6 s; wait until the CoinBar's tween has ended.
+        GameObject coinBar = GameObject.Find("CoinBar");
+        for (int i = 0; i < 30 && coinBar.GetComponent<iTween>() != null; i++)
+            Runtime.Frame();
+        Assert.Null(coinBar.GetComponent<iTween>());
+        Assert.Equal(Vector3.one, coinBar.transform.localScale);
 
         Click("StartClassicMode", 2f);
         Assert.Equal(ScreenType.GamePlay, GU2.ActiveScreen);
